@@ -1,0 +1,16 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using Infragistics.DataModel;
+using Infragistics.Portable;
+using Infragistics.Portable.Runtime;
+using Infragistics.Portable.Runtime.Resources;
+using Infragistics.XamarinForms.Controls;
+
+internal class AssemblyRef
+{
+    public const string BaseResourceName = "Infragistics.XamarinForms.Controls.strings";
+
+    internal const string AssemblyName = "Infragistics.XF.Platform.DataVisualization";
+    internal const string AssemblyProduct = "Infragistics Ultimate";
+    internal const string AssemblyDescriptionBase = "DataVisualization Renderer for Android";
+}
