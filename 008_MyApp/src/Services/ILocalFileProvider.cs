@@ -1,3 +1,4 @@
+using System.IO;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 
@@ -10,5 +11,7 @@ namespace MyApp.Services
     {
         bool SaveTextFile(string contents, string filename);
         Task<PermissionStatus> RequestBTPermissionStatus();
+        string SaveFileToDisk(Stream stream, string filename);
+        bool DownloadFileToDisk(byte[] data, string filename);
     }
 }

@@ -1,4 +1,5 @@
 using MyApp.Models;
+using System.Collections.Generic;
 
 namespace MyApp.Services
 {
@@ -12,5 +13,7 @@ namespace MyApp.Services
         /// Returns the portal's response for classifying a device.
         /// </summary>
         ResponseDTO ClassifyDevice(int deviceID, string useDeviceSerialNumber, string softwareDetails);
+        List<FTPData> ListDirectory(string dirURL, string rootURL);
+        List<FTPData> ListDirectorySearch(string dirURL, string rootURL, string searchText);
     }
 }

@@ -1,0 +1,12 @@
+namespace MyApp.Models
+{
+    public enum LayoutType
+    {
+        Magnify,
+        Centered,
+        Horizontal,
+        Vertical,
+        Large,
+        Small
+    }
+}
