@@ -984,6 +984,43 @@ namespace MyApp.ViewModels
             return true;
         }
 
+        int maxDashboardRPM = StoredDashboardSetting("MaxDashboardRPM", 80);
+        public int MaxDashboardRPM
+        {
+            get { return maxDashboardRPM; }
+            set { SetProperty(ref maxDashboardRPM, value, "MaxDashboardRPM"); }
+        }
+
+        int redlineRPMStart = StoredDashboardSetting("RedlineRPMStart", 60);
+        public int RedlineRPMStart
+        {
+            get { return redlineRPMStart; }
+            set { SetProperty(ref redlineRPMStart, value, "RedlineRPMStart"); }
+        }
+
+        int redlineRPMEnd = StoredDashboardSetting("RedlineRPMEnd", 80);
+        public int RedlineRPMEnd
+        {
+            get { return redlineRPMEnd; }
+            set { SetProperty(ref redlineRPMEnd, value, "RedlineRPMEnd"); }
+        }
+
+        int maxDashboardSpeed = StoredDashboardSetting("MaxDashboardSpeed", 260);
+        public int MaxDashboardSpeed
+        {
+            get { return maxDashboardSpeed; }
+            set { SetProperty(ref maxDashboardSpeed, value, "MaxDashboardSpeed"); }
+        }
+
+        /// <summary>
+        /// A dashboard setting as DashboardSettingsPage saved it in Application.Properties, or its default.
+        /// </summary>
+        static int StoredDashboardSetting(string key, int defaultValue)
+        {
+            var properties = Xamarin.Forms.Application.Current?.Properties;
+            return properties != null && properties.ContainsKey(key) && int.TryParse(properties[key]?.ToString(), out int value) ? value : defaultValue;
+        }
+
         /// <summary>
         /// Occurs when a property value changes.
         /// </summary>
