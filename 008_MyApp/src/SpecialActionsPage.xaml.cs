@@ -224,7 +224,7 @@ namespace MyApp
 
         private async void OnSendAllClicked(object sender, EventArgs e)
         {
-            string connStr = "server=203.0.113.10;user=<DB_USER>;password=<DB_PASSWORD>;database=<DB_NAME>;";
+            string connStr = "server=" + (Environment.GetEnvironmentVariable("SHEET_DB_SERVER") ?? "127.0.0.1") + ";user=<DB_USER>;password=<DB_PASSWORD>;database=<DB_NAME>;";
             string username = Environment.UserName;
             // Each uploaded row is tagged with the user and the device model.
             string source = $"{username} - {DeviceInfo.Manufacturer} {DeviceInfo.Model}";
