@@ -10,8 +10,7 @@ namespace Android.Runtime
 
     public static class ResourceIdManager
     {
-        public static bool Updated { get; private set; }
-        public static void UpdateIdValues() { Updated = true; }
+        public static void UpdateIdValues() { }
     }
 }
 
@@ -37,15 +36,7 @@ namespace Android.OS
 {
     public class Bundle { }
 
-    public enum BuildVersionCodes { P = 28, Q = 29 }
-
-    public static class Build
-    {
-        public static class VERSION
-        {
-            public static BuildVersionCodes SdkInt => BuildVersionCodes.Q;
-        }
-    }
+    public enum BuildVersionCodes { P = 28 }
 }
 
 namespace Android.Content.PM
@@ -57,8 +48,6 @@ namespace Android.Content.PM
     {
         Orientation = 0x80, ScreenLayout = 0x100, UiMode = 0x200, ScreenSize = 0x400, SmallestScreenSize = 0x800
     }
-
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, Sensor = 4 }
 
     public class PackageInfo
     {
@@ -188,7 +177,6 @@ namespace Android.App
         public string Theme { get; set; }
         public bool MainLauncher { get; set; }
         public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
-        public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
     }
 
     public class Application : Android.Content.Context
@@ -211,9 +199,8 @@ namespace Android.App
         public override Android.Content.Context BaseContext => baseContext;
         public override Android.Content.Res.Resources Resources => baseContext.Resources;
         public Android.Views.IWindowManager WindowManager { get; } = new Android.Views.WindowManager();
-        public bool IsCreated { get; private set; }
 
-        protected virtual void OnCreate(Android.OS.Bundle savedInstanceState) { IsCreated = true; }
+        protected virtual void OnCreate(Android.OS.Bundle savedInstanceState) { }
 
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Android.Content.PM.Permission[] grantResults) { }
 

@@ -41,7 +41,6 @@ namespace Android.Bluetooth
     {
         static readonly BluetoothAdapter adapter = new BluetoothAdapter();
         public static BluetoothAdapter DefaultAdapter => adapter;
-        public bool IsDiscovering { get; private set; }
 
         public ICollection<BluetoothDevice> BondedDevices
         {
@@ -59,7 +58,7 @@ namespace Android.Bluetooth
             }
         }
 
-        public bool CancelDiscovery() { IsDiscovering = false; return true; }
+        public bool CancelDiscovery() { return true; }
     }
 
     public class BluetoothDevice
@@ -94,12 +93,10 @@ namespace Android.Bluetooth
         NetworkStream stream;
 
         internal BluetoothSocket(BluetoothDevice device) { RemoteDevice = device; }
-        public BluetoothDevice RemoteDevice { get; }
+        internal BluetoothDevice RemoteDevice { get; }
         public bool IsConnected => stream != null && client.Connected;
         public Stream InputStream => stream;
         public Stream OutputStream => stream;
-
-        public void Connect() { ConnectAsync().GetAwaiter().GetResult(); }
 
         public async Task ConnectAsync()
         {

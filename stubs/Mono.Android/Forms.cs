@@ -46,7 +46,6 @@ namespace Xamarin.Forms.Platform.Android
         public static Action<Page, AlertArguments> Alert { get; set; }
         public static Action<Page, ActionSheetArguments> ActionSheet { get; set; }
         public static Action<Page, PromptArguments> Prompt { get; set; }
-        public static Xamarin.Forms.Application Application { get; internal set; }
         public static UiThread UiThread { get; } = new UiThread();
         public static Size ScreenSize { get; } = new Size(1280, 800);
     }
@@ -209,7 +208,6 @@ namespace Xamarin.Forms.Platform.Android
         protected void LoadApplication(Xamarin.Forms.Application application)
         {
             Xamarin.Forms.Application.Current = application;
-            HeadlessScreen.Application = application;
             application.DescendantAdded += (s, e) => Enable(e.Element);
             if (application.MainPage != null) Enable(application.MainPage);
             application.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(application.MainPage) && application.MainPage != null) Enable(application.MainPage); };

@@ -32,7 +32,6 @@ namespace Android.OS
         internal static string Downloads => System.IO.Path.GetFullPath(System.Environment.GetEnvironmentVariable("ANDROID_DOWNLOADS") ?? "Downloads");
         public static string DirectoryDownloads => System.IO.Path.GetFileName(Downloads);
         public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(System.IO.Path.GetDirectoryName(Downloads));
-        public static Java.IO.File GetExternalStoragePublicDirectory(string type) { return new Java.IO.File(System.IO.Path.Combine(ExternalStorageDirectory.AbsolutePath, type)); }
     }
 }
 
@@ -68,7 +67,6 @@ namespace Android.Content
         internal readonly Dictionary<string, object> Values = new Dictionary<string, object>();
         public void Put(string key, string value) { Values[key] = value; }
         public void Put(string key, int value) { Values[key] = value; }
-        public void Put(string key, long value) { Values[key] = value; }
         public string GetAsString(string key) { return Values.TryGetValue(key, out object v) ? v?.ToString() : null; }
     }
 
