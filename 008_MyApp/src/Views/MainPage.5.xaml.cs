@@ -6,7 +6,6 @@ using System.Threading;
 using System.ComponentModel;
 using System.Collections.Generic;
 using MyApp.Helpers;
-using MyApp.ChartingControls;
 using Xamarin.Essentials;
 using MyApp.Models;
 using MyApp.ViewModels;

@@ -6,7 +6,6 @@ using Xamarin.Essentials;
 using Microsoft.AppCenter.Crashes;
 using Android.Content.PM;
 using MyApp.Helpers;
-using MyApp.Interfaces;
 using MyApp.Models;
 using Application = Android.App.Application;
 using MyApp.Services;
@@ -19,7 +18,7 @@ namespace MyApp.Views {
         /// clears the loading indicator, except the early return when no classification bytes are
         /// built.
         /// </summary>
-        private async Task ClassifyDeviceMenuItem_Clicked(System.Object sender, System.EventArgs e) {
+        private async void ClassifyDeviceMenuItem_Clicked(System.Object sender, System.EventArgs e) {
             try {
                 MainThread.BeginInvokeOnMainThread(() => { vm.ShowOptionsButtons = false; vm.LoadingIndicatorMessage = "Retrieving portal device details..."; });
                 // Each serial byte is zero-padded to three digits and joined most significant

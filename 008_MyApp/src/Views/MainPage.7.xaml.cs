@@ -25,6 +25,14 @@ namespace MyApp.Views
     {
         private sealed partial class an
         {
+            internal MainPage za;
+            internal string useDeviceSerialNumber;
+            internal string useDeviceBoardSerialNumber;
+            internal bool allowReconnectPromt;
+            internal Product ProductInfo;
+            internal Product newProductInfo;
+            internal byte[] deviceIDTableData;
+
             /// <summary>
             /// Runs the reconnect sequence off the UI thread: every view-model change and alert is
             /// posted with BeginInvokeOnMainThread, while the device and portal calls block this
@@ -136,8 +144,8 @@ namespace MyApp.Views
                 // decides whether the stored tables are read.
                 if (portalDevice != null && portalDevice.TempMobileUnblocked)
                 {
-                    ap realTime = new ap();
-                    realTime.acu = this;
+                    UploadDownloadResponseContext realTime = new UploadDownloadResponseContext();
+                    realTime.context = this;
                     // The realtime table must be read; without it the restart state is unknown, so
                     // the method gives up and offers a reconnect.
                     realTime.data = za.btService.ReadRealTimeTable(App.SharedConnectedDevice);
@@ -164,11 +172,11 @@ namespace MyApp.Views
                         UpdatePasswordEnabled(setupData);
                     }
 
-                    // In offline-map mode the rest of the flow is handed to realTime.acv on the
+                    // In offline-map mode the rest of the flow is handed to realTime.HandleUploadDownloadResponse on the
                     // main thread, and no limit table is read here.
                     if (za.vm.OfflineMap)
                     {
-                        MainThread.BeginInvokeOnMainThread(realTime.acv);
+                        MainThread.BeginInvokeOnMainThread(realTime.HandleUploadDownloadResponse);
                         return;
                     }
 
@@ -282,7 +290,7 @@ namespace MyApp.Views
 
                 // Reached when there is no portal record, or when the record does not have
                 // TempMobileUnblocked set.
-                MainThread.BeginInvokeOnMainThread(acn);
+                MainThread.BeginInvokeOnMainThread(ShowDeviceNotEnabledFailure);
                 za.ReconnectDevice(true, false);
             }
 
