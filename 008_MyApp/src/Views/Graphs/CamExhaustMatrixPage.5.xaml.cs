@@ -204,7 +204,7 @@ namespace MyApp.Views.Graphs
                             var tmpX = Convert.ToDouble(data[MatrixSize - (MatrixSize - Y)].X);
 
                             // Adjust the pointer position to the selected cell RPM                            
-                            if (((List<ChartDataPoint>)this.chart.Series[16].ItemsSource)[0].X != tmpX)
+                            if (((List<ChartDataPoint>)this.chart.Series[9].ItemsSource)[0].X != tmpX) // mended: 16/10 were the 16-line timing indices; 9 is this chart's cursor
                             {
                                 List<ChartDataPoint> adjustmentOverlayData = new List<ChartDataPoint>();
 
@@ -214,7 +214,7 @@ namespace MyApp.Views.Graphs
                                 adjustmentOverlayData.Add(new ChartDataPoint((double)tmpDataPoint.X, ((NumericYAxis)this.chart.Axes[1]).MinimumValue));
                                 adjustmentOverlayData.Add(new ChartDataPoint((double)tmpDataPoint.X, ((NumericYAxis)this.chart.Axes[1]).MaximumValue));
 
-                                Device.BeginInvokeOnMainThread(() => { this.chart.Series[10].ItemsSource = adjustmentOverlayData; });
+                                Device.BeginInvokeOnMainThread(() => { this.chart.Series[9].ItemsSource = adjustmentOverlayData; });
  
                             }
                         }

@@ -1,7 +1,6 @@
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using MyApp.Models;
-using MyApp.Models.RealtimeData;
 using MyApp.Services;
 using MyApp.ViewModels;
 using System;
@@ -219,7 +218,7 @@ namespace MyApp.Views.Graphs
                 {
                     // The stored resolution is in hundreds, so a stored value of 5 appears as a
                     // 500 step.
-                    rpmIncrementNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.TimingMatrixRPMResolution * 100;
+                    rpmIncrementNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.CamExhaustRPMResolution * 100; // mended: was TimingMatrixRPMResolution
                     // When the minimum equals the maximum there is only one allowed step, so the
                     // control shows the value but is locked.
                     if (App.SharedConnectedDevice.LimitTableData.CamExhaustRPMResolutionMin == App.SharedConnectedDevice.LimitTableData.CamExhaustRPMResolutionMax)

@@ -1,8 +1,5 @@
-using MyApp.Converters;
-using MyApp.DataProtection;
 using MyApp.Helpers;
 using MyApp.Models;
-using MyApp.Store;
 using MyApp.Services;
 using System;
 using System.Collections.Generic;

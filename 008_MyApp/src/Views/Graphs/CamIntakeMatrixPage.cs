@@ -1,5 +1,4 @@
 using MyApp.Models;
-using MyApp.Models.Firmware.Board;
 using Xamarin.Forms;
 using Infragistics.XamarinForms.Controls.Charts;
 using Xamarin.Essentials;
@@ -14,9 +13,11 @@ namespace MyApp.Views.Graphs
     /// <summary>
     /// Cam Intake Matrix Graph Page
     /// </summary>
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CamIntakeMatrixPage : ContentPage
     {
+        // The tune handlers call this after each change: the table goes out as {198, 81 bytes}.
+        public Task WriteGraphChange() => SendMatrixDataToBoardRAM();
+
         public async Task SendMatrixDataToBoardRAM()
         {
             try

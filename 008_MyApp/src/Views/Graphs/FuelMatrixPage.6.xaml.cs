@@ -1,8 +1,5 @@
 using Microsoft.AppCenter.Crashes;
-using MyApp.Controllers;
-using MyApp.Controllers.CommunicationsRouters;
 using MyApp.Models;
-using MyApp.Utilities;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;

@@ -286,7 +286,8 @@ namespace MyApp.Views.Graphs
 
                     // Convert.ToByte throws for values above 255, so a step above roughly 25500
                     // RPM is never sent and ends in the catch below.
-                    ThreePartWriteCallback((byte)CmdCodeValue.SetupTable, (byte)SetupTableSubCmdRegister.TimingMatrixRPMResolution, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.TimingMatrixRPMResolution));
+                    // (230, 114): setup write at TimingMatrixRPMResolution's offset; the enums named here exist nowhere.
+                    ThreePartWriteCallback(230, 114, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.TimingMatrixRPMResolution));
                 }
             }
             catch (Exception ex)

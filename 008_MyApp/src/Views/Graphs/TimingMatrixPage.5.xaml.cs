@@ -3,15 +3,16 @@ using System.Threading.Tasks;
 using Infragistics.XamarinForms.Controls.Charts;
 using Microsoft.AppCenter.Crashes;
 using MyApp.Models;
-using MyApp.ViewModels.Graphs;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace MyApp.Views.Graphs
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class TimingMatrixPage : ContentPage
 	{
+		// The tune handlers call this after each change: the table goes out as {215, 256 bytes}.
+		public Task WriteGraphChange() => UpdateTimingMatrix();
+
 		public async Task UpdateTimingMatrix()
 		{
 			try

@@ -8,7 +8,6 @@ using MyApp.Models;
 
 namespace MyApp.Views.Graphs
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TimingMatrixPage : ContentPage
     {
         /// <summary>
