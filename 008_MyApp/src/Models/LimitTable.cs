@@ -1089,5 +1089,21 @@ namespace MyApp.Models
         public double EngineRapidFireFrequencyMin { get; set; }
         public double EngineRapidFireFrequencyMax { get; set; }
 
+        // [pages-for-main] SensorsPage's settings that no write ties to a setup offset: 255/255, not applicable.
+        public double AspirationTypeIDMin { get; set; } = 255; public double AspirationTypeIDMax { get; set; } = 255;
+        public double HomeTeethMin { get; set; } = 255; public double HomeTeethMax { get; set; } = 255;
+        public double IdleControlTypeIDMin { get; set; } = 255; public double IdleControlTypeIDMax { get; set; } = 255;
+        public double IdleCutOffTPSMin { get; set; } = 255; public double IdleCutOffTPSMax { get; set; } = 255;
+        public double IdleDownResponseMin { get; set; } = 255; public double IdleDownResponseMax { get; set; } = 255;
+        public double IdleHighResponseMin { get; set; } = 255; public double IdleHighResponseMax { get; set; } = 255;
+        public double IdleLowResponseMin { get; set; } = 255; public double IdleLowResponseMax { get; set; } = 255;
+        public double IdleRPMMin { get; set; } = 255; public double IdleRPMMax { get; set; } = 255;
+        public double IdleStartPercentageMin { get; set; } = 255; public double IdleStartPercentageMax { get; set; } = 255;
+        public double IdleUpResponseMin { get; set; } = 255; public double IdleUpResponseMax { get; set; } = 255;
+        public double LambdaRPMLowLimitMin { get; set; } = 255; public double LambdaRPMLowLimitMax { get; set; } = 255;
+        public double LambdaSensorTypeIDMin { get; set; } = 255; public double LambdaSensorTypeIDMax { get; set; } = 255;
+        public double LambdaVacuumHighLimitMin { get; set; } = 255; public double LambdaVacuumHighLimitMax { get; set; } = 255;
+        public double MapAltitudeSensorSwopMin { get; set; } = 255; public double MapAltitudeSensorSwopMax { get; set; } = 255;
+        public double POTRegisterMin { get; set; } = 255; public double POTRegisterMax { get; set; } = 255;
     }
 }

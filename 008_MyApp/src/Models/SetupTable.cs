@@ -326,5 +326,23 @@ namespace MyApp.Models
         /// see it spelled exactly this way.
         /// </summary>
         public int failSafeValue { get; set; }
+
+        // [pages-for-main] SensorsPage's old names that no write of its ties to a setup offset; not read from the unit.
+        public int AspirationTypeID { get; set; }
+        public int FuelCalculationTypeID { get; set; }
+        public int HomeTeeth { get; set; }
+        public int IdleControlTypeID { get; set; }
+        public int IdleCutOffTPS { get; set; }
+        public int IdleDownResponse { get; set; }
+        public int IdleHighResponse { get; set; }
+        public int IdleLowResponse { get; set; }
+        public int IdleRPM { get; set; }
+        public int IdleStartPercentage { get; set; }
+        public int IdleUpResponse { get; set; }
+        public int LambdaRPMLowLimit { get; set; }
+        public int LambdaSensorTypeID { get; set; }
+        public int LambdaVacuumHighLimit { get; set; }
+        public bool MapAltitudeSensorSwop { get; set; }
+        public int POTRegister { get; set; }
     }
 }

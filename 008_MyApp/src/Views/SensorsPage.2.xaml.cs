@@ -22,7 +22,7 @@ namespace MyApp.Views
                 {
                     // The graph option appears only when the device's throttle UI type limit
                     // reaches 2. Any other maximum hides it.
-                    if (App.SharedConnectedDevice.LimitTableData.TPSSensorUITypeIDMax == 2) { activeSensorsTPSShowGraphCheckbox.IsVisible = true; }
+                    if (App.SharedConnectedDevice.LimitTableData.TPSSensorModeMax == 2) { activeSensorsTPSShowGraphCheckbox.IsVisible = true; }
                     else { activeSensorsTPSShowGraphCheckbox.IsVisible = false; }
 
                     activeSensorsTPSButton.IsVisible = true;
@@ -164,7 +164,7 @@ namespace MyApp.Views
                         fuelSensorGroupBox.IsVisible = true;
                         // When both fuel calibration limits are 255, the group and graph option
                         // still show but the calibrate button does not.
-                        if (App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateMax == 255 && App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateMin == 255)
+                        if (App.SharedConnectedDevice.LimitTableData.AirTemperatureSensorCalibratePercentageMax == 255 && App.SharedConnectedDevice.LimitTableData.AirTemperatureSensorCalibratePercentageMin == 255)
                         { activeSensorsFuelPressureButton.IsVisible = false; }
                         else { activeSensorsFuelPressureButton.IsVisible = true; }
 
@@ -199,7 +199,7 @@ namespace MyApp.Views
         {
             try
             {
-                if(App.SharedConnectedDevice.SetupTableData.TuningPOTTypeID == 1)
+                if(App.SharedConnectedDevice.SetupTableData.POTSelectionType == 1)
                 {
                     tuningPOTTypeComboBox.IsVisible = true;
                     potRegisterNumericUpDown.IsVisible = true;
@@ -222,7 +222,7 @@ namespace MyApp.Views
             {
                 // Value 1 means a falling edge and 2 a rising edge. Any other value hides the test
                 // option and button and drops the edge suffix from the label.
-                switch (App.SharedConnectedDevice.SetupTableData.CrankLevelInput)
+                switch (App.SharedConnectedDevice.SetupTableData.CrankTDCSensorMode)
                 {
                     case 1:
                         activeSensorsTriggerTestCheckBox.IsVisible = true;
@@ -255,7 +255,7 @@ namespace MyApp.Views
             {
                 if (activeSensorsAltitudeCheckBox.IsChecked)
                 {
-                    if (App.SharedConnectedDevice.LimitTableData.AltitudeSensorUITypeIDMax == 2)
+                    if (App.SharedConnectedDevice.LimitTableData.AltitudeSelectionTypeMax == 2)
                     { activeSensorsAltitudeCompensateCheckbox.IsVisible = true; }
                     else
                     { activeSensorsAltitudeCompensateCheckbox.IsVisible = false; }
@@ -308,12 +308,12 @@ namespace MyApp.Views
             {
                 if (activeSensorsHomeCheckBox.IsChecked)
                 {
-                    if (App.SharedConnectedDevice.SetupTableData.HomeLevelInput == 1)
+                    if (App.SharedConnectedDevice.SetupTableData.CamHomeSensorMode == 1)
                     {
                         activeSensorsHomeButton.Source = "icon_greenarrowdown.png";
                         activeSensorsHomeLabel.Text = "Cam (Home) - [Falling]";
                     }
-                    else if (App.SharedConnectedDevice.SetupTableData.HomeLevelInput == 2)
+                    else if (App.SharedConnectedDevice.SetupTableData.CamHomeSensorMode == 2)
                     {
                         activeSensorsHomeButton.Source = "icon_greenarrowup.png";
                         activeSensorsHomeLabel.Text = "Cam (Home) - [Rising]";
@@ -347,7 +347,7 @@ namespace MyApp.Views
         {
             try
             {
-                switch (App.SharedConnectedDevice.SetupTableData.Cam1LevelInputUITypeID)
+                switch (App.SharedConnectedDevice.SetupTableData.Cam1LevelInputMode)
                 {
                     case 1:
                         activeSensorsCam1Button.IsVisible = true;
@@ -375,7 +375,7 @@ namespace MyApp.Views
         {
             try
             {
-                switch (App.SharedConnectedDevice.SetupTableData.Cam2LevelInputUITypeID)
+                switch (App.SharedConnectedDevice.SetupTableData.Cam2LevelInputMode)
                 {
                     case 1:
                         activeSensorsCam2Button.IsVisible = true;
@@ -622,33 +622,33 @@ namespace MyApp.Views
                 loadCompleted = false;
                 // Fuel calibration is clamped and written back in the same way as the other
                 // sensors.
-                if (App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrate < App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateMin)
+                if (App.SharedConnectedDevice.SetupTableData.AirTemperatureSensorCalibratePercentage < App.SharedConnectedDevice.LimitTableData.AirTemperatureSensorCalibratePercentageMin)
                 {
-                    fuelCalibrationValveNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateMin;
-                    App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrate = Convert.ToInt32(fuelCalibrationValveNumericUpDown.Value);
-                    ThreePartWriteCallback(0xE6, 0x32, (byte)App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrate);
+                    fuelCalibrationValveNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.AirTemperatureSensorCalibratePercentageMin;
+                    App.SharedConnectedDevice.SetupTableData.AirTemperatureSensorCalibratePercentage = Convert.ToInt32(fuelCalibrationValveNumericUpDown.Value);
+                    ThreePartWriteCallback(0xE6, 0x32, (byte)App.SharedConnectedDevice.SetupTableData.AirTemperatureSensorCalibratePercentage);
                 }
-                else if (App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrate > App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateMax)
+                else if (App.SharedConnectedDevice.SetupTableData.AirTemperatureSensorCalibratePercentage > App.SharedConnectedDevice.LimitTableData.AirTemperatureSensorCalibratePercentageMax)
                 {
-                    fuelCalibrationValveNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateMax;
-                    App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrate = Convert.ToInt32(fuelCalibrationValveNumericUpDown.Value);
-                    ThreePartWriteCallback(0xE6, 0x32, (byte)App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrate);
+                    fuelCalibrationValveNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.AirTemperatureSensorCalibratePercentageMax;
+                    App.SharedConnectedDevice.SetupTableData.AirTemperatureSensorCalibratePercentage = Convert.ToInt32(fuelCalibrationValveNumericUpDown.Value);
+                    ThreePartWriteCallback(0xE6, 0x32, (byte)App.SharedConnectedDevice.SetupTableData.AirTemperatureSensorCalibratePercentage);
                 }
                 else
                 {
-                    fuelCalibrationValveNumericUpDown.Value = (double)App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrate;
+                    fuelCalibrationValveNumericUpDown.Value = (double)App.SharedConnectedDevice.SetupTableData.AirTemperatureSensorCalibratePercentage;
                 }
 
                 // When the fuel limits are equal, the control is disabled and keeps its previous
                 // bounds.
-                if (App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateMin == App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateMax)
+                if (App.SharedConnectedDevice.LimitTableData.AirTemperatureSensorCalibratePercentageMin == App.SharedConnectedDevice.LimitTableData.AirTemperatureSensorCalibratePercentageMax)
                 {
                     fuelCalibrationValveNumericUpDown.IsEnabled = false;
                 }
                 else
                 {
-                    fuelCalibrationValveNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateMin;
-                    fuelCalibrationValveNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateMax;
+                    fuelCalibrationValveNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.AirTemperatureSensorCalibratePercentageMin;
+                    fuelCalibrationValveNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.AirTemperatureSensorCalibratePercentageMax;
                 }
 
                 fuelPressureCalibrationDialog.IsVisible = true;

@@ -14,18 +14,18 @@ namespace MyApp.Views
                 {
                     // Tapping the button switches the crank level input between 1 and 2. Any value
                     // other than 1, including 0, becomes 1.
-                    if (App.SharedConnectedDevice.SetupTableData.CrankLevelInput == 1)
+                    if (App.SharedConnectedDevice.SetupTableData.CrankTDCSensorMode == 1)
                     {
                         // The first argument is 230 in every write on this page. The second picks
                         // the setting (20 is the crank level input) and the third is the new
                         // value.
                         ThreePartWriteCallback(230, 20, 2);
-                        App.SharedConnectedDevice.SetupTableData.CrankLevelInput = 2;
+                        App.SharedConnectedDevice.SetupTableData.CrankTDCSensorMode = 2;
                     }
                     else
                     {
                         ThreePartWriteCallback(230, 20, 1);
-                        App.SharedConnectedDevice.SetupTableData.CrankLevelInput = 1;
+                        App.SharedConnectedDevice.SetupTableData.CrankTDCSensorMode = 1;
                     }
                     SetTriggerSensorLayout();
                 }
@@ -44,15 +44,15 @@ namespace MyApp.Views
                 {
                     // Switches the home level input between 1 and 2. Any value other than 1,
                     // including 0, becomes 1.
-                    if (App.SharedConnectedDevice.SetupTableData.HomeLevelInput == 1)
+                    if (App.SharedConnectedDevice.SetupTableData.CamHomeSensorMode == 1)
                     {
                         ThreePartWriteCallback(230, 21, 2);
-                        App.SharedConnectedDevice.SetupTableData.HomeLevelInput = 2;
+                        App.SharedConnectedDevice.SetupTableData.CamHomeSensorMode = 2;
                     }
                     else
                     {
                         ThreePartWriteCallback(230, 21, 1);
-                        App.SharedConnectedDevice.SetupTableData.HomeLevelInput = 1;
+                        App.SharedConnectedDevice.SetupTableData.CamHomeSensorMode = 1;
                     }
                     SetHomeSensorLayout();
                 }
@@ -82,15 +82,15 @@ namespace MyApp.Views
                             {
                                 // Switches the Cam1 level input between 1 and 2. Any value other
                                 // than 1 becomes 1.
-                                if (App.SharedConnectedDevice.SetupTableData.Cam1LevelInputUITypeID == 1)
+                                if (App.SharedConnectedDevice.SetupTableData.Cam1LevelInputMode == 1)
                                 {
                                     ThreePartWriteCallback(230, 115, 2);
-                                    App.SharedConnectedDevice.SetupTableData.Cam1LevelInputUITypeID = 2;
+                                    App.SharedConnectedDevice.SetupTableData.Cam1LevelInputMode = 2;
                                 }
                                 else
                                 {
                                     ThreePartWriteCallback(230, 115, 1);
-                                    App.SharedConnectedDevice.SetupTableData.Cam1LevelInputUITypeID = 1;
+                                    App.SharedConnectedDevice.SetupTableData.Cam1LevelInputMode = 1;
                                 }
                             }
                             else
@@ -130,15 +130,15 @@ namespace MyApp.Views
                             {
                                 // Switches the Cam2 level input between 1 and 2. Any value other
                                 // than 1 becomes 1.
-                                if (App.SharedConnectedDevice.SetupTableData.Cam2LevelInputUITypeID == 1)
+                                if (App.SharedConnectedDevice.SetupTableData.Cam2LevelInputMode == 1)
                                 {
                                     ThreePartWriteCallback(230, 116, 2);
-                                    App.SharedConnectedDevice.SetupTableData.Cam2LevelInputUITypeID = 2;
+                                    App.SharedConnectedDevice.SetupTableData.Cam2LevelInputMode = 2;
                                 }
                                 else
                                 {
                                     ThreePartWriteCallback(230, 116, 1);
-                                    App.SharedConnectedDevice.SetupTableData.Cam2LevelInputUITypeID = 1;
+                                    App.SharedConnectedDevice.SetupTableData.Cam2LevelInputMode = 1;
                                 }
                             }
                             else
@@ -171,7 +171,7 @@ namespace MyApp.Views
                     if (activeSensorsTPSCheckBox.IsChecked)
                     {
                         ThreePartWriteCallback(230, 5, 1);
-                        App.SharedConnectedDevice.SetupTableData.TPSSensorUITypeID = 1;
+                        App.SharedConnectedDevice.SetupTableData.TPSSensorMode = 1;
                     }
                     else
                     {
@@ -179,7 +179,7 @@ namespace MyApp.Views
                         // write of 0 below comes after it, so the unit ends at 0.
                         activeSensorsTPSShowGraphCheckbox.IsChecked = false;
                         ThreePartWriteCallback(230, 5, 0);
-                        App.SharedConnectedDevice.SetupTableData.TPSSensorUITypeID = 0;
+                        App.SharedConnectedDevice.SetupTableData.TPSSensorMode = 0;
                     }
                     SetTpsSensorLayout();
                 }
@@ -201,12 +201,12 @@ namespace MyApp.Views
                     if (activeSensorsTPSShowGraphCheckbox.IsChecked)
                     {
                         ThreePartWriteCallback(230, 5, 2);
-                        App.SharedConnectedDevice.SetupTableData.TPSSensorUITypeID = 2;
+                        App.SharedConnectedDevice.SetupTableData.TPSSensorMode = 2;
                     }
                     else
                     {
                         ThreePartWriteCallback(230, 5, 1);
-                        App.SharedConnectedDevice.SetupTableData.TPSSensorUITypeID = 1;
+                        App.SharedConnectedDevice.SetupTableData.TPSSensorMode = 1;
                     }
                 }
             }
@@ -227,12 +227,12 @@ namespace MyApp.Views
                     if (activeSensorsMapCheckBox.IsChecked)
                     {
                         ThreePartWriteCallback(230, 9, 1);
-                        App.SharedConnectedDevice.SetupTableData.MapSensorUITypeID = 1;
+                        App.SharedConnectedDevice.SetupTableData.MapSensorMode = 1;
                     }
                     else
                     {
                         ThreePartWriteCallback(230, 9, 0);
-                        App.SharedConnectedDevice.SetupTableData.MapSensorUITypeID = 0;
+                        App.SharedConnectedDevice.SetupTableData.MapSensorMode = 0;
                     }
                     SetMapSensorLayout();
                 }
@@ -252,12 +252,12 @@ namespace MyApp.Views
                     if (activeSensorsMapFilteredCheckbox.IsChecked)
                     {
                         ThreePartWriteCallback(230, 9, 2);
-                        App.SharedConnectedDevice.SetupTableData.MapSensorUITypeID = 2;
+                        App.SharedConnectedDevice.SetupTableData.MapSensorMode = 2;
                     }
                     else
                     {
                         ThreePartWriteCallback(230, 9, 1);
-                        App.SharedConnectedDevice.SetupTableData.MapSensorUITypeID = 1;
+                        App.SharedConnectedDevice.SetupTableData.MapSensorMode = 1;
                     }
                 }
             }
@@ -354,12 +354,12 @@ namespace MyApp.Views
                     if (activeSensorsAltitudeCheckBox.IsChecked)
                     {
                         ThreePartWriteCallback(230, 101, 1);
-                        App.SharedConnectedDevice.SetupTableData.AltitudeSensorUITypeID = 1;
+                        App.SharedConnectedDevice.SetupTableData.AltitudeSelectionType = 1;
                     }
                     else
                     {
                         ThreePartWriteCallback(230, 101, 0);
-                        App.SharedConnectedDevice.SetupTableData.AltitudeSensorUITypeID = 0;
+                        App.SharedConnectedDevice.SetupTableData.AltitudeSelectionType = 0;
                     }
                     SetAltitudeSensorLayout();
                 }
@@ -391,13 +391,13 @@ namespace MyApp.Views
                             aspirationTypeComboBox.IsVisible = true;
                         }
                         ThreePartWriteCallback(230, 101, 2);
-                        App.SharedConnectedDevice.SetupTableData.AltitudeSensorUITypeID = 2;
+                        App.SharedConnectedDevice.SetupTableData.AltitudeSelectionType = 2;
                     }
                     else
                     {
                         aspirationTypeComboBox.IsVisible = false;
                         ThreePartWriteCallback(230, 101, 1);
-                        App.SharedConnectedDevice.SetupTableData.AltitudeSensorUITypeID = 1;
+                        App.SharedConnectedDevice.SetupTableData.AltitudeSelectionType = 1;
                     }
                 }
             }
@@ -416,7 +416,7 @@ namespace MyApp.Views
                     // Convert.ToByte and Convert.ToInt16 turn the checkbox state into 1 for
                     // checked and 0 for unchecked.
                     ThreePartWriteCallback(230, 6, Convert.ToByte(activeSensorsWaterTempCheckBox.IsChecked));
-                    App.SharedConnectedDevice.SetupTableData.WaterTempSensorUITypeID = Convert.ToInt16(activeSensorsWaterTempCheckBox.IsChecked);
+                    App.SharedConnectedDevice.SetupTableData.WaterTempSensorMode = Convert.ToInt16(activeSensorsWaterTempCheckBox.IsChecked);
 
                     SetWaterCompensationSensorLayout();
                 }
@@ -434,7 +434,7 @@ namespace MyApp.Views
                 if (loadCompleted)
                 {
                     ThreePartWriteCallback(230, 7, Convert.ToByte(activeSensorsAirTempCheckBox.IsChecked));
-                    App.SharedConnectedDevice.SetupTableData.AirTempSensorUITypeID = Convert.ToInt16(activeSensorsAirTempCheckBox.IsChecked);
+                    App.SharedConnectedDevice.SetupTableData.AirTempSensorMode = Convert.ToInt16(activeSensorsAirTempCheckBox.IsChecked);
                     SetAirTemperatureSensorLayout();
                 }
             }
@@ -453,7 +453,7 @@ namespace MyApp.Views
                     if (activeSensorsFuelPressureCheckBox.IsChecked)
                     {
                         ThreePartWriteCallback(230, 88, 1);
-                        App.SharedConnectedDevice.SetupTableData.FuelPressureUITypeID = 1;
+                        App.SharedConnectedDevice.SetupTableData.FuelPressureMode = 1;
                     }
                     else
                     {
@@ -461,7 +461,7 @@ namespace MyApp.Views
                         // written below is the value that stays.
                         activeSensorsFuelPressureShowGraphCheckBox.IsChecked = false;
                         ThreePartWriteCallback(230, 88, 0);
-                        App.SharedConnectedDevice.SetupTableData.FuelPressureUITypeID = 0;
+                        App.SharedConnectedDevice.SetupTableData.FuelPressureMode = 0;
                     }
                     SetFuelPressureSensorLayout();
                 }
@@ -481,12 +481,12 @@ namespace MyApp.Views
                     if (activeSensorsFuelPressureShowGraphCheckBox.IsChecked)
                     {
                         ThreePartWriteCallback(230, 88, 2);
-                        App.SharedConnectedDevice.SetupTableData.FuelPressureUITypeID = 2;
+                        App.SharedConnectedDevice.SetupTableData.FuelPressureMode = 2;
                     }
                     else
                     {
                         ThreePartWriteCallback(230, 88, 1);
-                        App.SharedConnectedDevice.SetupTableData.FuelPressureUITypeID = 1;
+                        App.SharedConnectedDevice.SetupTableData.FuelPressureMode = 1;
                     }
                 }
             }
@@ -505,7 +505,7 @@ namespace MyApp.Views
                     if (activeSensorsBatteryCheckBox.IsChecked)
                     {
                         ThreePartWriteCallback(230, 22, 1);
-                        App.SharedConnectedDevice.SetupTableData.BatteryUITypeID = 1;
+                        App.SharedConnectedDevice.SetupTableData.BatterySensorMode = 1;
                     }
                     else
                     {
@@ -513,7 +513,7 @@ namespace MyApp.Views
                         // written below is the value that stays.
                         activeSensorsBatteryShowGraphCheckBox.IsChecked = false;
                         ThreePartWriteCallback(230, 22, 0);
-                        App.SharedConnectedDevice.SetupTableData.BatteryUITypeID = 0;
+                        App.SharedConnectedDevice.SetupTableData.BatterySensorMode = 0;
                     }
                     SetBatterySensorLayout();
                 }
@@ -533,12 +533,12 @@ namespace MyApp.Views
                     if (activeSensorsBatteryShowGraphCheckBox.IsChecked)
                     {
                         ThreePartWriteCallback(230, 22, 2);
-                        App.SharedConnectedDevice.SetupTableData.BatteryUITypeID = 2;
+                        App.SharedConnectedDevice.SetupTableData.BatterySensorMode = 2;
                     }
                     else
                     {
                         ThreePartWriteCallback(230, 22, 1);
-                        App.SharedConnectedDevice.SetupTableData.BatteryUITypeID = 1;
+                        App.SharedConnectedDevice.SetupTableData.BatterySensorMode = 1;
                     }
                     SetBatterySensorLayout();
                 }
@@ -558,7 +558,7 @@ namespace MyApp.Views
                     if (activeSensorsLambdaCheckBox.IsChecked)
                     {
                         ThreePartWriteCallback(230, 8, 1);
-                        App.SharedConnectedDevice.SetupTableData.LambdaUITypeID = 1;
+                        App.SharedConnectedDevice.SetupTableData.LambdaSensorMode = 1;
                     }
                     else
                     {
@@ -566,7 +566,7 @@ namespace MyApp.Views
                         // group and writes 1. The 0 written below is the value that stays.
                         activeSensorsLambdaShowGraphCheckBox.IsChecked = false;
                         ThreePartWriteCallback(230, 8, 0);
-                        App.SharedConnectedDevice.SetupTableData.LambdaUITypeID = 0;
+                        App.SharedConnectedDevice.SetupTableData.LambdaSensorMode = 0;
                     }
                     SetLambdaSensorLayout();
                 }
@@ -589,13 +589,13 @@ namespace MyApp.Views
                     {
                         lambdaConfigurationGroup.IsVisible = true;
                         ThreePartWriteCallback(230, 8, 2);
-                        App.SharedConnectedDevice.SetupTableData.LambdaUITypeID = 2;
+                        App.SharedConnectedDevice.SetupTableData.LambdaSensorMode = 2;
                     }
                     else
                     {
                         lambdaConfigurationGroup.IsVisible = false;
                         ThreePartWriteCallback(230, 8, 1);
-                        App.SharedConnectedDevice.SetupTableData.LambdaUITypeID = 1;
+                        App.SharedConnectedDevice.SetupTableData.LambdaSensorMode = 1;
                     }
                     SetLambdaSensorLayout();
                 }
@@ -613,7 +613,7 @@ namespace MyApp.Views
                 if (loadCompleted)
                 {
                     ThreePartWriteCallback(230, 14, Convert.ToByte(activeSensorsTuningPotCheckBox.IsChecked));
-                    App.SharedConnectedDevice.SetupTableData.TuningPOTTypeID = Convert.ToInt16(activeSensorsTuningPotCheckBox.IsChecked);
+                    App.SharedConnectedDevice.SetupTableData.POTSelectionType = Convert.ToInt16(activeSensorsTuningPotCheckBox.IsChecked);
 
                     SetTuningPotSensorLayout();
                 }
@@ -633,14 +633,14 @@ namespace MyApp.Views
                     if (activeSensorsTriggerCheckBox.IsChecked)
                     {
                         ThreePartWriteCallback(230, 20, 1);
-                        App.SharedConnectedDevice.SetupTableData.CrankLevelInput = 1;
+                        App.SharedConnectedDevice.SetupTableData.CrankTDCSensorMode = 1;
                     }
                     else
                     {
                         // Writes 0 before clearing the test box, so the test box's handler then
                         // writes 0 to setting 74 as well.
                         ThreePartWriteCallback(230, 20, 0);
-                        App.SharedConnectedDevice.SetupTableData.CrankLevelInput = 0;
+                        App.SharedConnectedDevice.SetupTableData.CrankTDCSensorMode = 0;
                         activeSensorsTriggerTestCheckBox.IsChecked = false;
                     }
                     SetTriggerSensorLayout();
@@ -661,7 +661,7 @@ namespace MyApp.Views
                     // Sends 1 when the test box is checked and 0 when it is cleared. The setup
                     // data keeps the value as a bool.
                     ThreePartWriteCallback(230, 74, Convert.ToByte(activeSensorsTriggerTestCheckBox.IsChecked));
-                    App.SharedConnectedDevice.SetupTableData.TriggerTest = activeSensorsTriggerTestCheckBox.IsChecked;
+                    App.SharedConnectedDevice.SetupTableData.CrankTDCSensorTestMode = activeSensorsTriggerTestCheckBox.IsChecked;
                 }
             }
             catch (Exception ex)
@@ -689,13 +689,13 @@ namespace MyApp.Views
                             homeTeethGroupBox.IsVisible = true;
                         }
                         ThreePartWriteCallback(230, 21, 1);
-                        App.SharedConnectedDevice.SetupTableData.HomeLevelInput = 1;
+                        App.SharedConnectedDevice.SetupTableData.CamHomeSensorMode = 1;
                     }
                     else
                     {
                         homeTeethGroupBox.IsVisible = false;
                         ThreePartWriteCallback(230, 21, 0);
-                        App.SharedConnectedDevice.SetupTableData.HomeLevelInput = 0;
+                        App.SharedConnectedDevice.SetupTableData.CamHomeSensorMode = 0;
                     }
                     SetHomeSensorLayout();
                 }
@@ -726,12 +726,12 @@ namespace MyApp.Views
                                 if (activeSensorsCam1CheckBox.IsChecked)
                                 {
                                     ThreePartWriteCallback(230, 115, 1);
-                                    App.SharedConnectedDevice.SetupTableData.Cam1LevelInputUITypeID = 1;
+                                    App.SharedConnectedDevice.SetupTableData.Cam1LevelInputMode = 1;
                                 }
                                 else
                                 {
                                     ThreePartWriteCallback(230, 115, 0);
-                                    App.SharedConnectedDevice.SetupTableData.Cam1LevelInputUITypeID = 0;
+                                    App.SharedConnectedDevice.SetupTableData.Cam1LevelInputMode = 0;
                                 }
                             }
                             else
@@ -743,7 +743,7 @@ namespace MyApp.Views
                                 // Puts the controls back to match the unchanged setup data. 0
                                 // means off; 1 and 2 both mean on, and they differ only in the
                                 // level the Cam1 button picks.
-                                switch (App.SharedConnectedDevice.SetupTableData.Cam1LevelInputUITypeID)
+                                switch (App.SharedConnectedDevice.SetupTableData.Cam1LevelInputMode)
                                 {
                                     case 0:
                                         activeSensorsCam1CheckBox.IsChecked = false;

@@ -3,7 +3,6 @@ namespace MyApp.Views
     using System;
     using System.Linq;
     using MyApp.Models;
-    using MyApp.Resources;
     using Newtonsoft.Json;
     using Xamarin.Essentials;
     using Xamarin.Forms;

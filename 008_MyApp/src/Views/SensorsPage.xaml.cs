@@ -1,5 +1,4 @@
 using Microsoft.AppCenter.Crashes;
-using MyApp.Common.Data.Tune;
 using MyApp.Helpers;
 using MyApp.Models;
 using System;
@@ -52,12 +51,12 @@ namespace MyApp.Views
 
                 // A Min and Max of both 255 means this unit has no such setting, so the control is
                 // hidden rather than disabled.
-                if ((App.SharedConnectedDevice.LimitTableData.TPSSensorUITypeIDMin == 255) && (App.SharedConnectedDevice.LimitTableData.TPSSensorUITypeIDMax == 255))
+                if ((App.SharedConnectedDevice.LimitTableData.TPSSensorModeMin == 255) && (App.SharedConnectedDevice.LimitTableData.TPSSensorModeMax == 255))
                 {
                     activeSensorsTPSCheckBox.IsVisible = false;
                 }
-                else if ((App.SharedConnectedDevice.LimitTableData.TPSSensorUITypeIDMin == App.SharedConnectedDevice.LimitTableData.TPSSensorUITypeIDMax)
-                     && (App.SharedConnectedDevice.LimitTableData.TPSSensorUITypeIDMin == 0))
+                else if ((App.SharedConnectedDevice.LimitTableData.TPSSensorModeMin == App.SharedConnectedDevice.LimitTableData.TPSSensorModeMax)
+                     && (App.SharedConnectedDevice.LimitTableData.TPSSensorModeMin == 0))
                 {
                     activeSensorsTPSCheckBox.IsEnabled = false;
                     idleControlGroupBox.IsVisible = false;
@@ -68,7 +67,7 @@ namespace MyApp.Views
                 {
                     // The stored UI type drives both the main tick and the graph tick. The graph
                     // option is only visible while the sensor is in use.
-                    switch (App.SharedConnectedDevice.SetupTableData.TPSSensorUITypeID)
+                    switch (App.SharedConnectedDevice.SetupTableData.TPSSensorMode)
                     {
                         case (int)SensorUIType.NotUsed:
                             {
@@ -99,9 +98,9 @@ namespace MyApp.Views
                     // When Min equals Max the user has no choice. The main box is always locked,
                     // and the graph box stays editable only when the fixed value is
                     // ActiveUsedShowGraph.
-                    if (App.SharedConnectedDevice.LimitTableData.TPSSensorUITypeIDMin == App.SharedConnectedDevice.LimitTableData.TPSSensorUITypeIDMax)
+                    if (App.SharedConnectedDevice.LimitTableData.TPSSensorModeMin == App.SharedConnectedDevice.LimitTableData.TPSSensorModeMax)
                     {
-                        switch (App.SharedConnectedDevice.LimitTableData.TPSSensorUITypeIDMin)
+                        switch (App.SharedConnectedDevice.LimitTableData.TPSSensorModeMin)
                         {
                             case (int)SensorUIType.NotUsed:
                                 {
@@ -137,11 +136,11 @@ namespace MyApp.Views
                         // A range of NotUsed..ActiveUsed allows no graph state, so the graph
                         // option is hidden. A range of ActiveUsed..ActiveUsedShowGraph never
                         // allows NotUsed, so the main box is locked on.
-                        if ((App.SharedConnectedDevice.LimitTableData.TPSSensorUITypeIDMin == (int)SensorUIType.NotUsed)
-                            && (App.SharedConnectedDevice.LimitTableData.TPSSensorUITypeIDMax == (int)SensorUIType.ActiveUsed))
+                        if ((App.SharedConnectedDevice.LimitTableData.TPSSensorModeMin == (int)SensorUIType.NotUsed)
+                            && (App.SharedConnectedDevice.LimitTableData.TPSSensorModeMax == (int)SensorUIType.ActiveUsed))
                             activeSensorsTPSShowGraphCheckbox.IsVisible = false;
-                        else if ((App.SharedConnectedDevice.LimitTableData.TPSSensorUITypeIDMin == (int)SensorUIType.ActiveUsed)
-                            && (App.SharedConnectedDevice.LimitTableData.TPSSensorUITypeIDMax == (int)SensorUIType.ActiveUsedShowGraph))
+                        else if ((App.SharedConnectedDevice.LimitTableData.TPSSensorModeMin == (int)SensorUIType.ActiveUsed)
+                            && (App.SharedConnectedDevice.LimitTableData.TPSSensorModeMax == (int)SensorUIType.ActiveUsedShowGraph))
                             activeSensorsTPSCheckBox.IsEnabled = false;
                     }
                     // Runs only after the checked, visible and enabled states are final, so the
@@ -151,12 +150,12 @@ namespace MyApp.Views
 
                 // Same rules as TPS: 255/255 hides the setting, 0/0 locks it off, and a fixed
                 // value locks the main box.
-                if ((App.SharedConnectedDevice.LimitTableData.MapSensorUITypeIDMin == 255) && (App.SharedConnectedDevice.LimitTableData.MapSensorUITypeIDMax == 255))
+                if ((App.SharedConnectedDevice.LimitTableData.MapSensorModeMin == 255) && (App.SharedConnectedDevice.LimitTableData.MapSensorModeMax == 255))
                 {
                     activeSensorsMapCheckBox.IsVisible = false;
                 }
-                else if ((App.SharedConnectedDevice.LimitTableData.MapSensorUITypeIDMin == App.SharedConnectedDevice.LimitTableData.MapSensorUITypeIDMax)
-                     && (App.SharedConnectedDevice.LimitTableData.MapSensorUITypeIDMin == 0))
+                else if ((App.SharedConnectedDevice.LimitTableData.MapSensorModeMin == App.SharedConnectedDevice.LimitTableData.MapSensorModeMax)
+                     && (App.SharedConnectedDevice.LimitTableData.MapSensorModeMin == 0))
                 {
                     activeSensorsMapCheckBox.IsEnabled = false;
                     activeSensorsMapFilteredCheckbox.IsVisible = false;
@@ -164,7 +163,7 @@ namespace MyApp.Views
                 }
                 else
                 {
-                    switch (App.SharedConnectedDevice.SetupTableData.MapSensorUITypeID)
+                    switch (App.SharedConnectedDevice.SetupTableData.MapSensorMode)
                     {
                         case (int)SensorUIType.NotUsed:
                             {
@@ -194,9 +193,9 @@ namespace MyApp.Views
 
                     // With a fixed MAP value, only the forced ActiveUsedShowGraph case leaves the
                     // filtered option editable.
-                    if (App.SharedConnectedDevice.LimitTableData.MapSensorUITypeIDMin == App.SharedConnectedDevice.LimitTableData.MapSensorUITypeIDMax)
+                    if (App.SharedConnectedDevice.LimitTableData.MapSensorModeMin == App.SharedConnectedDevice.LimitTableData.MapSensorModeMax)
                     {
-                        switch (App.SharedConnectedDevice.LimitTableData.MapSensorUITypeIDMin)
+                        switch (App.SharedConnectedDevice.LimitTableData.MapSensorModeMin)
                         {
                             case (int)SensorUIType.NotUsed:
                                 {
@@ -229,11 +228,11 @@ namespace MyApp.Views
 
                         // Same partial-range narrowing as TPS, applied to the filtered option and
                         // the main MAP box.
-                        if ((App.SharedConnectedDevice.LimitTableData.MapSensorUITypeIDMin == (int)SensorUIType.NotUsed)
-                            && (App.SharedConnectedDevice.LimitTableData.MapSensorUITypeIDMax == (int)SensorUIType.ActiveUsed))
+                        if ((App.SharedConnectedDevice.LimitTableData.MapSensorModeMin == (int)SensorUIType.NotUsed)
+                            && (App.SharedConnectedDevice.LimitTableData.MapSensorModeMax == (int)SensorUIType.ActiveUsed))
                             activeSensorsMapFilteredCheckbox.IsVisible = false;
-                        else if ((App.SharedConnectedDevice.LimitTableData.MapSensorUITypeIDMin == (int)SensorUIType.ActiveUsed)
-                            && (App.SharedConnectedDevice.LimitTableData.MapSensorUITypeIDMax == (int)SensorUIType.ActiveUsedShowGraph))
+                        else if ((App.SharedConnectedDevice.LimitTableData.MapSensorModeMin == (int)SensorUIType.ActiveUsed)
+                            && (App.SharedConnectedDevice.LimitTableData.MapSensorModeMax == (int)SensorUIType.ActiveUsedShowGraph))
                             activeSensorsMapCheckBox.IsEnabled = false;
                     }
                     SetMapSensorLayout();
@@ -241,19 +240,19 @@ namespace MyApp.Views
 
                 // Altitude has no button in the fixed-limit cases. Only the compensate option
                 // follows the graph-style rules.
-                if ((App.SharedConnectedDevice.LimitTableData.AltitudeSensorUITypeIDMin == 255) && (App.SharedConnectedDevice.LimitTableData.AltitudeSensorUITypeIDMax == 255))
+                if ((App.SharedConnectedDevice.LimitTableData.AltitudeSelectionTypeMin == 255) && (App.SharedConnectedDevice.LimitTableData.AltitudeSelectionTypeMax == 255))
                 {
                     activeSensorsAltitudeCheckBox.IsVisible = false;
                 }
-                else if ((App.SharedConnectedDevice.LimitTableData.AltitudeSensorUITypeIDMin == App.SharedConnectedDevice.LimitTableData.AltitudeSensorUITypeIDMax)
-                     && (App.SharedConnectedDevice.LimitTableData.AltitudeSensorUITypeIDMin == 0))
+                else if ((App.SharedConnectedDevice.LimitTableData.AltitudeSelectionTypeMin == App.SharedConnectedDevice.LimitTableData.AltitudeSelectionTypeMax)
+                     && (App.SharedConnectedDevice.LimitTableData.AltitudeSelectionTypeMin == 0))
                 {
                     activeSensorsAltitudeCheckBox.IsEnabled = false;
                     activeSensorsAltitudeCompensateCheckbox.IsVisible = false;
                 }
                 else
                 {
-                    switch (App.SharedConnectedDevice.SetupTableData.AltitudeSensorUITypeID)
+                    switch (App.SharedConnectedDevice.SetupTableData.AltitudeSelectionType)
                     {
                         case (int)SensorUIType.NotUsed:
                             {
@@ -278,9 +277,9 @@ namespace MyApp.Views
                             }
                     }
 
-                    if (App.SharedConnectedDevice.LimitTableData.AltitudeSensorUITypeIDMin == App.SharedConnectedDevice.LimitTableData.AltitudeSensorUITypeIDMax)
+                    if (App.SharedConnectedDevice.LimitTableData.AltitudeSelectionTypeMin == App.SharedConnectedDevice.LimitTableData.AltitudeSelectionTypeMax)
                     {
-                        switch (App.SharedConnectedDevice.LimitTableData.AltitudeSensorUITypeIDMin)
+                        switch (App.SharedConnectedDevice.LimitTableData.AltitudeSelectionTypeMin)
                         {
                             case (int)SensorUIType.NotUsed:
                                 {
@@ -310,11 +309,11 @@ namespace MyApp.Views
                         // keeps whatever state it already had.
                         activeSensorsAltitudeButton.IsEnabled = true;
 
-                        if ((App.SharedConnectedDevice.LimitTableData.AltitudeSensorUITypeIDMin == (int)SensorUIType.NotUsed)
-                            && (App.SharedConnectedDevice.LimitTableData.AltitudeSensorUITypeIDMax == (int)SensorUIType.ActiveUsed))
+                        if ((App.SharedConnectedDevice.LimitTableData.AltitudeSelectionTypeMin == (int)SensorUIType.NotUsed)
+                            && (App.SharedConnectedDevice.LimitTableData.AltitudeSelectionTypeMax == (int)SensorUIType.ActiveUsed))
                             activeSensorsAltitudeCompensateCheckbox.IsVisible = false;
-                        else if ((App.SharedConnectedDevice.LimitTableData.AltitudeSensorUITypeIDMin == (int)SensorUIType.ActiveUsed)
-                            && (App.SharedConnectedDevice.LimitTableData.AltitudeSensorUITypeIDMax == (int)SensorUIType.ActiveUsedShowGraph))
+                        else if ((App.SharedConnectedDevice.LimitTableData.AltitudeSelectionTypeMin == (int)SensorUIType.ActiveUsed)
+                            && (App.SharedConnectedDevice.LimitTableData.AltitudeSelectionTypeMax == (int)SensorUIType.ActiveUsedShowGraph))
                             activeSensorsAltitudeCheckBox.IsEnabled = false;
                     }
                     SetAltitudeSensorLayout();
@@ -352,19 +351,19 @@ namespace MyApp.Views
 
                 // Water temperature has no graph option. ActiveUsed and ActiveUsedShowGraph look
                 // the same here: ticked, with the button shown.
-                if ((App.SharedConnectedDevice.LimitTableData.WaterTempSensorUITypeIDMin == 255) && (App.SharedConnectedDevice.LimitTableData.WaterTempSensorUITypeIDMax == 255))
+                if ((App.SharedConnectedDevice.LimitTableData.WaterTempSensorModeMin == 255) && (App.SharedConnectedDevice.LimitTableData.WaterTempSensorModeMax == 255))
                 {
                     activeSensorsWaterTempCheckBox.IsVisible = false;
                 }
-                else if ((App.SharedConnectedDevice.LimitTableData.WaterTempSensorUITypeIDMin == App.SharedConnectedDevice.LimitTableData.WaterTempSensorUITypeIDMax)
-                     && (App.SharedConnectedDevice.LimitTableData.WaterTempSensorUITypeIDMin == 0))
+                else if ((App.SharedConnectedDevice.LimitTableData.WaterTempSensorModeMin == App.SharedConnectedDevice.LimitTableData.WaterTempSensorModeMax)
+                     && (App.SharedConnectedDevice.LimitTableData.WaterTempSensorModeMin == 0))
                 {
                     activeSensorsWaterTempCheckBox.IsEnabled = false;
                     activeSensorsWaterTempButton.IsVisible = false;
                 }
                 else
                 {
-                    switch (App.SharedConnectedDevice.SetupTableData.WaterTempSensorUITypeID)
+                    switch (App.SharedConnectedDevice.SetupTableData.WaterTempSensorMode)
                     {
                         case (int)SensorUIType.NotUsed:
                             {
@@ -389,9 +388,9 @@ namespace MyApp.Views
                     // With a fixed value, the box is locked and the button is enabled for any
                     // state except NotUsed. With a free range nothing is changed, so the enabled
                     // states stay as they already were.
-                    if (App.SharedConnectedDevice.LimitTableData.WaterTempSensorUITypeIDMin == App.SharedConnectedDevice.LimitTableData.WaterTempSensorUITypeIDMax)
+                    if (App.SharedConnectedDevice.LimitTableData.WaterTempSensorModeMin == App.SharedConnectedDevice.LimitTableData.WaterTempSensorModeMax)
                     {
-                        switch (App.SharedConnectedDevice.LimitTableData.WaterTempSensorUITypeIDMin)
+                        switch (App.SharedConnectedDevice.LimitTableData.WaterTempSensorModeMin)
                         {
                             case (int)SensorUIType.NotUsed:
                                 {
@@ -417,19 +416,19 @@ namespace MyApp.Views
 
                 // Air temperature follows the same rules as water temperature, and then lays out
                 // its own section.
-                if ((App.SharedConnectedDevice.LimitTableData.AirTempSensorUITypeIDMin == 255) && (App.SharedConnectedDevice.LimitTableData.AirTempSensorUITypeIDMax == 255))
+                if ((App.SharedConnectedDevice.LimitTableData.AirTempSensorModeMin == 255) && (App.SharedConnectedDevice.LimitTableData.AirTempSensorModeMax == 255))
                 {
                     activeSensorsAirTempCheckBox.IsVisible = false;
                 }
-                else if ((App.SharedConnectedDevice.LimitTableData.AirTempSensorUITypeIDMin == App.SharedConnectedDevice.LimitTableData.AirTempSensorUITypeIDMax)
-                     && (App.SharedConnectedDevice.LimitTableData.AirTempSensorUITypeIDMin == 0))
+                else if ((App.SharedConnectedDevice.LimitTableData.AirTempSensorModeMin == App.SharedConnectedDevice.LimitTableData.AirTempSensorModeMax)
+                     && (App.SharedConnectedDevice.LimitTableData.AirTempSensorModeMin == 0))
                 {
                     activeSensorsAirTempCheckBox.IsEnabled = false;
                     activeSensorsAirTempButton.IsVisible = false;
                 }
                 else
                 {
-                    switch (App.SharedConnectedDevice.SetupTableData.AirTempSensorUITypeID)
+                    switch (App.SharedConnectedDevice.SetupTableData.AirTempSensorMode)
                     {
                         case (int)SensorUIType.NotUsed:
                             {
@@ -451,9 +450,9 @@ namespace MyApp.Views
                             }
                     }
 
-                    if (App.SharedConnectedDevice.LimitTableData.AirTempSensorUITypeIDMin == App.SharedConnectedDevice.LimitTableData.AirTempSensorUITypeIDMax)
+                    if (App.SharedConnectedDevice.LimitTableData.AirTempSensorModeMin == App.SharedConnectedDevice.LimitTableData.AirTempSensorModeMax)
                     {
-                        switch (App.SharedConnectedDevice.LimitTableData.AirTempSensorUITypeIDMin)
+                        switch (App.SharedConnectedDevice.LimitTableData.AirTempSensorModeMin)
                         {
                             case (int)SensorUIType.NotUsed:
                                 {
@@ -479,12 +478,12 @@ namespace MyApp.Views
                 }
 
                 // Fuel pressure uses the full TPS-style rules: main box, graph box and button.
-                if ((App.SharedConnectedDevice.LimitTableData.FuelPressureUITypeIDMin == 255) && (App.SharedConnectedDevice.LimitTableData.FuelPressureUITypeIDMax == 255))
+                if ((App.SharedConnectedDevice.LimitTableData.FuelPressureModeMin == 255) && (App.SharedConnectedDevice.LimitTableData.FuelPressureModeMax == 255))
                 {
                     activeSensorsFuelPressureCheckBox.IsVisible = false;
                 }
-                else if ((App.SharedConnectedDevice.LimitTableData.FuelPressureUITypeIDMin == App.SharedConnectedDevice.LimitTableData.FuelPressureUITypeIDMax)
-                     && (App.SharedConnectedDevice.LimitTableData.FuelPressureUITypeIDMin == 0))
+                else if ((App.SharedConnectedDevice.LimitTableData.FuelPressureModeMin == App.SharedConnectedDevice.LimitTableData.FuelPressureModeMax)
+                     && (App.SharedConnectedDevice.LimitTableData.FuelPressureModeMin == 0))
                 {
                     activeSensorsFuelPressureCheckBox.IsEnabled = false;
                     activeSensorsFuelPressureButton.IsVisible = false;
@@ -492,7 +491,7 @@ namespace MyApp.Views
                 }
                 else
                 {
-                    switch (App.SharedConnectedDevice.SetupTableData.FuelPressureUITypeID)
+                    switch (App.SharedConnectedDevice.SetupTableData.FuelPressureMode)
                     {
                         case (int)SensorUIType.NotUsed:
                             {
@@ -520,9 +519,9 @@ namespace MyApp.Views
                             }
                     }
 
-                    if (App.SharedConnectedDevice.LimitTableData.FuelPressureUITypeIDMin == App.SharedConnectedDevice.LimitTableData.FuelPressureUITypeIDMax)
+                    if (App.SharedConnectedDevice.LimitTableData.FuelPressureModeMin == App.SharedConnectedDevice.LimitTableData.FuelPressureModeMax)
                     {
-                        switch (App.SharedConnectedDevice.LimitTableData.FuelPressureUITypeIDMin)
+                        switch (App.SharedConnectedDevice.LimitTableData.FuelPressureModeMin)
                         {
                             case (int)SensorUIType.NotUsed:
                                 {
@@ -553,11 +552,11 @@ namespace MyApp.Views
                         activeSensorsFuelPressureShowGraphCheckBox.IsEnabled = true;
                         activeSensorsFuelPressureButton.IsEnabled = true;
 
-                        if ((App.SharedConnectedDevice.LimitTableData.FuelPressureUITypeIDMin == (int)SensorUIType.NotUsed)
-                            && (App.SharedConnectedDevice.LimitTableData.FuelPressureUITypeIDMax == (int)SensorUIType.ActiveUsed))
+                        if ((App.SharedConnectedDevice.LimitTableData.FuelPressureModeMin == (int)SensorUIType.NotUsed)
+                            && (App.SharedConnectedDevice.LimitTableData.FuelPressureModeMax == (int)SensorUIType.ActiveUsed))
                             activeSensorsFuelPressureShowGraphCheckBox.IsVisible = false;
-                        else if ((App.SharedConnectedDevice.LimitTableData.FuelPressureUITypeIDMin == (int)SensorUIType.ActiveUsed)
-                            && (App.SharedConnectedDevice.LimitTableData.FuelPressureUITypeIDMax == (int)SensorUIType.ActiveUsedShowGraph))
+                        else if ((App.SharedConnectedDevice.LimitTableData.FuelPressureModeMin == (int)SensorUIType.ActiveUsed)
+                            && (App.SharedConnectedDevice.LimitTableData.FuelPressureModeMax == (int)SensorUIType.ActiveUsedShowGraph))
                             activeSensorsFuelPressureCheckBox.IsEnabled = false;
                     }
 
@@ -565,19 +564,19 @@ namespace MyApp.Views
                 }
 
                 // Battery has a graph option but no button.
-                if ((App.SharedConnectedDevice.LimitTableData.BatteryUITypeIDMin == 255) && (App.SharedConnectedDevice.LimitTableData.BatteryUITypeIDMax == 255))
+                if ((App.SharedConnectedDevice.LimitTableData.BatterySensorModeMin == 255) && (App.SharedConnectedDevice.LimitTableData.BatterySensorModeMax == 255))
                 {
                     activeSensorsBatteryCheckBox.IsVisible = false;
                 }
-                else if ((App.SharedConnectedDevice.LimitTableData.BatteryUITypeIDMin == App.SharedConnectedDevice.LimitTableData.BatteryUITypeIDMax)
-                     && (App.SharedConnectedDevice.LimitTableData.BatteryUITypeIDMin == 0))
+                else if ((App.SharedConnectedDevice.LimitTableData.BatterySensorModeMin == App.SharedConnectedDevice.LimitTableData.BatterySensorModeMax)
+                     && (App.SharedConnectedDevice.LimitTableData.BatterySensorModeMin == 0))
                 {
                     activeSensorsBatteryCheckBox.IsEnabled = false;
                     activeSensorsBatteryShowGraphCheckBox.IsVisible = false;
                 }
                 else
                 {
-                    switch (App.SharedConnectedDevice.SetupTableData.BatteryUITypeID)
+                    switch (App.SharedConnectedDevice.SetupTableData.BatterySensorMode)
                     {
                         case (int)SensorUIType.NotUsed:
                             {
@@ -602,9 +601,9 @@ namespace MyApp.Views
                             }
                     }
 
-                    if (App.SharedConnectedDevice.LimitTableData.BatteryUITypeIDMin == App.SharedConnectedDevice.LimitTableData.BatteryUITypeIDMax)
+                    if (App.SharedConnectedDevice.LimitTableData.BatterySensorModeMin == App.SharedConnectedDevice.LimitTableData.BatterySensorModeMax)
                     {
-                        switch (App.SharedConnectedDevice.LimitTableData.BatteryUITypeIDMin)
+                        switch (App.SharedConnectedDevice.LimitTableData.BatterySensorModeMin)
                         {
                             case (int)SensorUIType.NotUsed:
                                 {
@@ -631,11 +630,11 @@ namespace MyApp.Views
                         activeSensorsBatteryCheckBox.IsEnabled = true;
                         activeSensorsBatteryShowGraphCheckBox.IsEnabled = true;
 
-                        if ((App.SharedConnectedDevice.LimitTableData.BatteryUITypeIDMin == (int)SensorUIType.NotUsed)
-                            && (App.SharedConnectedDevice.LimitTableData.BatteryUITypeIDMax == (int)SensorUIType.ActiveUsed))
+                        if ((App.SharedConnectedDevice.LimitTableData.BatterySensorModeMin == (int)SensorUIType.NotUsed)
+                            && (App.SharedConnectedDevice.LimitTableData.BatterySensorModeMax == (int)SensorUIType.ActiveUsed))
                             activeSensorsBatteryShowGraphCheckBox.IsVisible = false;
-                        else if ((App.SharedConnectedDevice.LimitTableData.BatteryUITypeIDMin == (int)SensorUIType.ActiveUsed)
-                            && (App.SharedConnectedDevice.LimitTableData.BatteryUITypeIDMax == (int)SensorUIType.ActiveUsedShowGraph))
+                        else if ((App.SharedConnectedDevice.LimitTableData.BatterySensorModeMin == (int)SensorUIType.ActiveUsed)
+                            && (App.SharedConnectedDevice.LimitTableData.BatterySensorModeMax == (int)SensorUIType.ActiveUsedShowGraph))
                             activeSensorsBatteryCheckBox.IsEnabled = false;
                     }
 
@@ -644,19 +643,19 @@ namespace MyApp.Views
 
                 // Lambda has a graph option but no button. The lambda controller fields further
                 // down use their own limits.
-                if ((App.SharedConnectedDevice.LimitTableData.LambdaUITypeIDMin == 255) && (App.SharedConnectedDevice.LimitTableData.LambdaUITypeIDMax == 255))
+                if ((App.SharedConnectedDevice.LimitTableData.LambdaSensorModeMin == 255) && (App.SharedConnectedDevice.LimitTableData.LambdaSensorModeMax == 255))
                 {
                     activeSensorsLambdaCheckBox.IsVisible = false;
                 }
-                else if ((App.SharedConnectedDevice.LimitTableData.LambdaUITypeIDMin == App.SharedConnectedDevice.LimitTableData.LambdaUITypeIDMax)
-                     && (App.SharedConnectedDevice.LimitTableData.LambdaUITypeIDMin == 0))
+                else if ((App.SharedConnectedDevice.LimitTableData.LambdaSensorModeMin == App.SharedConnectedDevice.LimitTableData.LambdaSensorModeMax)
+                     && (App.SharedConnectedDevice.LimitTableData.LambdaSensorModeMin == 0))
                 {
                     activeSensorsLambdaCheckBox.IsEnabled = false;
                     activeSensorsLambdaShowGraphCheckBox.IsVisible = false;
                 }
                 else
                 {
-                    switch (App.SharedConnectedDevice.SetupTableData.LambdaUITypeID)
+                    switch (App.SharedConnectedDevice.SetupTableData.LambdaSensorMode)
                     {
                         case (int)SensorUIType.NotUsed:
                             {
@@ -681,9 +680,9 @@ namespace MyApp.Views
                             }
                     }
 
-                    if (App.SharedConnectedDevice.LimitTableData.LambdaUITypeIDMin == App.SharedConnectedDevice.LimitTableData.LambdaUITypeIDMax)
+                    if (App.SharedConnectedDevice.LimitTableData.LambdaSensorModeMin == App.SharedConnectedDevice.LimitTableData.LambdaSensorModeMax)
                     {
-                        switch (App.SharedConnectedDevice.LimitTableData.LambdaUITypeIDMin)
+                        switch (App.SharedConnectedDevice.LimitTableData.LambdaSensorModeMin)
                         {
                             case (int)SensorUIType.NotUsed:
                                 {
@@ -710,11 +709,11 @@ namespace MyApp.Views
                         activeSensorsLambdaCheckBox.IsEnabled = true;
                         activeSensorsLambdaShowGraphCheckBox.IsEnabled = true;
 
-                        if ((App.SharedConnectedDevice.LimitTableData.LambdaUITypeIDMin == (int)SensorUIType.NotUsed)
-                            && (App.SharedConnectedDevice.LimitTableData.LambdaUITypeIDMax == (int)SensorUIType.ActiveUsed))
+                        if ((App.SharedConnectedDevice.LimitTableData.LambdaSensorModeMin == (int)SensorUIType.NotUsed)
+                            && (App.SharedConnectedDevice.LimitTableData.LambdaSensorModeMax == (int)SensorUIType.ActiveUsed))
                             activeSensorsLambdaShowGraphCheckBox.IsVisible = false;
-                        else if ((App.SharedConnectedDevice.LimitTableData.LambdaUITypeIDMin == (int)SensorUIType.ActiveUsed)
-                            && (App.SharedConnectedDevice.LimitTableData.LambdaUITypeIDMax == (int)SensorUIType.ActiveUsedShowGraph))
+                        else if ((App.SharedConnectedDevice.LimitTableData.LambdaSensorModeMin == (int)SensorUIType.ActiveUsed)
+                            && (App.SharedConnectedDevice.LimitTableData.LambdaSensorModeMax == (int)SensorUIType.ActiveUsedShowGraph))
                             activeSensorsLambdaCheckBox.IsEnabled = false;
                     }
                     SetLambdaSensorLayout();
@@ -726,24 +725,24 @@ namespace MyApp.Views
                 // meaning on is not allowed.
                 int tuningPotIndex = 0, tuningPotValue = 0, tuningPotMin = 1;
 
-                if ((App.SharedConnectedDevice.LimitTableData.TuningPOTTypeIDMin == 255) && (App.SharedConnectedDevice.LimitTableData.TuningPOTTypeIDMax == 255))
+                if ((App.SharedConnectedDevice.LimitTableData.POTSelectionTypeMin == 255) && (App.SharedConnectedDevice.LimitTableData.POTSelectionTypeMax == 255))
                 {
                     activeSensorsTuningPotCheckBox.IsVisible = false;
                 }
-                else if ((App.SharedConnectedDevice.LimitTableData.TuningPOTTypeIDMin == App.SharedConnectedDevice.LimitTableData.TuningPOTTypeIDMax)
-                     && (App.SharedConnectedDevice.LimitTableData.TuningPOTTypeIDMin == 0))
+                else if ((App.SharedConnectedDevice.LimitTableData.POTSelectionTypeMin == App.SharedConnectedDevice.LimitTableData.POTSelectionTypeMax)
+                     && (App.SharedConnectedDevice.LimitTableData.POTSelectionTypeMin == 0))
                 {
                     activeSensorsTuningPotCheckBox.IsEnabled = false;
                 }
                 else
                 {
-                    if (App.SharedConnectedDevice.SetupTableData.TuningPOTTypeID > 0)
+                    if (App.SharedConnectedDevice.SetupTableData.POTSelectionType > 0)
                     { tuningPotIndex = 1; }
 
-                    if (App.SharedConnectedDevice.LimitTableData.TuningPOTTypeIDMin > 0)
+                    if (App.SharedConnectedDevice.LimitTableData.POTSelectionTypeMin > 0)
                     { tuningPotValue = 1; }
 
-                    if (App.SharedConnectedDevice.LimitTableData.TuningPOTTypeIDMax < 1)
+                    if (App.SharedConnectedDevice.LimitTableData.POTSelectionTypeMax < 1)
                     { tuningPotMin = 0; }
 
                     switch (tuningPotIndex)
@@ -772,12 +771,12 @@ namespace MyApp.Views
                 // The trigger level input uses raw values 0/1/2 for the stored state, where 0 is
                 // off and 1 and 2 are both on, with 2 also ticking the test box. The free-range
                 // checks below compare against TriggerUITypes.
-                if ((App.SharedConnectedDevice.LimitTableData.CrankLevelInputMin == 255) && (App.SharedConnectedDevice.LimitTableData.CrankLevelInputMax == 255))
+                if ((App.SharedConnectedDevice.LimitTableData.CrankTDCSensorModeMin == 255) && (App.SharedConnectedDevice.LimitTableData.CrankTDCSensorModeMax == 255))
                 {
                     activeSensorsTriggerCheckBox.IsVisible = false;
                 }
-                else if ((App.SharedConnectedDevice.LimitTableData.CrankLevelInputMin == App.SharedConnectedDevice.LimitTableData.CrankLevelInputMax)
-                     && (App.SharedConnectedDevice.LimitTableData.CrankLevelInputMin == 0))
+                else if ((App.SharedConnectedDevice.LimitTableData.CrankTDCSensorModeMin == App.SharedConnectedDevice.LimitTableData.CrankTDCSensorModeMax)
+                     && (App.SharedConnectedDevice.LimitTableData.CrankTDCSensorModeMin == 0))
                 {
                     activeSensorsTriggerCheckBox.IsEnabled = false;
                     activeSensorsTriggerTestCheckBox.IsVisible = false;
@@ -785,7 +784,7 @@ namespace MyApp.Views
                 }
                 else
                 {
-                    switch (App.SharedConnectedDevice.SetupTableData.CrankLevelInput)
+                    switch (App.SharedConnectedDevice.SetupTableData.CrankTDCSensorMode)
                     {
                         case 0:
                             {
@@ -813,12 +812,12 @@ namespace MyApp.Views
                             }
                     }
 
-                    if (App.SharedConnectedDevice.LimitTableData.CrankLevelInputMin == App.SharedConnectedDevice.LimitTableData.CrankLevelInputMax)
+                    if (App.SharedConnectedDevice.LimitTableData.CrankTDCSensorModeMin == App.SharedConnectedDevice.LimitTableData.CrankTDCSensorModeMax)
                     {
                         // With a fixed trigger level, the main box is always locked. The test box
                         // is editable only when the fixed value is 2, and the button only when the
                         // fixed value is not 0.
-                        switch (App.SharedConnectedDevice.LimitTableData.CrankLevelInputMin)
+                        switch (App.SharedConnectedDevice.LimitTableData.CrankTDCSensorModeMin)
                         {
                             case 0:
                                 activeSensorsTriggerCheckBox.IsEnabled = false;
@@ -848,14 +847,14 @@ namespace MyApp.Views
                         // A range of NotUsed..ActiveLow hides the test option and disables the
                         // button. A range of ActiveLow..ActiveHigh never allows off, so the main
                         // box is locked on.
-                        if ((App.SharedConnectedDevice.LimitTableData.CrankLevelInputMin == (int)TriggerUITypes.NotUsed)
-                            && (App.SharedConnectedDevice.LimitTableData.CrankLevelInputMax == (int)TriggerUITypes.TriggerUsedActiveLow))
+                        if ((App.SharedConnectedDevice.LimitTableData.CrankTDCSensorModeMin == (int)TriggerUITypes.NotUsed)
+                            && (App.SharedConnectedDevice.LimitTableData.CrankTDCSensorModeMax == (int)TriggerUITypes.TriggerUsedActiveLow))
                         {
                             activeSensorsTriggerTestCheckBox.IsVisible = false;
                             activeSensorsTriggerButton.IsEnabled = false;
                         }
-                        else if ((App.SharedConnectedDevice.LimitTableData.CrankLevelInputMin == (int)TriggerUITypes.TriggerUsedActiveLow)
-                            && (App.SharedConnectedDevice.LimitTableData.CrankLevelInputMax == (int)TriggerUITypes.TriggerUsedActiveHigh))
+                        else if ((App.SharedConnectedDevice.LimitTableData.CrankTDCSensorModeMin == (int)TriggerUITypes.TriggerUsedActiveLow)
+                            && (App.SharedConnectedDevice.LimitTableData.CrankTDCSensorModeMax == (int)TriggerUITypes.TriggerUsedActiveHigh))
                             activeSensorsTriggerCheckBox.IsEnabled = false;
                     }
 
@@ -865,19 +864,19 @@ namespace MyApp.Views
                 // The home input also decides whether the home-teeth group is visible. The
                 // home-teeth block further down reads that visibility, so this section must run
                 // before it.
-                if ((App.SharedConnectedDevice.LimitTableData.HomeLevelInputMin == 255) && (App.SharedConnectedDevice.LimitTableData.HomeLevelInputMax == 255))
+                if ((App.SharedConnectedDevice.LimitTableData.CamHomeSensorModeMin == 255) && (App.SharedConnectedDevice.LimitTableData.CamHomeSensorModeMax == 255))
                 {
                     activeSensorsHomeCheckBox.IsVisible = false;
                 }
-                else if ((App.SharedConnectedDevice.LimitTableData.HomeLevelInputMin == App.SharedConnectedDevice.LimitTableData.HomeLevelInputMax)
-                     && (App.SharedConnectedDevice.LimitTableData.HomeLevelInputMin == 0))
+                else if ((App.SharedConnectedDevice.LimitTableData.CamHomeSensorModeMin == App.SharedConnectedDevice.LimitTableData.CamHomeSensorModeMax)
+                     && (App.SharedConnectedDevice.LimitTableData.CamHomeSensorModeMin == 0))
                 {
                     activeSensorsHomeCheckBox.IsEnabled = false;
                     homeTeethGroupBox.IsVisible = false;
                 }
                 else
                 {
-                    switch (App.SharedConnectedDevice.SetupTableData.HomeLevelInput)
+                    switch (App.SharedConnectedDevice.SetupTableData.CamHomeSensorMode)
                     {
                         case 0:
                             {
@@ -899,11 +898,11 @@ namespace MyApp.Views
                             }
                     }
 
-                    if (App.SharedConnectedDevice.LimitTableData.HomeLevelInputMin == App.SharedConnectedDevice.LimitTableData.HomeLevelInputMax)
+                    if (App.SharedConnectedDevice.LimitTableData.CamHomeSensorModeMin == App.SharedConnectedDevice.LimitTableData.CamHomeSensorModeMax)
                     {
                         // With a fixed home level, the main box is locked, and the teeth group is
                         // editable unless the fixed value is 0.
-                        switch (App.SharedConnectedDevice.LimitTableData.HomeLevelInputMin)
+                        switch (App.SharedConnectedDevice.LimitTableData.CamHomeSensorModeMin)
                         {
                             case 0:
                                 activeSensorsHomeCheckBox.IsEnabled = false;
@@ -928,11 +927,11 @@ namespace MyApp.Views
                         activeSensorsHomeButton.IsEnabled = true;
                         activeSensorsHomeCheckBox.IsEnabled = true;
 
-                        if ((App.SharedConnectedDevice.LimitTableData.HomeLevelInputMin == (int)TriggerUITypes.NotUsed)
-                            && (App.SharedConnectedDevice.LimitTableData.HomeLevelInputMax == (int)TriggerUITypes.TriggerUsedActiveLow))
+                        if ((App.SharedConnectedDevice.LimitTableData.CamHomeSensorModeMin == (int)TriggerUITypes.NotUsed)
+                            && (App.SharedConnectedDevice.LimitTableData.CamHomeSensorModeMax == (int)TriggerUITypes.TriggerUsedActiveLow))
                             activeSensorsHomeButton.IsEnabled = false;
-                        else if ((App.SharedConnectedDevice.LimitTableData.HomeLevelInputMin == (int)TriggerUITypes.TriggerUsedActiveLow)
-                            && (App.SharedConnectedDevice.LimitTableData.HomeLevelInputMax == (int)TriggerUITypes.TriggerUsedActiveHigh))
+                        else if ((App.SharedConnectedDevice.LimitTableData.CamHomeSensorModeMin == (int)TriggerUITypes.TriggerUsedActiveLow)
+                            && (App.SharedConnectedDevice.LimitTableData.CamHomeSensorModeMax == (int)TriggerUITypes.TriggerUsedActiveHigh))
                             activeSensorsHomeCheckBox.IsEnabled = false;
                     }
 
@@ -941,19 +940,19 @@ namespace MyApp.Views
 
                 // The stored cam state is matched against TriggerUITypesCam, while the free-range
                 // checks below compare against TriggerUITypes.
-                if ((App.SharedConnectedDevice.LimitTableData.Cam1LevelInputUITypeIDMin == 255) && (App.SharedConnectedDevice.LimitTableData.Cam1LevelInputUITypeIDMax == 255))
+                if ((App.SharedConnectedDevice.LimitTableData.Cam1LevelInputModeMin == 255) && (App.SharedConnectedDevice.LimitTableData.Cam1LevelInputModeMax == 255))
                 {
                     activeSensorsCam1CheckBox.IsVisible = false;
                 }
-                else if ((App.SharedConnectedDevice.LimitTableData.Cam1LevelInputUITypeIDMin == App.SharedConnectedDevice.LimitTableData.Cam1LevelInputUITypeIDMax)
-                     && (App.SharedConnectedDevice.LimitTableData.Cam1LevelInputUITypeIDMin == 0))
+                else if ((App.SharedConnectedDevice.LimitTableData.Cam1LevelInputModeMin == App.SharedConnectedDevice.LimitTableData.Cam1LevelInputModeMax)
+                     && (App.SharedConnectedDevice.LimitTableData.Cam1LevelInputModeMin == 0))
                 {
                     activeSensorsCam1CheckBox.IsEnabled = false;
                     activeSensorsCam1Button.IsVisible = false;
                 }
                 else
                 {
-                    switch (App.SharedConnectedDevice.SetupTableData.Cam1LevelInputUITypeID)
+                    switch (App.SharedConnectedDevice.SetupTableData.Cam1LevelInputMode)
                     {
                         case (int)TriggerUITypesCam.NotUsed:
                             {
@@ -977,9 +976,9 @@ namespace MyApp.Views
 
                     // With a fixed cam level the box is always locked, and the button is enabled
                     // unless the level is NotUsed.
-                    if (App.SharedConnectedDevice.LimitTableData.Cam1LevelInputUITypeIDMin == App.SharedConnectedDevice.LimitTableData.Cam1LevelInputUITypeIDMax)
+                    if (App.SharedConnectedDevice.LimitTableData.Cam1LevelInputModeMin == App.SharedConnectedDevice.LimitTableData.Cam1LevelInputModeMax)
                     {
-                        switch (App.SharedConnectedDevice.LimitTableData.Cam1LevelInputUITypeIDMin)
+                        switch (App.SharedConnectedDevice.LimitTableData.Cam1LevelInputModeMin)
                         {
                             case (int)TriggerUITypesCam.NotUsed:
                                 {
@@ -1008,11 +1007,11 @@ namespace MyApp.Views
 
                         // A range of NotUsed..ActiveLow disables the button. A range of
                         // ActiveLow..ActiveHigh locks the main box on.
-                        if ((App.SharedConnectedDevice.LimitTableData.Cam1LevelInputUITypeIDMin == (int)TriggerUITypes.NotUsed)
-                            && (App.SharedConnectedDevice.LimitTableData.Cam1LevelInputUITypeIDMax == (int)TriggerUITypes.TriggerUsedActiveLow))
+                        if ((App.SharedConnectedDevice.LimitTableData.Cam1LevelInputModeMin == (int)TriggerUITypes.NotUsed)
+                            && (App.SharedConnectedDevice.LimitTableData.Cam1LevelInputModeMax == (int)TriggerUITypes.TriggerUsedActiveLow))
                             activeSensorsCam1Button.IsEnabled = false;
-                        else if ((App.SharedConnectedDevice.LimitTableData.Cam1LevelInputUITypeIDMin == (int)TriggerUITypes.TriggerUsedActiveLow)
-                            && (App.SharedConnectedDevice.LimitTableData.Cam1LevelInputUITypeIDMax == (int)TriggerUITypes.TriggerUsedActiveHigh))
+                        else if ((App.SharedConnectedDevice.LimitTableData.Cam1LevelInputModeMin == (int)TriggerUITypes.TriggerUsedActiveLow)
+                            && (App.SharedConnectedDevice.LimitTableData.Cam1LevelInputModeMax == (int)TriggerUITypes.TriggerUsedActiveHigh))
                             activeSensorsCam1CheckBox.IsEnabled = false;
                     }
 
@@ -1020,19 +1019,19 @@ namespace MyApp.Views
                 }
 
                 // Cam 2 mirrors Cam 1 exactly, using its own limit fields and controls.
-                if ((App.SharedConnectedDevice.LimitTableData.Cam2LevelInputUITypeIDMin == 255) && (App.SharedConnectedDevice.LimitTableData.Cam2LevelInputUITypeIDMax == 255))
+                if ((App.SharedConnectedDevice.LimitTableData.Cam2LevelInputModeMin == 255) && (App.SharedConnectedDevice.LimitTableData.Cam2LevelInputModeMax == 255))
                 {
                     activeSensorsCam2CheckBox.IsVisible = false;
                 }
-                else if ((App.SharedConnectedDevice.LimitTableData.Cam2LevelInputUITypeIDMin == App.SharedConnectedDevice.LimitTableData.Cam2LevelInputUITypeIDMax)
-                     && (App.SharedConnectedDevice.LimitTableData.Cam2LevelInputUITypeIDMin == 0))
+                else if ((App.SharedConnectedDevice.LimitTableData.Cam2LevelInputModeMin == App.SharedConnectedDevice.LimitTableData.Cam2LevelInputModeMax)
+                     && (App.SharedConnectedDevice.LimitTableData.Cam2LevelInputModeMin == 0))
                 {
                     activeSensorsCam2CheckBox.IsEnabled = false;
                     activeSensorsCam2Button.IsVisible = false;
                 }
                 else
                 {
-                    switch (App.SharedConnectedDevice.SetupTableData.Cam2LevelInputUITypeID)
+                    switch (App.SharedConnectedDevice.SetupTableData.Cam2LevelInputMode)
                     {
                         case (int)TriggerUITypesCam.NotUsed:
                             {
@@ -1054,9 +1053,9 @@ namespace MyApp.Views
                             }
                     }
 
-                    if (App.SharedConnectedDevice.LimitTableData.Cam2LevelInputUITypeIDMin == App.SharedConnectedDevice.LimitTableData.Cam2LevelInputUITypeIDMax)
+                    if (App.SharedConnectedDevice.LimitTableData.Cam2LevelInputModeMin == App.SharedConnectedDevice.LimitTableData.Cam2LevelInputModeMax)
                     {
-                        switch (App.SharedConnectedDevice.LimitTableData.Cam2LevelInputUITypeIDMin)
+                        switch (App.SharedConnectedDevice.LimitTableData.Cam2LevelInputModeMin)
                         {
                             case (int)TriggerUITypesCam.NotUsed:
                                 {
@@ -1083,11 +1082,11 @@ namespace MyApp.Views
                         activeSensorsCam2Button.IsEnabled = true;
                         activeSensorsCam2CheckBox.IsEnabled = true;
 
-                        if ((App.SharedConnectedDevice.LimitTableData.Cam2LevelInputUITypeIDMin == (int)TriggerUITypes.NotUsed)
-                            && (App.SharedConnectedDevice.LimitTableData.Cam2LevelInputUITypeIDMax == (int)TriggerUITypes.TriggerUsedActiveLow))
+                        if ((App.SharedConnectedDevice.LimitTableData.Cam2LevelInputModeMin == (int)TriggerUITypes.NotUsed)
+                            && (App.SharedConnectedDevice.LimitTableData.Cam2LevelInputModeMax == (int)TriggerUITypes.TriggerUsedActiveLow))
                             activeSensorsCam2Button.IsEnabled = false;
-                        else if ((App.SharedConnectedDevice.LimitTableData.Cam2LevelInputUITypeIDMin == (int)TriggerUITypes.TriggerUsedActiveLow)
-                            && (App.SharedConnectedDevice.LimitTableData.Cam2LevelInputUITypeIDMax == (int)TriggerUITypes.TriggerUsedActiveHigh))
+                        else if ((App.SharedConnectedDevice.LimitTableData.Cam2LevelInputModeMin == (int)TriggerUITypes.TriggerUsedActiveLow)
+                            && (App.SharedConnectedDevice.LimitTableData.Cam2LevelInputModeMax == (int)TriggerUITypes.TriggerUsedActiveHigh))
                             activeSensorsCam2CheckBox.IsEnabled = false;
                     }
                     SetCam2SensorLayout();
@@ -1530,8 +1529,8 @@ namespace MyApp.Views
                 // The tuning pot picker has no ID 0. A stored type of 0, or any type outside the
                 // limits, selects the first remaining item. A limit range of 0..0 leaves the list
                 // empty, and list[0] then throws and ends the rebuild.
-                if ((App.SharedConnectedDevice.LimitTableData.TuningPOTTypeIDMin == 255)
-                   && (App.SharedConnectedDevice.LimitTableData.TuningPOTTypeIDMax == 255))
+                if ((App.SharedConnectedDevice.LimitTableData.POTSelectionTypeMin == 255)
+                   && (App.SharedConnectedDevice.LimitTableData.POTSelectionTypeMax == 255))
                 {
                     tuningPOTTypeComboBox.IsVisible = false;
                 }
@@ -1545,21 +1544,21 @@ namespace MyApp.Views
                     list.Add(new PickerControlItem(4, "Retard"));
 
                     foreach (PickerControlItem item in list)
-                        if ((item.ID < App.SharedConnectedDevice.LimitTableData.TuningPOTTypeIDMin) || (item.ID > App.SharedConnectedDevice.LimitTableData.TuningPOTTypeIDMax))
+                        if ((item.ID < App.SharedConnectedDevice.LimitTableData.POTSelectionTypeMin) || (item.ID > App.SharedConnectedDevice.LimitTableData.POTSelectionTypeMax))
                             list = list.Where(t => t.ID != item.ID).ToList();
 
                     tuningPOTTypeComboBox.ItemsSource = list;
                     tuningPOTTypeComboBox.ItemDisplayBinding = new Binding("Description");
                     tuningPOTTypeComboBox.SetBinding(Picker.SelectedItemProperty, "ID");
 
-                    PickerControlItem pci = list.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.TuningPOTTypeID).FirstOrDefault();
+                    PickerControlItem pci = list.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.POTSelectionType).FirstOrDefault();
 
                     if (pci != null)
                         tuningPOTTypeComboBox.SelectedItem = pci;
                     else
                         tuningPOTTypeComboBox.SelectedItem = list[0];
 
-                    if (App.SharedConnectedDevice.LimitTableData.TuningPOTTypeIDMin == App.SharedConnectedDevice.LimitTableData.TuningPOTTypeIDMax)
+                    if (App.SharedConnectedDevice.LimitTableData.POTSelectionTypeMin == App.SharedConnectedDevice.LimitTableData.POTSelectionTypeMax)
                         tuningPOTTypeComboBox.IsEnabled = false;
 
                     // The pot register is only filled when the tuning pot picker itself is shown.
