@@ -1045,5 +1045,20 @@ namespace MyApp.ViewModels
             changed.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
         #endregion
+
+        // Transmission-controller members
+        int profilePot;
+        public int ProfilePot
+        {
+            get { return profilePot; }
+            set { SetProperty(ref profilePot, value, "ProfilePot"); }
+        }
+
+        int shifterPot;
+        public int ShifterPot
+        {
+            get { return shifterPot; }
+            set { SetProperty(ref shifterPot, value, "ShifterPot"); }
+        }
     }
 }
