@@ -3,10 +3,7 @@ using System;
 using System.Timers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using MyApp.Business_Logic;
 using MyApp.Services;
-using MyApp.Models.Commands;
-using Text = MyApp.Extensions.Text;
 
 namespace MyApp.Views.Graphs
 {

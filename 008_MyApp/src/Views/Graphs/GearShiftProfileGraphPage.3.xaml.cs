@@ -1,13 +1,7 @@
 using Infragistics.XamarinForms.Controls.Charts;
 using Microsoft.AppCenter.Crashes;
-using MyApp.LORRIVEX.Devices;
-using MyApp.LORRIVEX.Enumerations;
-using MyApp.LORRIVEX.Helpers;
-using MyApp.LORRIVEX.Models;
 using MyApp.Helpers;
 using MyApp.Models;
-using MyApp.ViewModels.Graphs;
-using MyApp.Views.Helpers;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;

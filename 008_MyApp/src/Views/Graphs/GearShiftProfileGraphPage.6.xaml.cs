@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using MyApp.Models;
-using MyApp.Views.ReusableViews;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace MyApp.Views.Graphs
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GearShiftProfileGraphPage : ContentPage
     {
         /// <summary>

@@ -1,7 +1,5 @@
 using Infragistics.XamarinForms.Controls.Charts;
-using MyApp.Common;
 using MyApp.Models;
-using MyApp.BRADARIO_Shared;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
@@ -9,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace MyApp.Views.Graphs
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GearShiftProfileGraphPage : ContentPage
     {
         /// <summary>

@@ -1,13 +1,8 @@
 using System;
 using Xamarin.Forms;
 using Newtonsoft.Json.Linq;
-using static MyApp.Models.GraphData;
-using MyApp.ViewModels.Graphs;
-using static MyApp.Models.GraphData.GearShims;
 using Xamarin.Essentials;
-using MyApp.Support;
 using MyApp.Models;
-using MyApp.Controls;
 using Microsoft.AppCenter.Crashes;
 
 namespace MyApp.Views.Graphs

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 namespace MyApp.Views.Graphs
 {
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GearShiftProfileGraphPage : ContentPage
     {
         /// <summary>

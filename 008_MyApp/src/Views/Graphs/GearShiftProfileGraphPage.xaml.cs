@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Infragistics.XamarinForms.Controls.Charts;
 using MyApp.ViewModels;
-using MyApp.Views.Controls;
 using Xamarin.Forms;
 
 

@@ -25,6 +25,8 @@ namespace MyApp.Views.Graphs
         /// points at [1..50]. It stores the curve in SetupTableData, then passes the frame to
         /// GraphWriteCallback.
         /// </summary>
+        private Task WriteGraphChange() => SendGraphData();
+
         private async Task SendGraphData()
         {
             try

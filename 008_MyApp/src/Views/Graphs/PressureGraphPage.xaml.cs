@@ -1,8 +1,6 @@
 using Infragistics.XamarinForms.Controls.Charts;
-using MyApp.Controls;
 using MyApp.Models;
 using MyApp.ViewModels;
-using MyApp.Views.Dialogs;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,25 +21,6 @@ namespace MyApp.Views.Graphs
         Action<byte[]> GraphWriteCallback;
         Action ExitCallback;
         Action OfflineModeCallback;
-
-        Label title;
-        Image connectionStatusImage;
-        Grid horizontalGridView;
-        Label infoLabel;
-        XamDataChart chart;
-        NumericXAxis XAxis;
-        NumericYAxis YAxis;
-        ScatterLineSeries dataSolenoid1Series;
-        ScatterLineSeries dataSolenoid2Series;
-        ScatterLineSeries dataSolenoid3Series;
-        ScatterLineSeries dataSolenoid4Series;
-        ScatterLineSeries adjustmentOverLay;
-        ScatterLineSeries realTimeOverLay;
-        Image showHideImage;
-        Picker solenoidPicker;
-        Picker tuningModePicker;
-        Grid verticalGridView;
-        Image rotateDeviceImage;
 
         public PressureGraphPage(Action flashWriteCallback, Action<byte[]> graphWriteCallback, BaseViewModel vm, Action<string> setActiveRealTimePageCallback, Action exitCallback, Action offlineModeCallback)
         {

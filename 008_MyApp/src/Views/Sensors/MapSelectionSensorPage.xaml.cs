@@ -291,7 +291,7 @@ namespace MyApp.Views.Sensors
                 // has loaded.
                 if (loadCompleted && App.SharedConnectedDevice.SetupTableData.MapSelectionTypeID == 3)
                 {
-                    App.SharedConnectedDevice.SetupTableData.MapNumber = Convert.ToInt32(mapNoNumericUpDown.Value);
+                    App.SharedConnectedDevice.SetupTableData.MapNumber = (short)Convert.ToInt32(mapNoNumericUpDown.Value);
                     // Convert.ToByte throws above 255. The 1–4 range set in buildPage keeps the
                     // value inside a byte.
                     ThreePartWriteCallback(0xE6, 0x0A, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.MapNumber), true);

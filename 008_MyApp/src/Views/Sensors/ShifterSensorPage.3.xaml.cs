@@ -6,10 +6,19 @@ using Xamarin.Forms.Xaml;
 namespace MyApp.Views.Sensors
 
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
 
     public partial class ShifterSensorPage : ContentPage
     {
+        private Label title;
+        private Image connectionStatusImage;
+        private ScrollView verticalScroller;
+        private Picker shifterSensorComboBox;
+        private Image shifterSensorButton;
+        private ContentView shifterCalibrationDialog;
+        private CheckBox shifterTypeIDPRNDCheckBox, shifterTypeIDPRND21CheckBox, shifterTypeIDPRND321CheckBox, shifterTypeIDPRND4321CheckBox;
+        private Image shifterSwitchPPictureBox, shifterSwitchRPictureBox, shifterSwitchNPictureBox, shifterSwitchDPictureBox;
+        private Image shifterSwitch1PictureBox, shifterSwitch2PictureBox, shifterSwitch3PictureBox, shifterSwitch4PictureBox;
+
         /// <summary>
         /// Builds the page in code; the overlays stack in order: page, dialog, loading.
         /// </summary>

@@ -2,7 +2,6 @@ using System;
 using System.Timers;
 using MyApp.Helpers;
 using MyApp.Models;
-using MyApp.Models.Sensors;
 using MyApp.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -424,16 +423,6 @@ namespace MyApp.Views.Sensors
             // that indexer throws if the key is absent there too, so every key used above must
             // exist in one of the two.
             return Application.Current.Resources[key];
-        }
-
-        private async void speedCalibrationValveNumericUpDown_ValueChanged(object sender, ValueChangedEventArgs e)
-        {
-            // Valve changes are pushed only while the view model reports active, so moving the
-            // stepper otherwise changes only the displayed value.
-            if (ViewModel.IsActive == true)
-            {
-                await SetConfiguration();
-            }
         }
     }
 }

@@ -1,13 +1,8 @@
-using MyApp.AppConstants;
-using MyApp.Helpers.Context;
-using MyApp.ViewModels.Sensors;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using MyApp.ViewModels;
 using System;
 using System.Linq;
-using MyApp.Helpers.Logging;
-using MyApp.Resources;
 using Microsoft.AppCenter.Crashes;
 
 namespace MyApp.Views.Sensors
