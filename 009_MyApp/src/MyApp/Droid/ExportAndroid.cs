@@ -32,6 +32,65 @@ namespace MyApp.Droid
                 return WriteAPI28AndBelow(contents, filename);
             }
         }        
+
+        /// <summary>
+        /// Saves a downloaded document into Downloads. Returns the file's path, which callers hand
+        /// to a viewer or to sharing, or null on any failure.
+        /// </summary>
+        public string SaveFileToDisk(Stream stream, string filename)
+        {
+            try
+            {
+                var path = Path.Combine(Android.OS.Environment.ExternalStorageDirectory.AbsolutePath, Android.OS.Environment.DirectoryDownloads);
+                Directory.CreateDirectory(path);
+                var filePath = Path.Combine(path, filename);
+                using (FileStream fileStream = System.IO.File.Create(filePath))
+                {
+                    stream.CopyTo(fileStream);
+                }
+                return filePath;
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Saves a downloaded document into Downloads as SaveTextFile does: MediaStore from release
+        /// 10, a path below that. Any failure returns false.
+        /// </summary>
+        public bool DownloadFileToDisk(byte[] data, string filename)
+        {
+            try
+            {
+                if (DeviceInfo.Version.Major >= 10)
+                {
+                    ContentValues values = new ContentValues();
+                    ContentResolver resolver = CrossCurrentActivity.Current.AppContext.ContentResolver;
+                    values.Put(Android.Provider.MediaStore.MediaColumns.Title, filename);
+                    values.Put(Android.Provider.MediaStore.IMediaColumns.MimeType, "application/octet-stream");
+                    values.Put("_size", data.Length);
+                    values.Put(Android.Provider.MediaStore.IMediaColumns.DisplayName, filename);
+                    var itemUri = resolver.Insert(Android.Provider.MediaStore.Downloads.ExternalContentUri, values);
+                    using (System.IO.Stream stream = resolver.OpenOutputStream(itemUri))
+                    {
+                        stream.Write(data, 0, data.Length);
+                    }
+                }
+                else
+                {
+                    var path = Path.Combine(Android.OS.Environment.ExternalStorageDirectory.AbsolutePath, Android.OS.Environment.DirectoryDownloads);
+                    System.IO.File.WriteAllBytes(Path.Combine(path, filename), data);
+                }
+            }
+            catch
+            {
+                return false;
+            }
+
+            return true;
+        }
         
         [Android.Annotation.TargetApi(Value = (int)BuildVersionCodes.P)]
         private bool WriteAPI28AndBelow(string contents, string filename)
