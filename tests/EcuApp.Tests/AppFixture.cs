@@ -45,6 +45,13 @@ namespace EcuApp.Tests
             return output;
         }
 
+        /// <summary>Connects to the unit from ConnectPage and waits for MainPage.</summary>
+        public string Connect()
+        {
+            Run("pick bluetoothDevicesPicker 0", "tap connectButton");
+            return WaitFor("== MyApp.Views.MainPage");
+        }
+
         public void Dispose()
         {
             Unit.Stop();

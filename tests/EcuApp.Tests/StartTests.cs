@@ -20,9 +20,7 @@ namespace EcuApp.Tests
         public void ConnectWithCreditsOpensMainPage()
         {
             using var app = new AppSession(5);
-            app.Run("pick bluetoothDevicesPicker 0", "tap connectButton");
-            string page = app.WaitFor("MyApp.Views.MainPage");
-            Assert.Contains("== MyApp.Views.MainPage", page);
+            Assert.Contains("== MyApp.Views.MainPage", app.Connect());
         }
     }
 }
