@@ -1,10 +1,5 @@
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using Infragistics.DataModel;
-using Infragistics.Portable;
-using Infragistics.Portable.Runtime;
-using Infragistics.Portable.Runtime.Resources;
-using Infragistics.XamarinForms.Controls;
 
 internal class AssemblyRef
 {

@@ -14,6 +14,7 @@ class Program
         PythonEngine.Initialize();
         using (Py.GIL())
             PythonEngine.Exec(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "example.py")));
+        PythonEngine.Shutdown();
     }
 
     static string Python3(string code)

@@ -37,6 +37,7 @@ namespace EcuUnit
         /// <summary>When set, the unit keeps reading requests but answers none (the link stays open).</summary>
         public bool Silent { get; set; }
         public byte[] Flash { get { lock (sync) return (byte[])flash.Clone(); } }
+        public byte[] Ram { get { lock (sync) return (byte[])ram.Clone(); } }
 
         public Unit()
         {
