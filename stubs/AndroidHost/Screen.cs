@@ -239,7 +239,7 @@ namespace AndroidHost
         }
 
         /// <summary>The visible elements of the page in screen order, each with its x:Name if it has one.</summary>
-        static List<(Element element, string name)> Visible(Page page)
+        static List<(Element element, string name)> Visible(Element page)
         {
             Dictionary<object, string> names = new Dictionary<object, string>(ReferenceEqualityComparer.Instance);
             List<(Element, string)> list = new List<(Element, string)>();
@@ -305,6 +305,19 @@ namespace AndroidHost
                 if (element is Page || name == null && string.IsNullOrEmpty(text) && !IsChart(element)) continue;
                 Print($"{name ?? "-"} {element.GetType().Name} \"{text}\"");
                 if (IsChart(element)) PrintChart(element);
+                if (element is ListView listView) PrintItems(listView);
+            }
+        }
+
+        /// <summary>A list's rows, each as the texts its cell shows.</summary>
+        void PrintItems(ListView listView)
+        {
+            int i = 0;
+            foreach (Cell cell in ((ITemplatedItemsView<Cell>)listView).TemplatedItems)
+            {
+                IEnumerable<string> texts = cell is TextCell textCell ? new[] { textCell.Text, textCell.Detail }
+                    : cell is ViewCell viewCell ? Visible(viewCell.View).Select(x => TextOf(x.element)) : new string[0];
+                Print($"  item {i++}:{Quote(texts.Where(t => !string.IsNullOrEmpty(t)).ToArray())}");
             }
         }
 

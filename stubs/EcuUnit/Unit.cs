@@ -36,6 +36,8 @@ namespace EcuUnit
         public int Port { get; private set; }
         /// <summary>When set, the unit keeps reading requests but answers none (the link stays open).</summary>
         public bool Silent { get; set; }
+        /// <summary>When set, the unit answers reads but echoes no write (for tests of the app's write retries).</summary>
+        public bool IgnoreWrites { get; set; }
         public byte[] Flash { get { lock (sync) return (byte[])flash.Clone(); } }
         public byte[] Ram { get { lock (sync) return (byte[])ram.Clone(); } }
 
@@ -101,7 +103,7 @@ namespace EcuUnit
                 if (length == 0) continue;
                 if (!ReadExactly(stream, buf, 1, length - 1)) return;
                 byte[] reply = Answer(buf, length);
-                if (!Silent) stream.Write(reply, 0, reply.Length);
+                if (!Silent && !(IgnoreWrites && buf[0] > 0x04)) stream.Write(reply, 0, reply.Length);
             }
         }
 
@@ -161,14 +163,18 @@ namespace EcuUnit
             }
         }
 
-        // The engine: a 20 s cycle (idle, rev up, hold, back to idle) while it warms up; rpm capped by NormalRPMLimit.
+        // The engine: a 10 s cycle (idle, rev up, hold, back to idle) while it warms up; rpm capped by NormalRPMLimit,
+        // where the unit reports its RPM limiter (status 9).
         byte[] Frame()
         {
             double t = clock.Elapsed.TotalSeconds;
-            double phase = t % 20 / 20;
+            double phase = t % 10 / 10;
             double throttle = phase < 0.4 ? 0 : phase < 0.55 ? (phase - 0.4) / 0.15 : phase < 0.7 ? 1 : phase < 0.8 ? (0.8 - phase) / 0.1 : 0;
             double limit = Math.Max(10, (int)ram[84]) * 100;
-            double rpm = Math.Min(limit, 900 + throttle * 5600) + 30 * Math.Sin(t * 3);
+            double demand = 900 + throttle * 7000;
+            if (demand >= limit && status == 0)
+                status = 9;
+            double rpm = Math.Min(limit, demand) + 30 * Math.Sin(t * 3);
             double water = 20 + 70 * (1 - Math.Exp(-t / 120));
             double map = 0.35 + 0.6 * throttle;
             double mapScale = Math.Max(1, (int)ram[83]) / 10.0;

@@ -25,6 +25,8 @@ namespace Xamarin.Forms
         public static void Init(Android.Content.Context activity, Android.OS.Bundle bundle)
         {
             if (IsInitialized) return;
+            // Android's runtime carries the Windows code pages (the app reads map files as Windows-1252).
+            System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
             Device.PlatformServices = new HeadlessPlatformServices();
             Device.Info = new HeadlessDeviceInfo();
             DependencyService.Register<ISystemResourcesProvider, HeadlessResources>();

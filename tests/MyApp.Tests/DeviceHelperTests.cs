@@ -61,6 +61,7 @@ namespace MyApp.Tests
             Pair(16, 0, 250);     // FuelCutVacuum: hundredths
             Pair(47, 0, 90);      // LaunchControlTiming: raw - 30
             Pair(145, 180, 220);  // INJ1TrimValue: 200 = 100 %
+            Pair(107, 0, 255);    // FuelCutTPS: percent
             Pair(2, 0, 3);        // IgnitionCoilType: raw
             Pair(84, 255, 255);   // NormalRPMLimit: not applicable
 
@@ -71,6 +72,7 @@ namespace MyApp.Tests
             Assert.Equal((0d, 2.5), (limits.FuelCutVacuumMin, limits.FuelCutVacuumMax));
             Assert.Equal((-30d, 60d), (limits.LaunchControlTimingMin, limits.LaunchControlTimingMax));
             Assert.Equal((90d, 110d), (limits.INJ1TrimValueMin, limits.INJ1TrimValueMax));
+            Assert.Equal((0d, 100d), (limits.FuelCutTPSMin, limits.FuelCutTPSMax));
             Assert.Equal((0d, 3d), (limits.IgnitionCoilTypeMin, limits.IgnitionCoilTypeMax));
             Assert.Equal((255d, 255d), (limits.NormalRPMLimitMin, limits.NormalRPMLimitMax));
         }

@@ -27,7 +27,7 @@ namespace MyApp.Helpers
     ///
     /// Limit table (512 bytes): a raw (min, max) byte pair for each setup offset 0..255, in the setup
     /// byte's own units. LimitTable holds display units: RPM x100, tenths /10, vacuum /100, timing
-    /// raw-30, injector trim raw/2 (200 = 100 %). A 255/255 pair means "not applicable" and stays
+    /// raw-30, injector trim raw/2 (200 = 100 %), throttle positions raw/2.55 (%). A 255/255 pair means "not applicable" and stays
     /// 255/255, as the callers test for it.
     ///
     /// Requests: [0x01] ID table, [0x02] setup table, [0x03] limit table, [0x04] real-time frame (15 bytes),
@@ -100,6 +100,7 @@ namespace MyApp.Helpers
             "MaxInjectionTime", "PostStartEnrichment", "MicroFuelingInjectionTimeLimit", "CoilChargeTimeHigh", "CoilChargeTimeLow", "FuelOffset", "MapScale" };
         static readonly string[] HundredthsLimits = { "FuelCutVacuum", "AntiLagMapVacuumCutOff" };
         static readonly string[] TimingLimits = { "LaunchControlTiming", "AntiLagSparkTiming" };
+        static readonly string[] PercentLimits = { "FuelCutTPS", "IdleActiveTPS", "VTechTPS", "VVTICam1TPS", "VVTICam2TPS", "VVTIIntakeTPS", "AntiLagTPSCutOff" };
 
         static PropertyInfo[] Declared(Type type)
         {
@@ -268,6 +269,8 @@ namespace MyApp.Helpers
                 return raw / 100.0;
             if (TimingLimits.Contains(name))
                 return raw - 30;
+            if (PercentLimits.Contains(name))
+                return Math.Round(raw / 2.55);
             if (name.StartsWith("INJ") && name.EndsWith("TrimValue"))
                 return raw / 2.0;
             return raw;

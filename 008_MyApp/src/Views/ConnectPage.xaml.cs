@@ -936,6 +936,11 @@ namespace MyApp.Views
             catch (Exception ex)
             {
                 Crashes.TrackError(ex);
+                // A file too short for the ID and setup tables fails to parse and is refused like an empty one.
+                MainThread.BeginInvokeOnMainThread(() =>
+                {
+                    DisplayAlert("Error", "An error occured reading the selected file. Please ensure that you are opening a valid " + vm.Brand.EcuFileExtensions + " file", "Close");
+                });
             }
 
         }
