@@ -1060,5 +1060,8 @@ namespace MyApp.ViewModels
             get { return shifterPot; }
             set { SetProperty(ref shifterPot, value, "ShifterPot"); }
         }
+
+        // Browser pages: the portal's document root (setting PORTAL_URL), as PortalService's listing gives folder URLs
+        public string RootURL => (Environment.GetEnvironmentVariable("PORTAL_URL") ?? "http://127.0.0.1:35080/").TrimEnd('/') + "/files/";
     }
 }
