@@ -107,7 +107,7 @@ public partial class AltitudeSensorPage
 			if (loadCompleted)
 			{
 				App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateZeroOffset = Convert.ToInt32(altitudeCalibrationZeroOffsetNumericUpDown.Value);
-				ThreePartWriteCallback((byte)230, (byte)165, (byte)App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateZeroOffset);
+				ThreePartWriteCallback((byte)230, (byte)216, (byte)App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateZeroOffset);
 			}
 		}
 		catch (Exception ex)

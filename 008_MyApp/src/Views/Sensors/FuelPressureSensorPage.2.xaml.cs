@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using MyApp.Helpers;
 using MyApp.Services;
-using MyApp.ViewModels.Sensors;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
@@ -11,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace MyApp.Views.Sensors
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FuelPressureSensorPage : ContentPage
     {
         private Label title;
@@ -368,7 +366,7 @@ namespace MyApp.Views.Sensors
 
             var pressureReadingLabel = new Label { TextColor = Color.Blue };
             Grid.SetColumnSpan(pressureReadingLabel, 3);
-            pressureReadingLabel.SetBinding(Label.TextProperty, new Binding("AltituideSensor", stringFormat: "Fuel Pressure: {0:F2} Bar"));
+            pressureReadingLabel.SetBinding(Label.TextProperty, new Binding("FuelPressure", stringFormat: "Fuel Pressure: {0:F2} Bar"));
             pressureReadingLabel.VerticalOptions = LayoutOptions.Center;
             pressureReadingLabel.HorizontalTextAlignment = TextAlignment.Start;
             AddToGrid(dialogGrid, pressureReadingLabel, 2, 0);

@@ -312,34 +312,34 @@ namespace MyApp.Views.Sensors
                 // A stored gain outside the device limits is pulled to the nearest bound. The
                 // clamped value is saved and sent so that the device agrees with what the dialog
                 // shows.
-                if (App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateRangeGain < App.SharedConnectedDevice.LimitTableData.AltitudeSensorCalibrateRangeGainMin)
+                if (App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrateRangeGain < App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateRangeGainMin)
                 {
-                    fuelCalibrationRangeGainNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.AltitudeSensorCalibrateRangeGainMin;
-                    App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateRangeGain = Convert.ToInt32(fuelCalibrationRangeGainNumericUpDown.Value);
+                    fuelCalibrationRangeGainNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateRangeGainMin;
+                    App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrateRangeGain = Convert.ToInt32(fuelCalibrationRangeGainNumericUpDown.Value);
                     // The cast keeps only the low 8 bits, so 300 would be sent as 44. The limits
                     // are expected to keep values within 0..255.
-                    ThreePartWriteCallback(230, 90, (byte)App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateRangeGain);
+                    ThreePartWriteCallback(230, 90, (byte)App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrateRangeGain);
                 }
-                else if (App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateRangeGain > App.SharedConnectedDevice.LimitTableData.AltitudeSensorCalibrateRangeGainMax)
+                else if (App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrateRangeGain > App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateRangeGainMax)
                 {
-                    fuelCalibrationRangeGainNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.AltitudeSensorCalibrateRangeGainMax;
-                    App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateRangeGain = Convert.ToInt32(fuelCalibrationRangeGainNumericUpDown.Value);
-                    ThreePartWriteCallback(230, 90, (byte)App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateRangeGain);
+                    fuelCalibrationRangeGainNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateRangeGainMax;
+                    App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrateRangeGain = Convert.ToInt32(fuelCalibrationRangeGainNumericUpDown.Value);
+                    ThreePartWriteCallback(230, 90, (byte)App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrateRangeGain);
                 }
                 else
                 {
-                    fuelCalibrationRangeGainNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateRangeGain;
+                    fuelCalibrationRangeGainNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrateRangeGain;
                 }
 
                 // Minimum and Maximum are set after Value, and Value has already been clamped by
                 // hand, so the control does not have to adjust it.
-                fuelCalibrationRangeGainNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.AltitudeSensorCalibrateRangeGainMin;
-                fuelCalibrationRangeGainNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.AltitudeSensorCalibrateRangeGainMax;
+                fuelCalibrationRangeGainNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateRangeGainMin;
+                fuelCalibrationRangeGainNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateRangeGainMax;
 
 
                 // Zero-offset limits of 255/255 mean the offset is not supported, so its control
                 // is hidden and nothing is written.
-                if (App.SharedConnectedDevice.LimitTableData.AltitudeSensorCalibrateZeroOffsetMin == 255 && App.SharedConnectedDevice.LimitTableData.AltitudeSensorCalibrateZeroOffsetMax == 255)
+                if (App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateZeroOffsetMin == 255 && App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateZeroOffsetMax == 255)
                 {
                     fuelCalibrationZeroOffsetNumericUpDown.IsVisible = false;
                 }
@@ -348,25 +348,25 @@ namespace MyApp.Views.Sensors
 
                     // This follows the same clamp-save-send rule as the gain, using the same
                     // address pair with 61 as the offset field.
-                    if (App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateZeroOffset < App.SharedConnectedDevice.LimitTableData.AltitudeSensorCalibrateZeroOffsetMin)
+                    if (App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrateZeroOffset < App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateZeroOffsetMin)
                     {
-                        fuelCalibrationZeroOffsetNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.AltitudeSensorCalibrateZeroOffsetMin;
-                        App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateZeroOffset = Convert.ToInt32(fuelCalibrationZeroOffsetNumericUpDown.Value);
-                        ThreePartWriteCallback(230, 61, (byte)App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateZeroOffset);
+                        fuelCalibrationZeroOffsetNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateZeroOffsetMin;
+                        App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrateZeroOffset = Convert.ToInt32(fuelCalibrationZeroOffsetNumericUpDown.Value);
+                        ThreePartWriteCallback(230, 61, (byte)App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrateZeroOffset);
                     }
-                    else if (App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateZeroOffset > App.SharedConnectedDevice.LimitTableData.AltitudeSensorCalibrateZeroOffsetMax)
+                    else if (App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrateZeroOffset > App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateZeroOffsetMax)
                     {
-                        fuelCalibrationZeroOffsetNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.AltitudeSensorCalibrateZeroOffsetMax;
-                        App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateZeroOffset = Convert.ToInt32(fuelCalibrationZeroOffsetNumericUpDown.Value);
-                        ThreePartWriteCallback(230, 61, (byte)App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateZeroOffset);
+                        fuelCalibrationZeroOffsetNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateZeroOffsetMax;
+                        App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrateZeroOffset = Convert.ToInt32(fuelCalibrationZeroOffsetNumericUpDown.Value);
+                        ThreePartWriteCallback(230, 61, (byte)App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrateZeroOffset);
                     }
                     else
                     {
-                        fuelCalibrationZeroOffsetNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateZeroOffset;
+                        fuelCalibrationZeroOffsetNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrateZeroOffset;
                     }
 
-                    fuelCalibrationZeroOffsetNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.AltitudeSensorCalibrateZeroOffsetMin;
-                    fuelCalibrationZeroOffsetNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.AltitudeSensorCalibrateZeroOffsetMax;
+                    fuelCalibrationZeroOffsetNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateZeroOffsetMin;
+                    fuelCalibrationZeroOffsetNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateZeroOffsetMax;
                 }
 
                 fuelPressureCalibrationDialog.IsVisible = true;

@@ -2,7 +2,6 @@ using System;
 using Microsoft.AppCenter.Crashes;
 
 using Xamarin.Forms;
-using MyApp.ExtendClasses;
 
 namespace MyApp.Views.Sensors
 {

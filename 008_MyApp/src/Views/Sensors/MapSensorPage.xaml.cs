@@ -3,7 +3,6 @@ using Microsoft.AppCenter.Crashes;
 using MyApp.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static MyApp.Services.AuxCalls.AuxCalls;
 
 namespace MyApp.Views.Sensors
 {
@@ -467,13 +466,13 @@ namespace MyApp.Views.Sensors
                     {
                         mapCalibrationZeroOffsetNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.MapSensorCalibrateZeroOffsetMin;
                         App.SharedConnectedDevice.SetupTableData.MapSensorCalibrateZeroOffset = System.Convert.ToInt32(mapCalibrationZeroOffsetNumericUpDown.Value);
-                        ThreePartWriteCallback(230, 164, (byte)App.SharedConnectedDevice.SetupTableData.MapSensorCalibrateZeroOffset);
+                        ThreePartWriteCallback(230, 215, (byte)App.SharedConnectedDevice.SetupTableData.MapSensorCalibrateZeroOffset);
                     }
                     else if (App.SharedConnectedDevice.SetupTableData.MapSensorCalibrateZeroOffset > App.SharedConnectedDevice.LimitTableData.MapSensorCalibrateZeroOffsetMax)
                     {
                         mapCalibrationZeroOffsetNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.MapSensorCalibrateZeroOffsetMax;
                         App.SharedConnectedDevice.SetupTableData.MapSensorCalibrateZeroOffset = System.Convert.ToInt32(mapCalibrationZeroOffsetNumericUpDown.Value);
-                        ThreePartWriteCallback(230, 164, (byte)App.SharedConnectedDevice.SetupTableData.MapSensorCalibrateZeroOffset);
+                        ThreePartWriteCallback(230, 215, (byte)App.SharedConnectedDevice.SetupTableData.MapSensorCalibrateZeroOffset);
                     }
                     else
                     {
@@ -578,7 +577,7 @@ namespace MyApp.Views.Sensors
                 if (loadCompleted)
                 {
                     App.SharedConnectedDevice.SetupTableData.MapSensorCalibrateZeroOffset = Convert.ToInt32(mapCalibrationZeroOffsetNumericUpDown.Value);
-                    ThreePartWriteCallback(230, 164, (byte)App.SharedConnectedDevice.SetupTableData.MapSensorCalibrateZeroOffset);
+                    ThreePartWriteCallback(230, 215, (byte)App.SharedConnectedDevice.SetupTableData.MapSensorCalibrateZeroOffset);
                 }
             }
             catch (Exception ex)
