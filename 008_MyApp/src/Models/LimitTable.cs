@@ -1202,5 +1202,18 @@ namespace MyApp.Models
         public double NumberOfLinePressureGraphsMax { get; set; }
         public double NumberOfOilTemperatureGraphsMin { get; set; }
         public double NumberOfOilTemperatureGraphsMax { get; set; }
+
+        // [features] GeneralPage's and FuelPage's settings that no write ties to a setup offset: 255/255, not applicable.
+        public double SetupSaveMin { get; set; } = 255; public double SetupSaveMax { get; set; } = 255;
+        public double StartEnrichmentMin { get; set; } = 255; public double StartEnrichmentMax { get; set; } = 255;
+        public double MaxFuelingMin { get; set; } = 255; public double MaxFuelingMax { get; set; } = 255;
+        public double StartPrimePulseMillisecondsMin { get; set; } = 255; public double StartPrimePulseMillisecondsMax { get; set; } = 255;
+        public double FuelCutOffVacuumMin { get; set; } = 255; public double FuelCutOffVacuumMax { get; set; } = 255;
+        public double FuelCutOffRPMMin { get; set; } = 255; public double FuelCutOffRPMMax { get; set; } = 255;
+        public double InjectionTeethMin { get; set; } = 255; public double InjectionTeethMax { get; set; } = 255;
+        public double InjectorRatioValueMin { get; set; } = 255; public double InjectorRatioValueMax { get; set; } = 255;
+        public double InjectionTypeIDMin { get; set; } = 255; public double InjectionTypeIDMax { get; set; } = 255;
+        public double ThrottleSelectionTypeIDMin { get; set; } = 255; public double ThrottleSelectionTypeIDMax { get; set; } = 255;
+        public double FuelCalculationTypeIDMin { get; set; } = 255; public double FuelCalculationTypeIDMax { get; set; } = 255;
     }
 }

@@ -417,5 +417,17 @@ namespace MyApp.Models
         public byte[] LinePressureFourGraphData { get; set; }
         public byte[] OilTemperature10KGraphData { get; set; }
         public byte[] OilTemperature2KGraphData { get; set; }
+
+        // [features] GeneralPage's and FuelPage's old names that no write ties to a setup offset; not read from the unit.
+        public bool SetupSave { get; set; }
+        public int StartEnrichment { get; set; }
+        public int MaxFueling { get; set; }
+        public int StartPrimePulseMilliseconds { get; set; }
+        public int FuelCutOffVacuum { get; set; }
+        public int FuelCutOffRPM { get; set; }
+        public int InjectionTeeth { get; set; }
+        public int InjectorRatioValue { get; set; }
+        public int InjectionTypeID { get; set; }
+        public int ThrottleSelectionTypeID { get; set; }
     }
 }

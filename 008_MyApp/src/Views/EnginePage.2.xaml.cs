@@ -19,11 +19,11 @@ namespace MyApp.Views
                 {
                     // The control value is stored in tenths: 2.5 becomes 25. Convert.ToInt32
                     // rounds half to even, so 0.05 steps can round down.
-                    App.SharedConnectedDevice.SetupTableData.MapSensorRange = Convert.ToInt32(engineConfigurationMapRangeNumericUpDown.Value * 10d);
+                    App.SharedConnectedDevice.SetupTableData.MapScale = Convert.ToInt32(engineConfigurationMapRangeNumericUpDown.Value * 10d);
                     // Convert.ToByte throws OverflowException above 255 (a control value over
                     // 25.5); the catch then logs it and nothing is sent, though the stored range
                     // has already changed.
-                    ThreePartWriteCallback(0xE6, 0x53, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.MapSensorRange));
+                    ThreePartWriteCallback(0xE6, 0x53, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.MapScale));
                 }
             }
             catch (Exception ex)

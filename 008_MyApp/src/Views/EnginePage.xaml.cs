@@ -155,7 +155,7 @@ namespace MyApp.Views
                 // Only setup if the (limit) data has been downloaded
                 // - With the comms error checking MIN/MAX are not fixed and not the same as they do not factor in the comms error injected
                 // - So if it is value 255 and 255 it is not downloaded yet
-                if (App.SharedConnectedDevice.LimitTableData.EngineTypeIDMin == 255 && App.SharedConnectedDevice.LimitTableData.EngineTypeIDMax == 255)
+                if (App.SharedConnectedDevice.LimitTableData.EngineTypeMin == 255 && App.SharedConnectedDevice.LimitTableData.EngineTypeMax == 255)
                 {
                     this.engineTypeComboBox.IsVisible = false;
                 }
@@ -170,7 +170,7 @@ namespace MyApp.Views
                     // Limit the options
                     foreach (PickerControlItem item in engineTypeList)
                     {
-                        if (item.ID < App.SharedConnectedDevice.LimitTableData.EngineTypeIDMin || item.ID > App.SharedConnectedDevice.LimitTableData.EngineTypeIDMax)
+                        if (item.ID < App.SharedConnectedDevice.LimitTableData.EngineTypeMin || item.ID > App.SharedConnectedDevice.LimitTableData.EngineTypeMax)
                         {
                             // This builds a new filtered list instead of removing from the list
                             // being looped over, so the foreach keeps walking the original items
@@ -185,7 +185,7 @@ namespace MyApp.Views
                     this.engineTypeComboBox.SetBinding(Picker.SelectedItemProperty, "ID");
 
                     // Find the value from the calligraphy
-                    PickerControlItem currentSetting = engineTypeList.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.EngineTypeID).FirstOrDefault();
+                    PickerControlItem currentSetting = engineTypeList.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.EngineType).FirstOrDefault();
 
                     // If someone tried to downgrade, do not allow the current setting to go away
                     // Auto populate without trigering the event
@@ -202,7 +202,7 @@ namespace MyApp.Views
                     }
 
                     // If max and min to the same then no need to allow the user to edit
-                    if (App.SharedConnectedDevice.LimitTableData.EngineTypeIDMin == App.SharedConnectedDevice.LimitTableData.EngineTypeIDMax)
+                    if (App.SharedConnectedDevice.LimitTableData.EngineTypeMin == App.SharedConnectedDevice.LimitTableData.EngineTypeMax)
                     {
                         // The control is disabled but keeps showing the selected value.
                         this.engineTypeComboBox.IsEnabled = false;
@@ -212,7 +212,7 @@ namespace MyApp.Views
                 // Only setup if the (limit) data has been downloaded
                 // - With the comms error checking MIN/MAX are not fixed and not the same as they do not factor in the comms error injected
                 // - So if it is value 255 and 255 it is not downloaded yet
-                if (App.SharedConnectedDevice.LimitTableData.CylindersTypeIDMin == 255 && App.SharedConnectedDevice.LimitTableData.CylindersTypeIDMax == 255)
+                if (App.SharedConnectedDevice.LimitTableData.CylindersTypeMin == 255 && App.SharedConnectedDevice.LimitTableData.CylindersTypeMax == 255)
                 {
                     this.cylindersTypeComboBox.IsVisible = false;
                 }
@@ -224,7 +224,7 @@ namespace MyApp.Views
 
                     // If the calligraphy settings are loaded, slot them into the combo dropdown
                     // A bit hard coded, but that's the only way we can translate the description
-                    if (App.SharedConnectedDevice.SetupTableData.EngineTypeID == 0)
+                    if (App.SharedConnectedDevice.SetupTableData.EngineType == 0)
                     {
                         List<PickerControlItem> cylindersList = new List<PickerControlItem>();
                         // Cylinder counts skip 7, 9 and 11, so a stored count such as 7 finds no
@@ -242,7 +242,7 @@ namespace MyApp.Views
                         // Limit the options
                         foreach (PickerControlItem item in cylindersList)
                         {
-                            if (item.ID < App.SharedConnectedDevice.LimitTableData.CylindersTypeIDMin || item.ID > App.SharedConnectedDevice.LimitTableData.CylindersTypeIDMax)
+                            if (item.ID < App.SharedConnectedDevice.LimitTableData.CylindersTypeMin || item.ID > App.SharedConnectedDevice.LimitTableData.CylindersTypeMax)
                             {
                                 cylindersList = cylindersList.Where(t => t.ID != item.ID).ToList();
                             }
@@ -251,7 +251,7 @@ namespace MyApp.Views
                         this.cylindersTypeComboBox.ItemsSource = cylindersList;
 
                         // Find the value from the calligraphy
-                        PickerControlItem currentSetting = cylindersList.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.CylindersTypeID).FirstOrDefault();
+                        PickerControlItem currentSetting = cylindersList.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.CylindersType).FirstOrDefault();
 
                         // If someone tried to downgrade, do not allow the current setting to go away
                         // Auto populate without triggerring the event
@@ -283,7 +283,7 @@ namespace MyApp.Views
                         // Limit the options
                         foreach (PickerControlItem item in rotorTypeList)
                         {
-                            if (item.ID < App.SharedConnectedDevice.LimitTableData.CylindersTypeIDMin || item.ID > App.SharedConnectedDevice.LimitTableData.CylindersTypeIDMax)
+                            if (item.ID < App.SharedConnectedDevice.LimitTableData.CylindersTypeMin || item.ID > App.SharedConnectedDevice.LimitTableData.CylindersTypeMax)
                             {
                                 rotorTypeList = rotorTypeList.Where(t => t.ID != item.ID).ToList();
                             }
@@ -292,7 +292,7 @@ namespace MyApp.Views
                         this.cylindersTypeComboBox.ItemsSource = rotorTypeList;
 
                         // Find the value from the calligraphy
-                        PickerControlItem currentSetting = rotorTypeList.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.CylindersTypeID).FirstOrDefault();
+                        PickerControlItem currentSetting = rotorTypeList.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.CylindersType).FirstOrDefault();
 
                         // If someone tried to downgrade, do not allow the current setting to go away
                         // Auto populate without triggerring the event
@@ -307,7 +307,7 @@ namespace MyApp.Views
                     }
 
                     // If max and min to the same then no need to allow the user to edit
-                    if (App.SharedConnectedDevice.LimitTableData.CylindersTypeIDMin == App.SharedConnectedDevice.LimitTableData.CylindersTypeIDMax)
+                    if (App.SharedConnectedDevice.LimitTableData.CylindersTypeMin == App.SharedConnectedDevice.LimitTableData.CylindersTypeMax)
                     {
                         this.cylindersTypeComboBox.IsEnabled = false;
                     }
@@ -316,17 +316,17 @@ namespace MyApp.Views
                 // Only setup if the (limit) data has been downloaded
                 // - With the comms error checking MIN/MAX are not fixed and not the same as they do not factor in the comms error injected
                 // - So if it is value 255 and 255 it is not downloaded yet
-                if (App.SharedConnectedDevice.LimitTableData.MapReadTeethMin == 255 && App.SharedConnectedDevice.LimitTableData.MapReadTeethMax == 255)
+                if (App.SharedConnectedDevice.LimitTableData.MapSyncToothMin == 255 && App.SharedConnectedDevice.LimitTableData.MapSyncToothMax == 255)
                 {
                     this.engineConfigurationMapTeethNumericUpDown.IsVisible = false;
                 }
                 else
                 {
                     // Assign loaded value
-                    this.engineConfigurationMapTeethNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.MapReadTeeth;
+                    this.engineConfigurationMapTeethNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.MapSyncTooth;
 
                     // If max and min to the same then no need to allow the user to edit
-                    if (App.SharedConnectedDevice.LimitTableData.MapReadTeethMin == App.SharedConnectedDevice.LimitTableData.MapReadTeethMax)
+                    if (App.SharedConnectedDevice.LimitTableData.MapSyncToothMin == App.SharedConnectedDevice.LimitTableData.MapSyncToothMax)
                     {
                         // When min equals max, Minimum and Maximum are never applied. The control
                         // only shows the loaded value.
@@ -334,32 +334,32 @@ namespace MyApp.Views
                     }
                     else
                     {
-                        this.engineConfigurationMapTeethNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.MapReadTeethMin;
-                        this.engineConfigurationMapTeethNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.MapReadTeethMax;
+                        this.engineConfigurationMapTeethNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.MapSyncToothMin;
+                        this.engineConfigurationMapTeethNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.MapSyncToothMax;
                     }
                 }
 
                 // Only setup if the (limit) data has been downloaded
                 // - With the comms error checking MIN/MAX are not fixed and not the same as they do not factor in the comms error injected
                 // - So if it is value 255 and 255 it is not downloaded yet
-                if (App.SharedConnectedDevice.LimitTableData.MapSensorRangeMin == 255 && App.SharedConnectedDevice.LimitTableData.MapSensorRangeMax == 255)
+                if (App.SharedConnectedDevice.LimitTableData.MapScaleMin == 255 && App.SharedConnectedDevice.LimitTableData.MapScaleMax == 255)
                 {
                     this.engineConfigurationMapRangeNumericUpDown.IsVisible = false;
                 }
                 else
                 {
                     // Assign loaded value
-                    this.engineConfigurationMapRangeNumericUpDown.Value = Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.MapSensorRange) / 10.0;
+                    this.engineConfigurationMapRangeNumericUpDown.Value = Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.MapScale) / 10.0;
 
                     // If max and min to the same then no need to allow the user to edit
-                    if (App.SharedConnectedDevice.LimitTableData.MapSensorRangeMin == App.SharedConnectedDevice.LimitTableData.MapSensorRangeMax)
+                    if (App.SharedConnectedDevice.LimitTableData.MapScaleMin == App.SharedConnectedDevice.LimitTableData.MapScaleMax)
                     {
                         this.engineConfigurationMapRangeNumericUpDown.IsEnabled = false;
                     }
                     else
                     {
-                        this.engineConfigurationMapRangeNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.MapSensorRangeMin;
-                        this.engineConfigurationMapRangeNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.MapSensorRangeMax;
+                        this.engineConfigurationMapRangeNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.MapScaleMin;
+                        this.engineConfigurationMapRangeNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.MapScaleMax;
                     }
 
                     // Caps the MAP sensor range at 7
@@ -393,7 +393,7 @@ namespace MyApp.Views
                 // Only setup if the (limit) data has been downloaded
                 // - With the comms error checking MIN/MAX are not fixed and not the same as they do not factor in the comms error injected
                 // - So if it is value 255 and 255 it is not downloaded yet
-                if (App.SharedConnectedDevice.LimitTableData.TriggerTypeIDMin == 255 && App.SharedConnectedDevice.LimitTableData.TriggerTypeIDMax == 255)
+                if (App.SharedConnectedDevice.LimitTableData.CrankSensorTypeMin == 255 && App.SharedConnectedDevice.LimitTableData.CrankSensorTypeMax == 255)
                 {
                     this.triggerTypeComboBox.IsVisible = false;
                 }
@@ -410,7 +410,7 @@ namespace MyApp.Views
                     // Limit the options
                     foreach (PickerControlItem item in triggerTypeList)
                     {
-                        if (item.ID < App.SharedConnectedDevice.LimitTableData.TriggerTypeIDMin || item.ID > App.SharedConnectedDevice.LimitTableData.TriggerTypeIDMax)
+                        if (item.ID < App.SharedConnectedDevice.LimitTableData.CrankSensorTypeMin || item.ID > App.SharedConnectedDevice.LimitTableData.CrankSensorTypeMax)
                         {
                             triggerTypeList = triggerTypeList.Where(t => t.ID != item.ID).ToList();
                         }
@@ -423,7 +423,7 @@ namespace MyApp.Views
                     this.triggerTypeComboBox.SetBinding(Picker.SelectedItemProperty, "ID");
 
                     // Find the value from the calligraphy
-                    PickerControlItem currentSetting = triggerTypeList.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.TriggerTypeID).FirstOrDefault();
+                    PickerControlItem currentSetting = triggerTypeList.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.CrankSensorType).FirstOrDefault();
 
                     // If someone tried to downgrade, do not allow the current setting to go away
                     // Auto populate without triggerring the event
@@ -437,7 +437,7 @@ namespace MyApp.Views
                     }
 
                     // If max and min to the same then no need to allow the user to edit
-                    if (App.SharedConnectedDevice.LimitTableData.TriggerTypeIDMin == App.SharedConnectedDevice.LimitTableData.TriggerTypeIDMax)
+                    if (App.SharedConnectedDevice.LimitTableData.CrankSensorTypeMin == App.SharedConnectedDevice.LimitTableData.CrankSensorTypeMax)
                     {
                         this.triggerTypeComboBox.IsEnabled = false;
                     }
@@ -465,7 +465,7 @@ namespace MyApp.Views
                 // Only setup if the (limit) data has been downloaded
                 // - With the comms error checking MIN/MAX are not fixed and not the same as they do not factor in the comms error injected
                 // - So if it is value 255 and 255 it is not downloaded yet
-                if (App.SharedConnectedDevice.LimitTableData.EngineShutdownTypeIDMin == 255 && App.SharedConnectedDevice.LimitTableData.EngineShutdownTypeIDMax == 255)
+                if (App.SharedConnectedDevice.LimitTableData.EngineShutdownTypeMin == 255 && App.SharedConnectedDevice.LimitTableData.EngineShutdownTypeMax == 255)
                 {
                     this.engineShutdownTypeComboBox.IsVisible = false;
                 }
@@ -478,7 +478,7 @@ namespace MyApp.Views
                     // Limit the options
                     foreach (PickerControlItem item in engineShutdownTypeList)
                     {
-                        if (item.ID < App.SharedConnectedDevice.LimitTableData.EngineShutdownTypeIDMin || item.ID > App.SharedConnectedDevice.LimitTableData.EngineShutdownTypeIDMax)
+                        if (item.ID < App.SharedConnectedDevice.LimitTableData.EngineShutdownTypeMin || item.ID > App.SharedConnectedDevice.LimitTableData.EngineShutdownTypeMax)
                         {
                             engineShutdownTypeList = engineShutdownTypeList.Where(t => t.ID != item.ID).ToList();
                         }
@@ -489,7 +489,7 @@ namespace MyApp.Views
                     this.engineShutdownTypeComboBox.SetBinding(Picker.SelectedItemProperty, "ID");
 
                     // Find the value from the calligraphy
-                    PickerControlItem currentSetting = engineShutdownTypeList.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.EngineShutdownTypeID).FirstOrDefault();
+                    PickerControlItem currentSetting = engineShutdownTypeList.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.EngineShutdownType).FirstOrDefault();
 
                     // If someone tried to downgrade, do not allow the current setting to go away
                     // Auto populate without triggerring the event
@@ -503,7 +503,7 @@ namespace MyApp.Views
                     }
 
                     // If max and min to the same then no need to allow the user to edit
-                    if (App.SharedConnectedDevice.LimitTableData.EngineShutdownTypeIDMin == App.SharedConnectedDevice.LimitTableData.EngineShutdownTypeIDMax)
+                    if (App.SharedConnectedDevice.LimitTableData.EngineShutdownTypeMin == App.SharedConnectedDevice.LimitTableData.EngineShutdownTypeMax)
                     {
                         this.engineShutdownTypeComboBox.IsEnabled = false;
                     }
@@ -561,10 +561,10 @@ namespace MyApp.Views
                     PickerControlItem calligraphyOption = (PickerControlItem)this.cylindersTypeComboBox.SelectedItem;
 
                     // Update the app
-                    App.SharedConnectedDevice.SetupTableData.CylindersTypeID = calligraphyOption.ID;
+                    App.SharedConnectedDevice.SetupTableData.CylindersType = calligraphyOption.ID;
 
                     // Send to ECU
-                    ThreePartWriteCallback(230, 80, (byte)App.SharedConnectedDevice.SetupTableData.CylindersTypeID);
+                    ThreePartWriteCallback(230, 80, (byte)App.SharedConnectedDevice.SetupTableData.CylindersType);
                 }
             }
             catch (Exception ex)
@@ -583,10 +583,10 @@ namespace MyApp.Views
                     PickerControlItem calligraphyOption = (PickerControlItem)this.engineShutdownTypeComboBox.SelectedItem;
 
                     // Update the app
-                    App.SharedConnectedDevice.SetupTableData.EngineShutdownTypeID = calligraphyOption.ID;
+                    App.SharedConnectedDevice.SetupTableData.EngineShutdownType = calligraphyOption.ID;
 
                     // Send to ECU
-                    ThreePartWriteCallback(230, 85, (byte)App.SharedConnectedDevice.SetupTableData.EngineShutdownTypeID);
+                    ThreePartWriteCallback(230, 85, (byte)App.SharedConnectedDevice.SetupTableData.EngineShutdownType);
                 }
             }
             catch (Exception ex)
@@ -605,10 +605,10 @@ namespace MyApp.Views
                     PickerControlItem calligraphyOption = (PickerControlItem)this.triggerTypeComboBox.SelectedItem;
 
                     // Update the app
-                    App.SharedConnectedDevice.SetupTableData.TriggerTypeID = calligraphyOption.ID;
+                    App.SharedConnectedDevice.SetupTableData.CrankSensorType = calligraphyOption.ID;
 
                     // Send to ECU
-                    ThreePartWriteCallback(230, 159, (byte)App.SharedConnectedDevice.SetupTableData.TriggerTypeID);
+                    ThreePartWriteCallback(230, 159, (byte)App.SharedConnectedDevice.SetupTableData.CrankSensorType);
                 }
             }
             catch (Exception ex)
@@ -645,10 +645,10 @@ namespace MyApp.Views
                 if (loadCompleted)
                 {
                     // Update the app
-                    App.SharedConnectedDevice.SetupTableData.MapReadTeeth = Convert.ToInt32(this.engineConfigurationMapTeethNumericUpDown.Value);
+                    App.SharedConnectedDevice.SetupTableData.MapSyncTooth = Convert.ToInt32(this.engineConfigurationMapTeethNumericUpDown.Value);
 
                     // Send to ECU
-                    ThreePartWriteCallback(230, 100, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.MapReadTeeth));
+                    ThreePartWriteCallback(230, 100, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.MapSyncTooth));
                 }
             }
             catch (Exception ex)

@@ -227,7 +227,7 @@ namespace MyApp.Views
                 // The settings for vacuum and TPS enrichment, sensitivity, max RPM and strokes sit
                 // inside this else block. When the pump type picker is hidden, those controls are
                 // neither filled nor hidden here.
-                if (App.SharedConnectedDevice.LimitTableData.AcceleratorPumpTypeIDMin == 255 && App.SharedConnectedDevice.LimitTableData.AcceleratorPumpTypeIDMax == 255)
+                if (App.SharedConnectedDevice.LimitTableData.AcceleratorPumpTypeMin == 255 && App.SharedConnectedDevice.LimitTableData.AcceleratorPumpTypeMax == 255)
                 {
                     acceleratorPumpTypeComboBox.IsVisible = false;
                 }
@@ -248,7 +248,7 @@ namespace MyApp.Views
                     // copy, so the loop is never enumerating the list being changed.
                     foreach (PickerControlItem item in items)
                     {
-                        if (item.ID < App.SharedConnectedDevice.LimitTableData.AcceleratorPumpTypeIDMin || item.ID > App.SharedConnectedDevice.LimitTableData.AcceleratorPumpTypeIDMax)
+                        if (item.ID < App.SharedConnectedDevice.LimitTableData.AcceleratorPumpTypeMin || item.ID > App.SharedConnectedDevice.LimitTableData.AcceleratorPumpTypeMax)
                         {
                             // Filtering starts from the latest copy, so removals add up; with Min
                             // 1 and Max 2, only MAP and TPS remain.
@@ -264,7 +264,7 @@ namespace MyApp.Views
                     // remaining item is selected, and the control then shows a value that differs
                     // from what the device holds.
                     PickerControlItem selectedItem = items.Where(i => i.ID ==
-                        App.SharedConnectedDevice.SetupTableData.AcceleratorPumpTypeID
+                        App.SharedConnectedDevice.SetupTableData.AcceleratorPumpType
                         ).FirstOrDefault();
 
                     if (selectedItem != null)
@@ -280,8 +280,8 @@ namespace MyApp.Views
 
                     // Equal limits leave exactly one option, so the picker shows that option and
                     // is locked.
-                    if (App.SharedConnectedDevice.LimitTableData.AcceleratorPumpTypeIDMin ==
-                        App.SharedConnectedDevice.LimitTableData.AcceleratorPumpTypeIDMax)
+                    if (App.SharedConnectedDevice.LimitTableData.AcceleratorPumpTypeMin ==
+                        App.SharedConnectedDevice.LimitTableData.AcceleratorPumpTypeMax)
                     {
                         acceleratorPumpTypeComboBox.IsEnabled = false;
                     }

@@ -1,10 +1,8 @@
 using Infragistics.Controls.Gauges;
 using Microsoft.AppCenter.Crashes;
 using MyApp.Helpers;
-using MyApp.Localize;
 using MyApp.Models;
 using MyApp.Services;
-using MyApp.Themes;
 using System;
 using System.Linq;
 using Xamarin.Forms;

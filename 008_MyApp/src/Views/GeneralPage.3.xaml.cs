@@ -285,13 +285,13 @@ namespace MyApp.Views
             {
                 if (loadCompleted)
                 {
-                    if (engineTextbox.Text != App.SharedConnectedDevice.SetupTableData.EngineType)
+                    if (engineTextbox.Text != App.SharedConnectedDevice.SetupTableData.EngineTypeDescription)
                     {
-                        App.SharedConnectedDevice.SetupTableData.EngineType = engineTextbox.Text;
+                        App.SharedConnectedDevice.SetupTableData.EngineTypeDescription = engineTextbox.Text;
                         // The engine type occupies addresses 200 to 214. It is cut off at 15 bytes
                         // by the check at 215 and zero-filled the same way as the name.
                         int vaIndex = 200;
-                        char[] vArray = App.SharedConnectedDevice.SetupTableData.EngineType.Trim().ToCharArray(0, App.SharedConnectedDevice.SetupTableData.EngineType.Trim().Length);
+                        char[] vArray = App.SharedConnectedDevice.SetupTableData.EngineTypeDescription.Trim().ToCharArray(0, App.SharedConnectedDevice.SetupTableData.EngineTypeDescription.Trim().Length);
                         for (int i = 0; i < 16; i++)
                         {
                             if (i >= vArray.Length)
@@ -344,10 +344,10 @@ namespace MyApp.Views
                 if (loadCompleted)
                 {
                     PickerControlItem selectedPickerItem = (PickerControlItem)tuningModeComboBox.SelectedItem;
-                    App.SharedConnectedDevice.SetupTableData.TuningModeTypeID = selectedPickerItem.ID;
+                    App.SharedConnectedDevice.SetupTableData.AdjustmentType = selectedPickerItem.ID;
                     // The picker item ID is cast to a byte for address 136, so only its low eight
                     // bits reach the device.
-                    ThreePartWriteCallback(230, 136, (byte)App.SharedConnectedDevice.SetupTableData.TuningModeTypeID);
+                    ThreePartWriteCallback(230, 136, (byte)App.SharedConnectedDevice.SetupTableData.AdjustmentType);
                 }
             }
             catch (Exception ex)
@@ -379,10 +379,10 @@ namespace MyApp.Views
                             if (answer)
                             {
                                 PickerControlItem selectedPickerItem = (PickerControlItem)dualMapSelectionComboBox.SelectedItem;
-                                App.SharedConnectedDevice.SetupTableData.DualMapInputTypeID = selectedPickerItem.ID;
+                                App.SharedConnectedDevice.SetupTableData.DualMapSwitch = selectedPickerItem.ID;
                                 // The model is updated before the write, so a later revert on
                                 // cancel always finds the last confirmed ID.
-                                ThreePartWriteCallback(230, 13, (byte)App.SharedConnectedDevice.SetupTableData.DualMapInputTypeID);
+                                ThreePartWriteCallback(230, 13, (byte)App.SharedConnectedDevice.SetupTableData.DualMapSwitch);
                             }
                             else
                             {
@@ -393,7 +393,7 @@ namespace MyApp.Views
                                 List<PickerControlItem> vItems = (List<PickerControlItem>)dualMapSelectionComboBox.ItemsSource;
                                 // FirstOrDefault yields null if no item matches the stored ID,
                                 // which leaves the picker with nothing selected.
-                                dualMapSelectionComboBox.SelectedItem = vItems.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.DualMapInputTypeID).FirstOrDefault();
+                                dualMapSelectionComboBox.SelectedItem = vItems.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.DualMapSwitch).FirstOrDefault();
                             }
                         });
                     }

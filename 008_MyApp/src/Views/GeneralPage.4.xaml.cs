@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using MyApp.Services;
-using MyApp.VIewModels;
 using MyApp.Models;
 using Infragistics.Controls.Gauges;
 using Infragistics.Controls.Charts;
@@ -514,8 +513,8 @@ namespace MyApp.Views
                 {
                     // The pulse count is sent as-is, so only 0…255 reaches the device. A larger
                     // value is stored in the model before ToByte throws.
-                    App.SharedConnectedDevice.SetupTableData.OutputPulsesRPM = Convert.ToInt32(auxiliaryPulsesNumericUpDown.Value);
-                    ThreePartWriteCallback(0XE6, 0X2D, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.OutputPulsesRPM));
+                    App.SharedConnectedDevice.SetupTableData.TachoOutputPulsesPerRPM = Convert.ToInt32(auxiliaryPulsesNumericUpDown.Value);
+                    ThreePartWriteCallback(0XE6, 0X2D, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.TachoOutputPulsesPerRPM));
                 }
             }
             catch (Exception ex)

@@ -19,7 +19,7 @@ namespace MyApp.Views
                 saveSetupDataCheckBox.IsChecked = false;
                 nameTextbox.Text = App.SharedConnectedDevice.SetupTableData.VehicleName;
                 modelTextbox.Text = App.SharedConnectedDevice.SetupTableData.VehicleModel;
-                engineTextbox.Text = App.SharedConnectedDevice.SetupTableData.EngineType.ToString();
+                engineTextbox.Text = App.SharedConnectedDevice.SetupTableData.EngineTypeDescription.ToString();
                 mapNoTextBox.Text = App.SharedConnectedDevice.SetupTableData.MapNumber.ToString();
                 // A limit pair where both ends equal byte.MaxValue marks a setting the device does
                 // not support, so the control is hidden; a pair whose ends are equal but lower
@@ -32,7 +32,7 @@ namespace MyApp.Views
                     if (App.SharedConnectedDevice.LimitTableData.SetupSaveMin == App.SharedConnectedDevice.LimitTableData.SetupSaveMax)
                         saveSetupDataCheckBox.IsEnabled = false;
                 }
-                if (App.SharedConnectedDevice.LimitTableData.TuningModeTypeIDMin == byte.MaxValue && App.SharedConnectedDevice.LimitTableData.TuningModeTypeIDMax == byte.MaxValue)
+                if (App.SharedConnectedDevice.LimitTableData.AdjustmentTypeMin == byte.MaxValue && App.SharedConnectedDevice.LimitTableData.AdjustmentTypeMax == byte.MaxValue)
                     tuningModeComboBox.IsVisible = false;
                 else
                 {
@@ -45,7 +45,7 @@ namespace MyApp.Views
                     // lies outside the device's allowed range.
                     foreach (PickerControlItem item in tmpList.ToList())
                     {
-                        if (item.ID < App.SharedConnectedDevice.LimitTableData.TuningModeTypeIDMin || item.ID > App.SharedConnectedDevice.LimitTableData.TuningModeTypeIDMax)
+                        if (item.ID < App.SharedConnectedDevice.LimitTableData.AdjustmentTypeMin || item.ID > App.SharedConnectedDevice.LimitTableData.AdjustmentTypeMax)
                             tmpList = tmpList.Where(t => !t.ID.Equals(item.ID)).ToList();
                     }
                     tuningModeComboBox.ItemsSource = tmpList;
@@ -54,16 +54,16 @@ namespace MyApp.Views
                     // When the device's stored mode is not among the allowed items, the first
                     // allowed item is picked instead; if the limits exclude all three modes the
                     // list is empty and tmpList[0] throws.
-                    var selectedType = tmpList.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.TuningModeTypeID).FirstOrDefault();
+                    var selectedType = tmpList.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.AdjustmentType).FirstOrDefault();
                     if (selectedType != null)
                         tuningModeComboBox.SelectedItem = selectedType;
                     else
                         tuningModeComboBox.SelectedItem = tmpList[0];
-                    if (App.SharedConnectedDevice.LimitTableData.TuningModeTypeIDMin == App.SharedConnectedDevice.LimitTableData.TuningModeTypeIDMax)
+                    if (App.SharedConnectedDevice.LimitTableData.AdjustmentTypeMin == App.SharedConnectedDevice.LimitTableData.AdjustmentTypeMax)
                         tuningModeComboBox.IsEnabled = false;
                 }
 
-                if (App.SharedConnectedDevice.LimitTableData.DualMapInputTypeIDMin == byte.MaxValue && App.SharedConnectedDevice.LimitTableData.DualMapInputTypeIDMax == byte.MaxValue)
+                if (App.SharedConnectedDevice.LimitTableData.DualMapSwitchMin == byte.MaxValue && App.SharedConnectedDevice.LimitTableData.DualMapSwitchMax == byte.MaxValue)
                     dualMapSelectionComboBox.IsVisible = false;
                 else
                 {
@@ -79,7 +79,7 @@ namespace MyApp.Views
                     dualMapSelectionList.Add(new PickerControlItem(6, "Dual Map"));
                     foreach (PickerControlItem item in dualMapSelectionList.ToList())
                     {
-                        if (item.ID < App.SharedConnectedDevice.LimitTableData.DualMapInputTypeIDMin || item.ID > App.SharedConnectedDevice.LimitTableData.DualMapInputTypeIDMax)
+                        if (item.ID < App.SharedConnectedDevice.LimitTableData.DualMapSwitchMin || item.ID > App.SharedConnectedDevice.LimitTableData.DualMapSwitchMax)
                             dualMapSelectionList = dualMapSelectionList.Where(t => !t.ID.Equals(item.ID)).ToList();
                     }
                     dualMapSelectionComboBox.ItemsSource = dualMapSelectionList;
@@ -87,12 +87,12 @@ namespace MyApp.Views
                     dualMapSelectionComboBox.SetBinding(Picker.SelectedItemProperty, "ID");
                     // As with the tuning mode, an out-of-range stored input falls back to the
                     // first allowed entry, and an empty list after filtering throws.
-                    var selectedType = dualMapSelectionList.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.DualMapInputTypeID).FirstOrDefault();
+                    var selectedType = dualMapSelectionList.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.DualMapSwitch).FirstOrDefault();
                     if (selectedType != null)
                         dualMapSelectionComboBox.SelectedItem = selectedType;
                     else
                         dualMapSelectionComboBox.SelectedItem = dualMapSelectionList[0];
-                    if (App.SharedConnectedDevice.LimitTableData.DualMapInputTypeIDMin == App.SharedConnectedDevice.LimitTableData.DualMapInputTypeIDMax)
+                    if (App.SharedConnectedDevice.LimitTableData.DualMapSwitchMin == App.SharedConnectedDevice.LimitTableData.DualMapSwitchMax)
                         dualMapSelectionComboBox.IsEnabled = false;
                 }
             
@@ -211,20 +211,20 @@ namespace MyApp.Views
 
                 SetSelectedGPType();
 
-                if (App.SharedConnectedDevice.LimitTableData.OutputPulsesRPMMin == byte.MaxValue && App.SharedConnectedDevice.LimitTableData.OutputPulsesRPMMax == byte.MaxValue)
+                if (App.SharedConnectedDevice.LimitTableData.TachoOutputPulsesPerRPMMin == byte.MaxValue && App.SharedConnectedDevice.LimitTableData.TachoOutputPulsesPerRPMMax == byte.MaxValue)
                     auxiliaryPulsesNumericUpDown.IsVisible = false;
                 else
                 {
                     // The pulses value is set before the bounds, so Xamarin clamping is applied
                     // only later when Minimum and Maximum change; a value outside the limits is
                     // pulled into range at that point.
-                    auxiliaryPulsesNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.OutputPulsesRPM;
-                    if (App.SharedConnectedDevice.LimitTableData.OutputPulsesRPMMin == App.SharedConnectedDevice.LimitTableData.OutputPulsesRPMMax)
+                    auxiliaryPulsesNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.TachoOutputPulsesPerRPM;
+                    if (App.SharedConnectedDevice.LimitTableData.TachoOutputPulsesPerRPMMin == App.SharedConnectedDevice.LimitTableData.TachoOutputPulsesPerRPMMax)
                         auxiliaryPulsesNumericUpDown.IsEnabled = false;
                     else
                     {
-                        auxiliaryPulsesNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.OutputPulsesRPMMin;
-                        auxiliaryPulsesNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.OutputPulsesRPMMax;
+                        auxiliaryPulsesNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.TachoOutputPulsesPerRPMMin;
+                        auxiliaryPulsesNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.TachoOutputPulsesPerRPMMax;
                     }
                 }
 

@@ -22,7 +22,7 @@ namespace MyApp.Views
             {
                 // Only type 2 shows altitude compensation. Types 0, 1, 3 and 4 hide it, and any
                 // other ID leaves the visibility unchanged.
-                switch (App.SharedConnectedDevice.SetupTableData.AltitudeSensorUITypeID)
+                switch (App.SharedConnectedDevice.SetupTableData.AltitudeSelectionType)
                 {
                     case 0:
                         this.altitudeCompNumericUpDown.IsVisible = false;
@@ -73,8 +73,8 @@ namespace MyApp.Views
                     // larger; for example 2.5 becomes 25. Convert.ToByte throws above 255, so 25.5
                     // is the highest value that can be written, and anything larger is logged as
                     // an error and not sent.
-                    App.SharedConnectedDevice.SetupTableData.CoilMinimumChargeTime = Convert.ToInt32(coilMinimumChargeTimeNumericUpDown.Value * 10);
-                    ThreePartWriteCallback.Invoke(230, 92, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.CoilMinimumChargeTime));
+                    App.SharedConnectedDevice.SetupTableData.CoilChargeTimeLow = Convert.ToInt32(coilMinimumChargeTimeNumericUpDown.Value * 10);
+                    ThreePartWriteCallback.Invoke(230, 92, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.CoilChargeTimeLow));
                 }
             }
             catch (Exception exception) { Crashes.TrackError(exception); }
@@ -88,8 +88,8 @@ namespace MyApp.Views
                 {
                     // Same tenths scaling as the minimum charge time: 3.2 is stored and sent as
                     // 32, and the byte limit caps the control at 25.5.
-                    App.SharedConnectedDevice.SetupTableData.MaximumCoilTime = Convert.ToInt32(coilMaximumChargeTimeNumericUpDown.Value * 10);
-                    ThreePartWriteCallback.Invoke(230, 82, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.MaximumCoilTime));
+                    App.SharedConnectedDevice.SetupTableData.CoilChargeTimeHigh = Convert.ToInt32(coilMaximumChargeTimeNumericUpDown.Value * 10);
+                    ThreePartWriteCallback.Invoke(230, 82, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.CoilChargeTimeHigh));
                 }
             }
             catch (Exception exception) { Crashes.TrackError(exception); }
@@ -104,8 +104,8 @@ namespace MyApp.Views
                     // The shown value is divided by 100 before it is stored; for example 1500
                     // becomes 15. Convert.ToInt32 rounds halves to even, so 250 becomes 2 and 350
                     // becomes 4.
-                    App.SharedConnectedDevice.SetupTableData.VacuumTimingSplitOnGraph = Convert.ToInt32(vacuumTimingSplitNumericUpDown.Value / 100);
-                    ThreePartWriteCallback.Invoke(230, 60, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.VacuumTimingSplitOnGraph));
+                    App.SharedConnectedDevice.SetupTableData.TimingGraphSplit = Convert.ToInt32(vacuumTimingSplitNumericUpDown.Value / 100);
+                    ThreePartWriteCallback.Invoke(230, 60, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.TimingGraphSplit));
                 }
             }
             catch (Exception exception) { Crashes.TrackError(exception); }
@@ -117,10 +117,10 @@ namespace MyApp.Views
             {
                 if (loadCompleted == true)
                 {
-                    App.SharedConnectedDevice.SetupTableData.AltitudeCompensationTime = Convert.ToInt32(altitudeCompNumericUpDown.Value);
+                    App.SharedConnectedDevice.SetupTableData.IgnitionTimingAdjustment = Convert.ToInt32(altitudeCompNumericUpDown.Value);
                     // Sent only when the control is visible to the user, which depends on the
                     // altitude sensor type set in SetAltitudeSensorLayout.
-                    ThreePartWriteCallback.Invoke(230, 94, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.AltitudeCompensationTime));
+                    ThreePartWriteCallback.Invoke(230, 94, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.IgnitionTimingAdjustment));
                 }
             }
             catch (Exception exception) { Crashes.TrackError(exception); }
@@ -132,8 +132,8 @@ namespace MyApp.Views
             {
                 if (loadCompleted == true)
                 {
-                    App.SharedConnectedDevice.SetupTableData.CrankAngleGearTeeth = Convert.ToInt32(crankAngleSensorGearTeethNumericUpDown.Value);
-                    ThreePartWriteCallback.Invoke(230, 1, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.CrankAngleGearTeeth));
+                    App.SharedConnectedDevice.SetupTableData.GearTeeth = Convert.ToInt32(crankAngleSensorGearTeethNumericUpDown.Value);
+                    ThreePartWriteCallback.Invoke(230, 1, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.GearTeeth));
                 }
             }
             catch (Exception exception) { Crashes.TrackError(exception); }
@@ -145,8 +145,8 @@ namespace MyApp.Views
             {
                 if (loadCompleted == true)
                 {
-                    App.SharedConnectedDevice.SetupTableData.CrankAngleTimingSensorDegrees = Convert.ToInt32(crankAngleSensorTimingSensorNumericUpDown.Value);
-                    ThreePartWriteCallback.Invoke(230, 0, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.CrankAngleTimingSensorDegrees));
+                    App.SharedConnectedDevice.SetupTableData.TimingSensor = Convert.ToInt32(crankAngleSensorTimingSensorNumericUpDown.Value);
+                    ThreePartWriteCallback.Invoke(230, 0, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.TimingSensor));
                 }
             }
             catch (Exception exception) { Crashes.TrackError(exception); }
@@ -172,10 +172,10 @@ namespace MyApp.Views
                 if (loadCompleted == true)
                 {
                     PickerControlItem item = (PickerControlItem)this.timingCalculationTypeComboBox.SelectedItem;
-                    App.SharedConnectedDevice.SetupTableData.TimingCalculationTypeID = item.ID;
+                    App.SharedConnectedDevice.SetupTableData.TimeTuningMode = item.ID;
                     // A plain cast is used here instead of Convert.ToByte, so an ID outside 0–255
                     // is cut down to its low byte and does not throw.
-                    ThreePartWriteCallback.Invoke(230, 109, (byte)App.SharedConnectedDevice.SetupTableData.TimingCalculationTypeID);
+                    ThreePartWriteCallback.Invoke(230, 109, (byte)App.SharedConnectedDevice.SetupTableData.TimeTuningMode);
                 }
             }
             catch (Exception exception) { Crashes.TrackError(exception); }
@@ -244,8 +244,8 @@ namespace MyApp.Views
                             if (await this.DisplayAlert("WARNING", "The setting you are about to change will alter the Input or Output positions of your connections which may damage the ECU or your components on the engine. It is strongly advised to disconnect the output connectors from the ECU and confirm that wiring on your Engine correlates to the connections printed from the GP Layout in the software. If you don't want to change the setting on the device then click the CANCEL button. If you like to change the setting in the software, click the OK button.", "Ok", "Cancel"))
                             {
                                 PickerControlItem item = (PickerControlItem)this.coilDriverTriggerTypeComboBox.SelectedItem;
-                                App.SharedConnectedDevice.SetupTableData.CoilDriverTriggerLevelTypeID = item.ID;
-                                ThreePartWriteCallback.Invoke(230, 2, (byte)App.SharedConnectedDevice.SetupTableData.CoilDriverTriggerLevelTypeID);
+                                App.SharedConnectedDevice.SetupTableData.IgnitionCoilType = item.ID;
+                                ThreePartWriteCallback.Invoke(230, 2, (byte)App.SharedConnectedDevice.SetupTableData.IgnitionCoilType);
                             }
                             else
                             {
@@ -257,7 +257,7 @@ namespace MyApp.Views
 
                                 // Puts back the trigger type still held in SetupTableData; if no
                                 // item has that ID, the selection becomes null.
-                                this.coilDriverTriggerTypeComboBox.SelectedItem = items.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.CoilDriverTriggerLevelTypeID).FirstOrDefault();
+                                this.coilDriverTriggerTypeComboBox.SelectedItem = items.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.IgnitionCoilType).FirstOrDefault();
                             }
                         });
                     }

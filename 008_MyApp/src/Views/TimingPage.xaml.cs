@@ -146,7 +146,7 @@ namespace MyApp.Views
                 {
                     maximumTrailingNumericUpDown.IsVisible = false;
                 }
-                else if (App.SharedConnectedDevice.SetupTableData.EngineTypeID == (byte)1)
+                else if (App.SharedConnectedDevice.SetupTableData.EngineType == (byte)1)
                 {
                     maximumTrailingNumericUpDown.IsVisible = true;
                     maximumTrailingNumericUpDown.Value = (double)App.SharedConnectedDevice.SetupTableData.MaxTrailingDegrees;
@@ -192,7 +192,7 @@ namespace MyApp.Views
 
                 //----------------------------------------- COIL MINIMUM CHARGE TIME ---------------------------------------------
 
-                if (App.SharedConnectedDevice.LimitTableData.CoilMinimumChargeTimeMin == 255 && App.SharedConnectedDevice.LimitTableData.CoilMinimumChargeTimeMax == 255)
+                if (App.SharedConnectedDevice.LimitTableData.CoilChargeTimeLowMin == 255 && App.SharedConnectedDevice.LimitTableData.CoilChargeTimeLowMax == 255)
                 {
                     coilMinimumChargeTimeNumericUpDown.IsVisible = false;
                 }
@@ -201,38 +201,38 @@ namespace MyApp.Views
                     // The stored charge time is kept in tenths, so it is divided by 10 for
                     // display; a stored 35 shows as 3.5. The Minimum and Maximum below are set
                     // from the raw limits without this scaling.
-                    coilMinimumChargeTimeNumericUpDown.Value = Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.CoilMinimumChargeTime) / 10;
+                    coilMinimumChargeTimeNumericUpDown.Value = Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.CoilChargeTimeLow) / 10;
 
-                    if (App.SharedConnectedDevice.LimitTableData.CoilMinimumChargeTimeMin == App.SharedConnectedDevice.LimitTableData.CoilMinimumChargeTimeMax)
+                    if (App.SharedConnectedDevice.LimitTableData.CoilChargeTimeLowMin == App.SharedConnectedDevice.LimitTableData.CoilChargeTimeLowMax)
                         coilMinimumChargeTimeNumericUpDown.IsEnabled = false;
                     else
                     {
-                        coilMinimumChargeTimeNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.CoilMinimumChargeTimeMin;
-                        coilMinimumChargeTimeNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.CoilMinimumChargeTimeMax;
+                        coilMinimumChargeTimeNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.CoilChargeTimeLowMin;
+                        coilMinimumChargeTimeNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.CoilChargeTimeLowMax;
                     }
                 }
 
                 //----------------------------------------- COIL MAXIMUM CHARGE TIME ---------------------------------------------
 
-                if (App.SharedConnectedDevice.LimitTableData.MaximumCoilTimeMin == 255 && App.SharedConnectedDevice.LimitTableData.MaximumCoilTimeMax == 255)
+                if (App.SharedConnectedDevice.LimitTableData.CoilChargeTimeHighMin == 255 && App.SharedConnectedDevice.LimitTableData.CoilChargeTimeHighMax == 255)
                 {
                     coilMaximumChargeTimeNumericUpDown.IsVisible = false;
                 }
                 else
                 {
                     // Same tenths scaling as the minimum charge time: a stored 80 shows as 8.0.
-                    coilMaximumChargeTimeNumericUpDown.Value = Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.MaximumCoilTime) / 10;
+                    coilMaximumChargeTimeNumericUpDown.Value = Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.CoilChargeTimeHigh) / 10;
 
-                    if (App.SharedConnectedDevice.LimitTableData.MaximumCoilTimeMin == App.SharedConnectedDevice.LimitTableData.MaximumCoilTimeMax)
+                    if (App.SharedConnectedDevice.LimitTableData.CoilChargeTimeHighMin == App.SharedConnectedDevice.LimitTableData.CoilChargeTimeHighMax)
                         coilMaximumChargeTimeNumericUpDown.IsEnabled = false;
                     else
                     {
-                        coilMaximumChargeTimeNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.MaximumCoilTimeMin;
-                        coilMaximumChargeTimeNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.MaximumCoilTimeMax;
+                        coilMaximumChargeTimeNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.CoilChargeTimeHighMin;
+                        coilMaximumChargeTimeNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.CoilChargeTimeHighMax;
                     }
                 }
 
-                if (App.SharedConnectedDevice.LimitTableData.VacuumTimingSplitOnGraphMin == 255 && App.SharedConnectedDevice.LimitTableData.VacuumTimingSplitOnGraphMax == 255)
+                if (App.SharedConnectedDevice.LimitTableData.TimingGraphSplitMin == 255 && App.SharedConnectedDevice.LimitTableData.TimingGraphSplitMax == 255)
                 {
                     vacuumTimingSplitNumericUpDown.IsVisible = false;
                 }
@@ -240,31 +240,31 @@ namespace MyApp.Views
                 {
                     // The stored split is multiplied by 100 for display, so 0.25 shows as 25. The
                     // limits below are applied unscaled.
-                    vacuumTimingSplitNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.VacuumTimingSplitOnGraph * 100;
+                    vacuumTimingSplitNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.TimingGraphSplit * 100;
 
-                    if (App.SharedConnectedDevice.LimitTableData.VacuumTimingSplitOnGraphMin == App.SharedConnectedDevice.LimitTableData.VacuumTimingSplitOnGraphMax)
+                    if (App.SharedConnectedDevice.LimitTableData.TimingGraphSplitMin == App.SharedConnectedDevice.LimitTableData.TimingGraphSplitMax)
                         vacuumTimingSplitNumericUpDown.IsEnabled = false;
                     else
                     {
-                        vacuumTimingSplitNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.VacuumTimingSplitOnGraphMin;
-                        vacuumTimingSplitNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.VacuumTimingSplitOnGraphMax;
+                        vacuumTimingSplitNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.TimingGraphSplitMin;
+                        vacuumTimingSplitNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.TimingGraphSplitMax;
                     }
                 }
 
-                if (App.SharedConnectedDevice.LimitTableData.AltitudeCompensationTimeMin == 255 && App.SharedConnectedDevice.LimitTableData.AltitudeCompensationTimeMax == 255)
+                if (App.SharedConnectedDevice.LimitTableData.IgnitionTimingAdjustmentMin == 255 && App.SharedConnectedDevice.LimitTableData.IgnitionTimingAdjustmentMax == 255)
                 {
                     altitudeCompNumericUpDown.IsVisible = false;
                 }
                 else
                 {
-                    altitudeCompNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.AltitudeCompensationTime;
+                    altitudeCompNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.IgnitionTimingAdjustment;
 
-                    if (App.SharedConnectedDevice.LimitTableData.AltitudeCompensationTimeMin == App.SharedConnectedDevice.LimitTableData.AltitudeCompensationTimeMax)
+                    if (App.SharedConnectedDevice.LimitTableData.IgnitionTimingAdjustmentMin == App.SharedConnectedDevice.LimitTableData.IgnitionTimingAdjustmentMax)
                         altitudeCompNumericUpDown.IsEnabled = false;
                     else
                     {
-                        altitudeCompNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.AltitudeCompensationTimeMin;
-                        altitudeCompNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.AltitudeCompensationTimeMax;
+                        altitudeCompNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.IgnitionTimingAdjustmentMin;
+                        altitudeCompNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.IgnitionTimingAdjustmentMax;
                     }
 
                     // Sensor layout is adjusted only when altitude compensation is supported; when
@@ -272,41 +272,41 @@ namespace MyApp.Views
                     SetAltitudeSensorLayout();
                 }
 
-                if (App.SharedConnectedDevice.LimitTableData.CrankAngleGearTeethMin == 255 && App.SharedConnectedDevice.LimitTableData.CrankAngleGearTeethMax == 255)
+                if (App.SharedConnectedDevice.LimitTableData.GearTeethMin == 255 && App.SharedConnectedDevice.LimitTableData.GearTeethMax == 255)
                 {
                     crankAngleSensorGearTeethNumericUpDown.IsVisible = false;
                 }
                 else
                 {
-                    crankAngleSensorGearTeethNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.CrankAngleGearTeeth;
+                    crankAngleSensorGearTeethNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.GearTeeth;
 
-                    if (App.SharedConnectedDevice.LimitTableData.CrankAngleGearTeethMin == App.SharedConnectedDevice.LimitTableData.CrankAngleGearTeethMax)
+                    if (App.SharedConnectedDevice.LimitTableData.GearTeethMin == App.SharedConnectedDevice.LimitTableData.GearTeethMax)
                         crankAngleSensorGearTeethNumericUpDown.IsEnabled = false;
                     else
                     {
-                        crankAngleSensorGearTeethNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.CrankAngleGearTeethMin;
-                        crankAngleSensorGearTeethNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.CrankAngleGearTeethMax;
+                        crankAngleSensorGearTeethNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.GearTeethMin;
+                        crankAngleSensorGearTeethNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.GearTeethMax;
                     }
                 }
 
-                if (App.SharedConnectedDevice.LimitTableData.CrankAngleTimingSensorDegreesMin == 255 && App.SharedConnectedDevice.LimitTableData.CrankAngleTimingSensorDegreesMax == 255)
+                if (App.SharedConnectedDevice.LimitTableData.TimingSensorMin == 255 && App.SharedConnectedDevice.LimitTableData.TimingSensorMax == 255)
                 {
                     crankAngleSensorTimingSensorNumericUpDown.IsVisible = false;
                 }
                 else
                 {
-                    crankAngleSensorTimingSensorNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.CrankAngleTimingSensorDegrees;
+                    crankAngleSensorTimingSensorNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.TimingSensor;
 
-                    if (App.SharedConnectedDevice.LimitTableData.CrankAngleTimingSensorDegreesMin == App.SharedConnectedDevice.LimitTableData.CrankAngleTimingSensorDegreesMax)
+                    if (App.SharedConnectedDevice.LimitTableData.TimingSensorMin == App.SharedConnectedDevice.LimitTableData.TimingSensorMax)
                         crankAngleSensorTimingSensorNumericUpDown.IsEnabled = false;
                     else
                     {
-                        crankAngleSensorTimingSensorNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.CrankAngleTimingSensorDegreesMin;
-                        crankAngleSensorTimingSensorNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.CrankAngleTimingSensorDegreesMax;
+                        crankAngleSensorTimingSensorNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.TimingSensorMin;
+                        crankAngleSensorTimingSensorNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.TimingSensorMax;
                     }
                 }
 
-                if (App.SharedConnectedDevice.LimitTableData.TimingCalculationTypeIDMin == 255 && App.SharedConnectedDevice.LimitTableData.TimingCalculationTypeIDMax == 255)
+                if (App.SharedConnectedDevice.LimitTableData.TimeTuningModeMin == 255 && App.SharedConnectedDevice.LimitTableData.TimeTuningModeMax == 255)
                 {
                     timingCalculationTypeComboBox.IsVisible = false;
                 }
@@ -326,7 +326,7 @@ namespace MyApp.Views
 
                     foreach (var item in timingCalculationTypeItemsSource)
                     {
-                        if (item.ID < App.SharedConnectedDevice.LimitTableData.TimingCalculationTypeIDMin || item.ID > App.SharedConnectedDevice.LimitTableData.TimingCalculationTypeIDMax)
+                        if (item.ID < App.SharedConnectedDevice.LimitTableData.TimeTuningModeMin || item.ID > App.SharedConnectedDevice.LimitTableData.TimeTuningModeMax)
                         {
                             // Each removal builds a new list and reassigns the variable, while the
                             // foreach keeps walking the original list it started with, so no
@@ -345,7 +345,7 @@ namespace MyApp.Views
                     // When the stored ID was filtered out or is unknown, the first allowed entry
                     // is selected instead, so the picker shows a value the device limits permit
                     // rather than the device's current setting.
-                    PickerControlItem timingCalcType = timingCalculationTypeItemsSource.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.TimingCalculationTypeID).FirstOrDefault();
+                    PickerControlItem timingCalcType = timingCalculationTypeItemsSource.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.TimeTuningMode).FirstOrDefault();
                     if (timingCalcType != null)
                     {
                         timingCalculationTypeComboBox.SelectedItem = timingCalcType;
@@ -357,7 +357,7 @@ namespace MyApp.Views
 
                     // Min equal to Max leaves at most one choice, so the picker is shown but
                     // locked.
-                    if (App.SharedConnectedDevice.LimitTableData.TimingCalculationTypeIDMin.CompareTo(App.SharedConnectedDevice.LimitTableData.TimingCalculationTypeIDMax) == 0)
+                    if (App.SharedConnectedDevice.LimitTableData.TimeTuningModeMin.CompareTo(App.SharedConnectedDevice.LimitTableData.TimeTuningModeMax) == 0)
                     {
                         timingCalculationTypeComboBox.IsEnabled = false;
                     }
@@ -413,11 +413,11 @@ namespace MyApp.Views
                     }
                 }
 
-                if (App.SharedConnectedDevice.LimitTableData.CoilDriverTriggerLevelTypeIDMin == 255 && App.SharedConnectedDevice.LimitTableData.CoilDriverTriggerLevelTypeIDMax == 255)
+                if (App.SharedConnectedDevice.LimitTableData.IgnitionCoilTypeMin == 255 && App.SharedConnectedDevice.LimitTableData.IgnitionCoilTypeMax == 255)
                 {
                     coilDriverTriggerTypeComboBox.IsVisible = false;
                 }
-                else if (App.SharedConnectedDevice.LimitTableData.CoilDriverTriggerLevelTypeIDMin.CompareTo(App.SharedConnectedDevice.LimitTableData.CoilDriverTriggerLevelTypeIDMax) == 0 && App.SharedConnectedDevice.LimitTableData.CoilDriverTriggerLevelTypeIDMin.CompareTo(0) == 0)
+                else if (App.SharedConnectedDevice.LimitTableData.IgnitionCoilTypeMin.CompareTo(App.SharedConnectedDevice.LimitTableData.IgnitionCoilTypeMax) == 0 && App.SharedConnectedDevice.LimitTableData.IgnitionCoilTypeMin.CompareTo(0) == 0)
                 {
                     coilDriverTriggerTypeComboBox.IsVisible = false;
                 }
@@ -434,7 +434,7 @@ namespace MyApp.Views
 
                     foreach (var item in coilDrivetrigggerTypeItemsSource)
                     {
-                        if (item.ID < App.SharedConnectedDevice.LimitTableData.CoilDriverTriggerLevelTypeIDMin || item.ID > App.SharedConnectedDevice.LimitTableData.CoilDriverTriggerLevelTypeIDMax)
+                        if (item.ID < App.SharedConnectedDevice.LimitTableData.IgnitionCoilTypeMin || item.ID > App.SharedConnectedDevice.LimitTableData.IgnitionCoilTypeMax)
                         {
                             coilDrivetrigggerTypeItemsSource = coilDrivetrigggerTypeItemsSource.Where(t => t.ID != item.ID).ToList();
                         }
@@ -445,7 +445,7 @@ namespace MyApp.Views
                     coilDriverTriggerTypeComboBox.ItemDisplayBinding = new Binding("Description");
                     coilDriverTriggerTypeComboBox.SetBinding(Picker.SelectedItemProperty, "ID");
 
-                    PickerControlItem coilDriverTriggerLevelType = coilDrivetrigggerTypeItemsSource.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.CoilDriverTriggerLevelTypeID).FirstOrDefault();
+                    PickerControlItem coilDriverTriggerLevelType = coilDrivetrigggerTypeItemsSource.Where(i => i.ID == App.SharedConnectedDevice.SetupTableData.IgnitionCoilType).FirstOrDefault();
                     if (coilDriverTriggerLevelType != null)
                     {
                         coilDriverTriggerTypeComboBox.SelectedItem = coilDriverTriggerLevelType;
@@ -455,7 +455,7 @@ namespace MyApp.Views
                         coilDriverTriggerTypeComboBox.SelectedItem = coilDrivetrigggerTypeItemsSource[0];
                     }
 
-                    if (App.SharedConnectedDevice.LimitTableData.CoilDriverTriggerLevelTypeIDMin.CompareTo(App.SharedConnectedDevice.LimitTableData.CoilDriverTriggerLevelTypeIDMax) == 0)
+                    if (App.SharedConnectedDevice.LimitTableData.IgnitionCoilTypeMin.CompareTo(App.SharedConnectedDevice.LimitTableData.IgnitionCoilTypeMax) == 0)
                     {
                         coilDriverTriggerTypeComboBox.IsEnabled = false;
                     }

@@ -6,14 +6,11 @@ using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using MyApp.Helpers;
 using MyApp.Models;
-using MyApp.Resources;
-using MyApp.ViewModels.Features;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace MyApp.Views.Features
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EngineInformationPage : ContentPage
     {
         /// <summary>

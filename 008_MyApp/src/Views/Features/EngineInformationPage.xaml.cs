@@ -1,6 +1,3 @@
-using MyApp.Bluetooth;
-using MyApp.Interfaces;
-using MyApp.Logic;
 using MyApp.Models;
 using MyApp.Services;
 using MyApp.ViewModels;

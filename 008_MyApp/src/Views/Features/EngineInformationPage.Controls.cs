@@ -1,0 +1,16 @@
+using Xamarin.Forms;
+
+namespace MyApp.Views.Features
+{
+    // The controls EngineInformationPage.2's code-built InitializeComponent creates and its other file uses.
+    public partial class EngineInformationPage
+    {
+        Label title, enableAndroidCommunicationCreditLabel;
+        Image connectionStatusImage;
+        Picker engineTypeComboBox, cylindersTypeComboBox, engineShutdownTypeComboBox;
+        CheckBox twoStrikeEngineCheckbox, enableAndroidCommunicationCheckbox;
+        Stepper engineConfigurationRPMRangeNumericUpDown;
+        Entry nameTextbox, modelTextbox, mapNoTextBox;
+        ScrollView verticalScroller;
+    }
+}
