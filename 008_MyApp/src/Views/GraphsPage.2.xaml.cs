@@ -1,7 +1,6 @@
 using MyApp.Models;
 using MyApp.ViewModels;
 using MyApp.Views.Graphs;
-using RealTimeTabs;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -250,7 +249,7 @@ namespace MyApp.Views
                 // The key is set before construction, so it stays set even if the push fails and
                 // the catch runs.
                 SetActiveRealTimePageCallback("TimingMatrix");
-                await Navigation.PushAsync(new TimingMatrixPage(FlashWriteCallback, ThreePartWriteCallback, (BaseViewModel)BindingContext, ExitCallback, OfflineModeCallback));
+                await Navigation.PushAsync(new TimingMatrixPage(FlashWriteCallback, GraphWriteCallback, ThreePartWriteCallback, (BaseViewModel)BindingContext, ExitCallback, OfflineModeCallback));
             }
             catch (Exception ex)
             {
@@ -263,7 +262,7 @@ namespace MyApp.Views
             try
             {
                 SetActiveRealTimePageCallback("FuelMatrix");
-                await Navigation.PushAsync(new FuelMatrixPage(FlashWriteCallback, ThreePartWriteCallback, (BaseViewModel)BindingContext, ExitCallback, OfflineModeCallback));
+                await Navigation.PushAsync(new FuelMatrixPage(FlashWriteCallback, GraphWriteCallback, ThreePartWriteCallback, (BaseViewModel)BindingContext, ExitCallback, OfflineModeCallback));
             }
             catch (Exception ex)
             {

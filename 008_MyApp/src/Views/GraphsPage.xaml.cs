@@ -57,7 +57,7 @@ namespace MyApp.Views
                 // controller does not support that setting, and its graphs are hidden whatever the
                 // setup table says. The single & evaluates both sides, and since both are bool the
                 // result is the same as &&.
-                if (App.SharedConnectedDevice.LimitTableData.TPSSensorUITypeIDMin == Byte.MaxValue & App.SharedConnectedDevice.LimitTableData.TPSSensorUITypeIDMax == Byte.MaxValue)
+                if (App.SharedConnectedDevice.LimitTableData.TPSSensorModeMin == Byte.MaxValue & App.SharedConnectedDevice.LimitTableData.TPSSensorModeMax == Byte.MaxValue)
                 {
                     // Each graph has one label in the horizontal menu and one in the vertical
                     // menu, and both are set together. This keeps the two layouts listing the same
@@ -67,7 +67,7 @@ namespace MyApp.Views
                 }
                 else
                 {
-                    if (App.SharedConnectedDevice.SetupTableData.TPSSensorUITypeID == 2)
+                    if (App.SharedConnectedDevice.SetupTableData.TPSSensorMode == 2)
                     {
                         tpsGraphHorizontalLabel.IsVisible = true;
                         tpsGraphVerticalLabel.IsVisible = true;
@@ -79,7 +79,7 @@ namespace MyApp.Views
                     }
                 }
 
-                if (App.SharedConnectedDevice.LimitTableData.LambdaUITypeIDMin == Byte.MaxValue & App.SharedConnectedDevice.LimitTableData.LambdaUITypeIDMax == Byte.MaxValue)
+                if (App.SharedConnectedDevice.LimitTableData.LambdaSensorModeMin == Byte.MaxValue & App.SharedConnectedDevice.LimitTableData.LambdaSensorModeMax == Byte.MaxValue)
                 {
                     lambdaTargetVoltsManPresGraphHorizontalLabel.IsVisible = false;
                     lambdaTargetVoltsRPMPresGraphHorizontalLabel.IsVisible = false;
@@ -88,7 +88,7 @@ namespace MyApp.Views
                 }
                 else
                 {
-                    if (App.SharedConnectedDevice.SetupTableData.LambdaUITypeID == 2)
+                    if (App.SharedConnectedDevice.SetupTableData.LambdaSensorMode == 2)
                     {
                         lambdaTargetVoltsManPresGraphHorizontalLabel.IsVisible = true;
                         lambdaTargetVoltsRPMPresGraphHorizontalLabel.IsVisible = true;
@@ -104,16 +104,16 @@ namespace MyApp.Views
                     }
                 }
 
-                if (App.SharedConnectedDevice.LimitTableData.AirTempSensorUITypeIDMin == Byte.MaxValue & App.SharedConnectedDevice.LimitTableData.AirTempSensorUITypeIDMax == Byte.MaxValue)
+                if (App.SharedConnectedDevice.LimitTableData.AirTempSensorModeMin == Byte.MaxValue & App.SharedConnectedDevice.LimitTableData.AirTempSensorModeMax == Byte.MaxValue)
                 {
                     airTempGraphHorizontalLabel.IsVisible = false;
                     airTempGraphVerticalLabel.IsVisible = false;
                 }
                 else
                 {
-                    // Any non-zero AirTempSensorUITypeID shows the graph. The TPS, lambda, battery
+                    // Any non-zero AirTempSensorMode shows the graph. The TPS, lambda, battery
                     // and fuel pressure sections instead require exactly 2.
-                    if (App.SharedConnectedDevice.SetupTableData.AirTempSensorUITypeID > 0)
+                    if (App.SharedConnectedDevice.SetupTableData.AirTempSensorMode > 0)
                     {
                         airTempGraphHorizontalLabel.IsVisible = true;
                         airTempGraphVerticalLabel.IsVisible = true;
@@ -125,7 +125,7 @@ namespace MyApp.Views
                     }
                 }
 
-                if (App.SharedConnectedDevice.LimitTableData.WaterTempSensorUITypeIDMin == Byte.MaxValue & App.SharedConnectedDevice.LimitTableData.WaterTempSensorUITypeIDMax == Byte.MaxValue)
+                if (App.SharedConnectedDevice.LimitTableData.WaterTempSensorModeMin == Byte.MaxValue & App.SharedConnectedDevice.LimitTableData.WaterTempSensorModeMax == Byte.MaxValue)
                 {
                     waterTempGraphHorizontalLabel.IsVisible = false;
                     waterTempCompensationGraphHorizontalLabel.IsVisible = false;
@@ -134,7 +134,7 @@ namespace MyApp.Views
                 }
                 else
                 {
-                    if (App.SharedConnectedDevice.SetupTableData.WaterTempSensorUITypeID > 0)
+                    if (App.SharedConnectedDevice.SetupTableData.WaterTempSensorMode > 0)
                     {
                         waterTempGraphHorizontalLabel.IsVisible = true;
                         waterTempCompensationGraphHorizontalLabel.IsVisible = true;
@@ -151,22 +151,22 @@ namespace MyApp.Views
 
                     // This check runs after the visibility is set above, so it can only turn the
                     // water temperature graph off. The compensation graph stays visible even when
-                    // TuningModeTypeID is below 2.
-                    if(waterTempGraphHorizontalLabel.IsVisible && App.SharedConnectedDevice.SetupTableData.TuningModeTypeID < 2)
+                    // AdjustmentType is below 2.
+                    if(waterTempGraphHorizontalLabel.IsVisible && App.SharedConnectedDevice.SetupTableData.AdjustmentType < 2)
                     {
                         waterTempGraphHorizontalLabel.IsVisible = false;
                         waterTempGraphVerticalLabel.IsVisible = false;
                     }
                 }
 
-                if (App.SharedConnectedDevice.LimitTableData.BatteryUITypeIDMin == Byte.MaxValue & App.SharedConnectedDevice.LimitTableData.BatteryUITypeIDMax == Byte.MaxValue)
+                if (App.SharedConnectedDevice.LimitTableData.BatterySensorModeMin == Byte.MaxValue & App.SharedConnectedDevice.LimitTableData.BatterySensorModeMax == Byte.MaxValue)
                 {
                     chargeVoltageGraphHorizontalLabel.IsVisible = false;
                     chargeVoltageGraphVerticalLabel.IsVisible = false;
                 }
                 else
                 {
-                    if (App.SharedConnectedDevice.SetupTableData.BatteryUITypeID == 2)
+                    if (App.SharedConnectedDevice.SetupTableData.BatterySensorMode == 2)
                     {
                         chargeVoltageGraphHorizontalLabel.IsVisible = true;
                         chargeVoltageGraphVerticalLabel.IsVisible = true;
@@ -178,14 +178,14 @@ namespace MyApp.Views
                     }
                 }
 
-                if (App.SharedConnectedDevice.LimitTableData.EngineTypeIDMin == Byte.MaxValue & App.SharedConnectedDevice.LimitTableData.EngineTypeIDMax == Byte.MaxValue)
+                if (App.SharedConnectedDevice.LimitTableData.EngineTypeMin == Byte.MaxValue & App.SharedConnectedDevice.LimitTableData.EngineTypeMax == Byte.MaxValue)
                 {
                     trailingDegreeGraphHorizontalLabel.IsVisible = false;
                     trailingDegreeGraphVerticalLabel.IsVisible = false;
                 }
                 else
                 {
-                    if (App.SharedConnectedDevice.SetupTableData.EngineTypeID == 1)
+                    if (App.SharedConnectedDevice.SetupTableData.EngineType == 1)
                     {
                         trailingDegreeGraphHorizontalLabel.IsVisible = true;
                         trailingDegreeGraphVerticalLabel.IsVisible = true;
@@ -197,7 +197,7 @@ namespace MyApp.Views
                     }
                 }
 
-                if (App.SharedConnectedDevice.LimitTableData.FuelPressureUITypeIDMin == Byte.MaxValue & App.SharedConnectedDevice.LimitTableData.FuelPressureUITypeIDMax == Byte.MaxValue)
+                if (App.SharedConnectedDevice.LimitTableData.FuelPressureModeMin == Byte.MaxValue & App.SharedConnectedDevice.LimitTableData.FuelPressureModeMax == Byte.MaxValue)
                 {
                     fuelSetpointGraphHorizontalLabel.IsVisible = false;
                     fuelPressureGraphHorizontalLabel.IsVisible = false;
@@ -206,7 +206,7 @@ namespace MyApp.Views
                 }
                 else
                 {
-                    if (App.SharedConnectedDevice.SetupTableData.FuelPressureUITypeID == 2)
+                    if (App.SharedConnectedDevice.SetupTableData.FuelPressureMode == 2)
                     {
                         fuelSetpointGraphHorizontalLabel.IsVisible = true;
                         fuelPressureGraphHorizontalLabel.IsVisible = true;
@@ -222,7 +222,7 @@ namespace MyApp.Views
                     }
                 }
 
-                if (App.SharedConnectedDevice.LimitTableData.InjectionTeethMin == Byte.MaxValue & App.SharedConnectedDevice.LimitTableData.InjectionTeethMax == Byte.MaxValue)
+                if (App.SharedConnectedDevice.LimitTableData.InjectionSyncToothMin == Byte.MaxValue & App.SharedConnectedDevice.LimitTableData.InjectionSyncToothMax == Byte.MaxValue)
                 {
                     injectionDegreesGraphHorizontalLabel.IsVisible = false;
                     injectionDegreesGraphVerticalLabel.IsVisible = false;
@@ -230,8 +230,8 @@ namespace MyApp.Views
                 else
                 {
                     // Unlike the other sections, the injection degrees graph is shown when
-                    // InjectionTeeth is zero, and hidden for any other value.
-                    if (App.SharedConnectedDevice.SetupTableData.InjectionTeeth == 0)
+                    // InjectionSyncTooth is zero, and hidden for any other value.
+                    if (App.SharedConnectedDevice.SetupTableData.InjectionSyncTooth == 0)
                     {
                         injectionDegreesGraphHorizontalLabel.IsVisible = true;
                         injectionDegreesGraphVerticalLabel.IsVisible = true;
@@ -243,7 +243,7 @@ namespace MyApp.Views
                     }
                 }
 
-                if (App.SharedConnectedDevice.LimitTableData.TimingCalculationTypeIDMin == Byte.MaxValue & App.SharedConnectedDevice.LimitTableData.TimingCalculationTypeIDMax == Byte.MaxValue)
+                if (App.SharedConnectedDevice.LimitTableData.TimeTuningModeMin == Byte.MaxValue & App.SharedConnectedDevice.LimitTableData.TimeTuningModeMax == Byte.MaxValue)
                 {
                     timingMatrixHorizontalLabel.IsVisible = false;
                     timingMatrixVerticalLabel.IsVisible = false;
@@ -254,11 +254,11 @@ namespace MyApp.Views
                 }
                 else
                 {
-                    // Any TimingCalculationTypeID outside 0 to 4 matches no case, so the six
+                    // Any TimeTuningMode outside 0 to 4 matches no case, so the six
                     // timing labels keep the visibility set in the XAML. Cases 0 and 1 show the
                     // same set, 2 shows all of them, and 3 and 4 hide only the dynamic timing
                     // graph.
-                    switch (App.SharedConnectedDevice.SetupTableData.TimingCalculationTypeID)
+                    switch (App.SharedConnectedDevice.SetupTableData.TimeTuningMode)
                     {
                         case 0:
                             timingMatrixHorizontalLabel.IsVisible = false;
@@ -303,7 +303,7 @@ namespace MyApp.Views
                     }
                 }
 
-                if (App.SharedConnectedDevice.LimitTableData.FuelCalculationTypeIDMin == Byte.MaxValue & App.SharedConnectedDevice.LimitTableData.FuelCalculationTypeIDMax == Byte.MaxValue)
+                if (App.SharedConnectedDevice.LimitTableData.FuelTuningModeMin == Byte.MaxValue & App.SharedConnectedDevice.LimitTableData.FuelTuningModeMax == Byte.MaxValue)
                 {
                     fuelMatrixHorizontalLabel.IsVisible = false;
                     fuelMatrixVerticalLabel.IsVisible = false;
@@ -314,10 +314,10 @@ namespace MyApp.Views
                 }
                 else
                 {
-                    // Any FuelCalculationTypeID outside 0 to 4 matches no case, so the fuel labels
+                    // Any FuelTuningMode outside 0 to 4 matches no case, so the fuel labels
                     // keep their XAML visibility. The fuel matrix is shown only for types 2 to 4.
                     // The plain fuel graph is shown only for types 0 and 1.
-                    switch (App.SharedConnectedDevice.SetupTableData.FuelCalculationTypeID)
+                    switch (App.SharedConnectedDevice.SetupTableData.FuelTuningMode)
                     {
                         case 0:
                             fuelMatrixHorizontalLabel.IsVisible = false;
@@ -338,10 +338,10 @@ namespace MyApp.Views
                         case 2:
                             fuelMatrixHorizontalLabel.IsVisible = true;
                             fuelMatrixVerticalLabel.IsVisible = true;
-                            // With MicroFuelingTypeID equal to 2, only the load graph is added
+                            // With MicroFuelingType equal to 2, only the load graph is added
                             // next to the matrix. With any other value, both the load graph and
                             // the fuel graph are hidden.
-                            if (App.SharedConnectedDevice.SetupTableData.MicroFuelingTypeID == 2)
+                            if (App.SharedConnectedDevice.SetupTableData.MicroFuelingType == 2)
                             {
                                 fuelLoadGraphHorizontalLabel.IsVisible = true;
                                 fuelLoadGraphVerticalLabel.IsVisible = true;
@@ -360,7 +360,7 @@ namespace MyApp.Views
                         case 3:
                             fuelMatrixHorizontalLabel.IsVisible = true;
                             fuelMatrixVerticalLabel.IsVisible = true;
-                            if (App.SharedConnectedDevice.SetupTableData.MicroFuelingTypeID == 2)
+                            if (App.SharedConnectedDevice.SetupTableData.MicroFuelingType == 2)
                             {
                                 fuelLoadGraphHorizontalLabel.IsVisible = true;
                                 fuelLoadGraphVerticalLabel.IsVisible = true;
@@ -376,7 +376,7 @@ namespace MyApp.Views
                                 fuelGraphVerticalLabel.IsVisible = false;
                             }
                             break;
-                        // Type 4 shows the load graph without checking MicroFuelingTypeID, unlike
+                        // Type 4 shows the load graph without checking MicroFuelingType, unlike
                         // types 2 and 3.
                         case 4:
                             fuelMatrixHorizontalLabel.IsVisible = true;

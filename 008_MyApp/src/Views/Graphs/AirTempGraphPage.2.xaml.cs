@@ -1,6 +1,5 @@
 using Microsoft.AppCenter.Crashes;
 using MyApp.Models;
-using MyApp.Tools;
 using MyApp.ViewModels;
 using System;
 using System.Collections.Generic;

@@ -7,6 +7,15 @@ namespace MyApp.Views.Graphs
 {
     public partial class AirTempGraphPage
     {
+        Label title, infoLabel;
+        Image showHideImage, connectionStatusImage, fuelingImage, timingImage, rotateDeviceImage;
+        Grid horizontalGridView, verticalGridView;
+        XamDataChart chart;
+        NumericXAxis XAxis;
+        NumericYAxis YAxis;
+        ScatterLineSeries dataTimingSeries, dataFuelSeries, adjustmentOverLay, realTimeOverLay;
+        Picker tuningModePicker;
+
         // Build the page layout
         private void InitializeComponent()
         {

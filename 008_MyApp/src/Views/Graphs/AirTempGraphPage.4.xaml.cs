@@ -1,20 +1,13 @@
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
-using MyApp.Logging;
 using Infragistics.XamarinForms.Controls.Charts;
 using Xamarin.Essentials;
-using MyApp.Models.Protocol;
-using MyApp.Extra_Classes.Utilities;
-using MyApp.Dialogs;
-using MyApp.Dialogs.Tables;
 using System.Threading.Tasks;
 using MyApp.Services;
-using MyApp.Interfaces;
 using System.Runtime.CompilerServices;
 using Microsoft.AppCenter.Crashes;
 using MyApp.Models;
-using MyApp.Controls.Graphs;
 using Xamarin.CommunityToolkit.Extensions;
 
 

@@ -1,12 +1,7 @@
 using Infragistics.XamarinForms.Controls.Charts;
-using MyApp.ViewModels.Graphs;
 using Microsoft.AppCenter.Analytics;
 // MyApp Namespaces
-using MyApp.Events;
 using MyApp.Helpers;
-using MyApp.Objects;
-using MyApp.Services.Graphing;
-using MyApp.Services.OBDD;
 using System;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
@@ -47,21 +42,6 @@ namespace MyApp.Views.Graphs
         #endregion
 
         #region Methods
-
-        /// <summary>
-        /// Initializes a new instance of the MyApp.Views.Graphs.ChargeVoltageGraphPage
-        /// class.
-        /// </summary>
-        public ChargeVoltageGraphPage()
-        {
-            // InitializeComponent assigns every control field, so anything that touches those
-            // fields has to run after it.
-            InitializeComponent();
-            Setup();
-            // The static event holds a reference to this page for as long as the handler stays
-            // attached, which keeps the page reachable after it leaves the screen.
-            GraphDataManager.ChargeVoltageDataEntryChanged += GraphDataManager_ChargeVoltageDataEntryChanged;
-        }
 
         /// <summary> Builds the page layout.</summary>
         private void InitializeComponent()

@@ -1,7 +1,6 @@
 using Infragistics.XamarinForms.Controls.Charts;
 using MyApp.Models;
 using MyApp.Services;
-using MyApp.Utilities.Extensions;
 using MyApp.ViewModels;
 using System;
 using System.Collections.Generic;

@@ -10,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace MyApp.Views.Graphs
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CruiseTimingGraphPage : ContentPage
     {
         private async void UploadButton_Released(object sender, EventArgs e)

@@ -33,7 +33,7 @@ namespace MyApp.Views.Graphs
         /// All setup errors are reported to App Center and swallowed, so a failure leaves a partly
         /// initialised page rather than throwing to the caller.
         /// </summary>
-        public CruiseTimingGraphPage(Action flashWriteCallback, Action<byte[]> graphWriteCallback, BaseViewModel vm, Action<string> setActiveRealTimePageCallback)
+        public CruiseTimingGraphPage(Action flashWriteCallback, Action<byte[]> graphWriteCallback, BaseViewModel vm, Action<string> setActiveRealTimePageCallback, Action exitCallback, Action offlineModeCallback)
         {
             try
             {
@@ -265,56 +265,9 @@ namespace MyApp.Views.Graphs
                 Crashes.TrackError(ex);
             }
         }
-        /// <summary>
-        /// This reads both curves and sends them through GraphWriteCallback on a thread-pool
-        /// thread. The returned task completes once the callback returns.
-        /// </summary>
-        public Task WriteGraphChange()
-        {
-            return Task.Run(() =>
-            {
-                //get the ChartPointValues
-                var list = new List<byte>();
-                var chart1Values = new List<byte>();
-                var chart2Values = new List<byte>();
-
-                // get the Chart Data for section 1 From graph
-                foreach (ChartDataPoint val in ((Series)chart.Series[0]).ItemsSource)
-                {
-                    // This reverses the "- 100" offset applied in BindGraph. Convert.ToByte rounds
-                    // to the nearest whole number and throws OverflowException unless Y + 100 lies
-                    // between 0 and 255, so Y must stay within -100..155.
-                    chart1Values.Add(Convert.ToByte(val.Y + 100));
-                }
-
-                // get the Chart Data for section 2 From graph
-                foreach (ChartDataPoint val in ((Series)chart.Series[1]).ItemsSource)
-                {
-                    chart2Values.Add(Convert.ToByte(val.Y + 100));
-                }
-
-                // Only the table for the selected RPM range is copied back into the shared setup
-                // data. The other series is still sent in the buffer but is not stored in the
-                // model.
-                if (manifoldPressureHighImage.BackgroundColor == Color.LimeGreen)
-                {
-                    App.SharedConnectedDevice.SetupTableData.ManifoldPressureChartDataHighData = chart2Values;
-                }
-                else
-                {
-                    App.SharedConnectedDevice.SetupTableData.ManifoldPressureChartDataLowData = chart1Values;
-                }
-
-                //create the list of data to write
-                list.AddRange(chart1Values);
-                list.AddRange(chart2Values);
-                // The buffer always holds the low table followed by the high table. When only one
-                // curve is shown, the hidden series was bound to an empty list, so that half of
-                // the buffer is empty.
-                GraphWriteCallback(list.ToArray());
-
-            });
-        }
+        // Sent both curves with no command byte and stored a List<byte> in a byte[] member (CS0029):
+        // the selected curve goes out as {219|218, 32 bytes} (UploadButton_ReleasedAsync).
+        public Task WriteGraphChange() => UploadButton_ReleasedAsync(null, null);
 
         public void SetGraphInfoLabel()
         {
@@ -339,10 +292,9 @@ namespace MyApp.Views.Graphs
                 }
                 else
                 {
-                    // The low-RPM label reads "Temperature" and "°C" and rounds Y to two decimals,
-                    // while the high-RPM label above reads "Map"/"Bar" and rounds Y to a whole
-                    // number.
-                    infoLabel.Text = "Temperature: " + Math.Round(vaildPoint.X, 2).ToString() + " °C; Timing Compensation: " + Math.Round(vaildPoint.Y, 2).ToString() + "°";
+                    // Mended: read "Temperature ... °C" (copied from the temperature pages) for a
+                    // manifold pressure in bar; Y still rounds to two decimals here.
+                    infoLabel.Text = "Map: " + Math.Round(vaildPoint.X, 2).ToString() + " Bar; Timing Compensation: " + Math.Round(vaildPoint.Y, 2).ToString() + "°";
                 }
             }
             catch (Exception ex)

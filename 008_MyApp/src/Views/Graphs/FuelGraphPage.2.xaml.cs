@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace MyApp.Views.Graphs
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FuelGraphPage : ContentPage
     {
         private async void tuneDown_Tapped(object sender, EventArgs e)

@@ -8,6 +8,16 @@ namespace MyApp.Views.Graphs
 {
     public partial class FuelGraphPage : ContentPage
     {
+        Grid horizontalGridView, verticalGridView;
+        Label title, infoLabel;
+        Image showHideImage, connectionStatusImage, rotateDeviceImage, fuelRPMCompesationLowImage, fuelRPMCompesationLowCruiseImage,
+            fuelRPMCompesationCruiseImage, fuelRPMCompesationHighCruiseImage, fuelRPMCompesationWOTImage;
+        XamDataChart chart;
+        NumericXAxis XAxis;
+        NumericYAxis YAxis;
+        ScatterLineSeries lowSeries, lowCruiseSeries, cruiseSeries, highCruiseSeries, wotSeries, adjustmentOverLay, realTimeOverLay;
+        Picker tuningModePicker;
+
         /// <summary>
         /// Builds the page in code; portrait view shows until code elsewhere hides it.
         /// </summary>

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace MyApp.Views.Graphs
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FuelGraphPage : ContentPage
     {
         /// <summary>

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 using Infragistics.XamarinForms.Controls.Charts;
 using MyApp.ViewModels;
 using System.Linq;
-using MyApp.Models.Gauges;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using System.Threading.Tasks;
@@ -21,7 +20,7 @@ namespace MyApp.Views.Graphs
 		private Action FlashWriteCallback;
 		private Action<byte[]> GraphWriteCallback;
 
-		public FuelGraphPage(Action flashWriteCallback, Action<byte[]> graphWriteCallback, BaseViewModel vm, Action<string> setActiveRealTimePageCallback)
+		public FuelGraphPage(Action flashWriteCallback, Action<byte[]> graphWriteCallback, BaseViewModel vm, Action<string> setActiveRealTimePageCallback, Action exitCallback, Action offlineModeCallback)
 		{
 			try
 			{
@@ -308,24 +307,9 @@ namespace MyApp.Views.Graphs
 			}
 		}
 
-		/// <summary>
-		/// Exceptions are not caught here. They reach the caller, which in tuneUp_Tapped is the
-		/// surrounding catch.
-		/// </summary>
-		public async Task WriteGraphChange()
-		{
-			// All five tables are sent on every change, not only the edited one.
-			GraphWriteCallback(App.SharedConnectedDevice.SetupTableData.LowCompensationPressureChartData);
-			GraphWriteCallback(App.SharedConnectedDevice.SetupTableData.LowCruiseCompensationPressureChartData);
-			GraphWriteCallback(App.SharedConnectedDevice.SetupTableData.CruiseCompensationPressureChartData);
-			GraphWriteCallback(App.SharedConnectedDevice.SetupTableData.HighCruiseCompensationPressureChartData);
-			GraphWriteCallback(App.SharedConnectedDevice.SetupTableData.WOTCompensationPressureChartData);
-			// The CRC is awaited before the flash write is requested, and listeners are notified
-			// only after both.
-			await App.BLEComm.PerformCRC();
-			FlashWriteCallback();
-			MessagingCenter.Send<object, object>(this, "TimingChanged", null);
-		}
+		// Sent all five tables unchanged with no command byte, then a CRC call no class has and a flash
+		// write: the selected curve goes out as {227..223, 32 bytes} (SendSetupTableDataAsync).
+		public Task WriteGraphChange() => SendSetupTableDataAsync();
 
 		public void SetGraphInfoLabel()
 		{

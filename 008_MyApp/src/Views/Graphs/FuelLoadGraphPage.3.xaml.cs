@@ -5,11 +5,9 @@ using Forms = Xamarin.Forms;
 using Infragistics.XamarinForms.Controls.Charts;
 using MyApp.Models;
 using Xamarin.CommunityToolkit.Extensions;
-using MyApp.Views.Dashboard;
 
 namespace MyApp.Views.Graphs
 {
-    [Forms.Xaml.XamlCompilation(Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class FuelLoadGraphPage : Forms.ContentPage
     {
         private async Task OnSaveAndCloseButtonClickedAsync()

@@ -20,7 +20,7 @@ namespace MyApp.Views.Graphs
         private Action<byte[]> GraphWriteCallback;
         #endregion
                
-        public FuelLoadGraphPage(Action flashWriteCallback, Action<byte,byte,byte> threePartWriteCallback, Action<byte[]> graphWriteCallback, ViewModels.BaseViewModel vm, Action<string> setActiveRealTimePageCallback)
+        public FuelLoadGraphPage(Action flashWriteCallback, Action<byte,byte,byte> threePartWriteCallback, Action<byte[]> graphWriteCallback, ViewModels.BaseViewModel vm, Action<string> setActiveRealTimePageCallback, Action exitCallback, Action offlineModeCallback)
         {
             try
             {

@@ -2,17 +2,14 @@ using Infragistics.XamarinForms.Controls.Charts;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using MyApp.Helpers;
-using MyApp.ViewModels.Graphs;
 using System;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static MyApp.Helpers.Enumerations;
 
 namespace MyApp.Views.Graphs
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class InjectionDegreesGraphPage : ContentPage
     {
         private Label title;

@@ -33,7 +33,7 @@ namespace MyApp.Views.Graphs
         /// The constructor requires a view model to be set as its context.
         /// </summary>
         /// <param name="vm"></param>
-        public InjectionDegreesGraphPage(Action flashWriteCallback, Action<byte[]> graphWriteCallback, BaseViewModel vm, Action<string> setActiveRealTimePageCallback)
+        public InjectionDegreesGraphPage(Action flashWriteCallback, Action<byte[]> graphWriteCallback, BaseViewModel vm, Action<string> setActiveRealTimePageCallback, Action exitCallback, Action offlineModeCallback)
         {
             try
             {
@@ -278,9 +278,8 @@ namespace MyApp.Views.Graphs
             }
         }
 
-        public async Task WriteGraphChange()
-        {
-        }
+        // Was empty: the selected curve goes out as {0xCC|0xC4, 15 bytes} (CheckForEcuAdjustmentData).
+        public Task WriteGraphChange() => CheckForEcuAdjustmentData();
 
         public void SetGraphInfoLabel()
         {

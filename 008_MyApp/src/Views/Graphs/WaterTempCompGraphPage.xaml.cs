@@ -1,8 +1,4 @@
 using MyApp.Helpers;
-using MyApp.Models.RacingDevice;
-using MyApp.Services.Core;
-using MyApp.Services.RacingDevice;
-using MyApp.ViewModels.Graphs;
 using Infragistics.XamarinForms.Controls.Charts;
 using System;
 using Xamarin.Essentials;
