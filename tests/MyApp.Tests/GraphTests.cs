@@ -1,0 +1,77 @@
+using MyApp.Helpers;
+using MyApp.Models;
+using MyApp.ViewModels;
+using System;
+using System.Linq;
+using System.Reflection;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+
+namespace MyApp.Tests
+{
+    [Collection("SharedConnectedDevice")]
+    public class GraphTests
+    {
+        // Every table filled with one value; after an optional curve selection, tune-up taps on the
+        // first point (mode "Easy Tune Off") send that page's table write: [code, table with the
+        // first entry changed as the page's scale gives].
+        [Theory]
+        [InlineData("AirTempGraphPage", null, 208, 18, 20, 1, 21)]
+        [InlineData("AirTempGraphPage", "timingImage_Tapped", 207, 18, 20, 1, 21)]
+        [InlineData("ChargeVoltageGraphPage", null, 201, 21, 20, 1, 21)]
+        [InlineData("WaterTempCompGraphPage", null, 213, 18, 20, 1, 21)]
+        [InlineData("WaterTempGraphPage", null, 211, 18, 20, 1, 21)]
+        [InlineData("FuelGraphPage", null, 227, 32, 20, 1, 21)]
+        [InlineData("FuelGraphPage", "wot_Tapped", 223, 32, 20, 1, 21)]
+        [InlineData("CruiseTimingGraphPage", null, 219, 32, 20, 1, 21)]
+        [InlineData("CruiseTimingGraphPage", "highPressure_Tapped", 218, 32, 20, 1, 21)]
+        [InlineData("InjectionDegreesGraphPage", null, 204, 15, 3, 5, 4)]
+        [InlineData("InjectionDegreesGraphPage", "injectionDegreesSecondary_Tapped", 196, 15, 3, 5, 4)]
+        [InlineData("FuelLoadGraphPage", null, 228, 64, 20, 1, 21)]
+        [InlineData("FuelLoadGraphPage", "micro", 222, 32, 20, 1, 21)]
+        [InlineData("DynamicTimingGraphPage", null, 217, 32, 20, 1, 21)]
+        [InlineData("TPSGraphPage", null, 202, 32, 20, 1, 21)]
+        [InlineData("LambdaTargetVoltsManPresGraphPage", null, 205, 32, 20, 1, 21)]
+        [InlineData("LambdaTargetVoltsRPMCompGraphPage", null, 203, 32, 20, 1, 21)]
+        [InlineData("FuelSetpointGraphPage", null, 214, 32, 20, 1, 21)]
+        [InlineData("FuelPressureGraphPage", null, 199, 32, 20, 1, 21)]
+        [InlineData("TrailingDegreeGraphPage", null, 216, 32, 20, 1, 21)]
+        public void TuneUpSendsTheSelectedTable(string pageName, string select, byte code, int length, byte fill, int taps, byte first)
+        {
+            Forms.Init(null, null);
+            var setup = new SetupTable { RPMRange = 140, MapScale = 10, FuelSensorValue = 50, MaxTrailingDegrees = 60 };
+            if (select == "micro")
+                setup.FuelTuningMode = setup.MicroFuelingType = 2;
+            foreach (var array in DeviceHelper.SetupArrays)
+                typeof(SetupTable).GetProperty(array.Name).SetValue(setup, Enumerable.Repeat(fill, array.Length).ToArray());
+            App.SharedConnectedDevice = new ConnectedDevice { SetupTableData = setup, LimitTableData = new LimitTable() };
+            byte[] sent = null;
+            Type type = typeof(BaseViewModel).Assembly.GetType("MyApp.Views.Graphs." + pageName);
+            Page page = null;
+            HeadlessScreen.UiThread.Invoke(() =>
+            {
+                Application.Current = new Application();
+                foreach (string key in new[] { "Primary", "LightHeaderLabelColor", "DarkHeaderLabelColor", "LightBackgroundColor", "DarkBackgroundColor" })
+                    Application.Current.Resources[key] = Color.Gray;
+                Action flash = () => { }, none = () => { };
+                Action<byte[]> graphWrite = p => sent = p;
+                Action<string> setActive = s => { };
+                page = (Page)(pageName == "FuelLoadGraphPage"
+                    ? Activator.CreateInstance(type, flash, (Action<byte, byte, byte>)((a, b, c) => { }), graphWrite, new BaseViewModel(), setActive, none, none)
+                    : Activator.CreateInstance(type, flash, graphWrite, new BaseViewModel(), setActive, none, none));
+            });
+            void Call(string handler) => HeadlessScreen.UiThread.Invoke(() =>
+                type.GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { null, EventArgs.Empty }));
+            if (select != null && select != "micro")
+                Call(select);
+            for (int i = 0; i < taps; i++)
+                Call("tuneUp_Tapped");
+            HeadlessScreen.UiThread.WaitIdle();
+
+            byte[] table = Enumerable.Repeat(fill, length).ToArray();
+            table[0] = first;
+            Assert.Equal(new[] { code }.Concat(table).ToArray(), sent);
+        }
+    }
+}
