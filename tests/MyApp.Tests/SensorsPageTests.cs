@@ -8,6 +8,7 @@ using Xunit;
 
 namespace MyApp.Tests
 {
+    [Collection("SharedConnectedDevice")]
     public class SensorsPageTests
     {
         [Fact]
