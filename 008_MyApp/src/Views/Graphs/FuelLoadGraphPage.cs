@@ -20,7 +20,7 @@ namespace MyApp.Views.Graphs
         private Action<byte[]> GraphWriteCallback;
         #endregion
                
-        public FuelLoadGraphPage(Action flashWriteCallback, Action<byte,byte,byte> threePartWriteCallback, Action<byte[]> graphWriteCallback, ViewModels.BaseViewModel vm, Action<string> setActiveRealTimePageCallback)
+        public FuelLoadGraphPage(Action flashWriteCallback, Action<byte,byte,byte> threePartWriteCallback, Action<byte[]> graphWriteCallback, ViewModels.BaseViewModel vm, Action<string> setActiveRealTimePageCallback, Action exitCallback, Action offlineModeCallback)
         {
             try
             {
@@ -214,6 +214,10 @@ namespace MyApp.Views.Graphs
                     if(App.SharedConnectedDevice.SetupTableData.FuelTuningMode == 2 || App.SharedConnectedDevice.SetupTableData.FuelTuningMode == 3)
                     {
                         this.fuelingImage.IsVisible = false;
+                        // Mended: fuelingImage stayed LimeGreen (set by the constructor), so the
+                        // tune handlers and the write took the empty fuel series and sent a zeroed
+                        // 228 table instead of the micro table.
+                        this.fuelingImage.BackgroundColor = Color.Transparent;
                         this.microImage.BackgroundColor = Color.LimeGreen;
                         micro = true;
                         fuel = false;
