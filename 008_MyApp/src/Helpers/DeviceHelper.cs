@@ -27,8 +27,8 @@ namespace MyApp.Helpers
     ///
     /// Limit table (512 bytes): a raw (min, max) byte pair for each setup offset 0..255, in the setup
     /// byte's own units. LimitTable holds display units: RPM x100, tenths /10, vacuum /100, timing
-    /// raw-30, injector trim raw/2 (200 = 100 %), throttle positions raw/2.55 (%). A 255/255 pair means "not applicable" and stays
-    /// 255/255, as the callers test for it.
+    /// raw-30, injector trim raw/2 (200 = 100 %), throttle positions raw/2.55 (%). A 255/255 pair
+    /// means "not applicable" and stays 255/255, as the callers test for it.
     ///
     /// Requests: [0x01] ID table, [0x02] setup table, [0x03] limit table, [0x04] real-time frame (15 bytes),
     /// [0x05, 2048 setup bytes] full download, [0x06, 8 bytes] classification (answered with 249).
