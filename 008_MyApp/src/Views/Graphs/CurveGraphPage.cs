@@ -1,0 +1,175 @@
+using Infragistics.XamarinForms.Controls.Charts;
+using Microsoft.AppCenter.Crashes;
+using MyApp.Models;
+using MyApp.ViewModels;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+
+namespace MyApp.Views.Graphs
+{
+    /// <summary>
+    /// What the one-curve graph pages share: point i of the page's 32-byte Table on dataSeries at X = Range / 32 · i,
+    /// Y = (stored - offset) / scale; the cursor on adjustmentOverLay; tuning in steps of 1 / scale; a change goes out
+    /// as {code, table}. A page's XAML names the elements; the page gives its table, range and info-label text.
+    /// </summary>
+    public abstract class CurveGraphPage : ContentPage
+    {
+        double width, height;
+        readonly byte code;
+        readonly int offset;
+        readonly double scale;
+        readonly Action<string> SetActiveRealTimePageCallback;
+        readonly Action FlashWriteCallback, ExitCallback, OfflineModeCallback;
+        readonly Action<byte[]> GraphWriteCallback;
+        NumericXAxis XAxis;
+        NumericYAxis YAxis;
+        ScatterLineSeries dataSeries, adjustmentOverLay;
+        Label infoLabel;
+        Picker tuningModePicker;
+        Grid horizontalGridView, verticalGridView;
+        Image rotateDeviceImage;
+
+        protected CurveGraphPage(Action flashWriteCallback, Action<byte[]> graphWriteCallback, Action<string> setActiveRealTimePageCallback, Action exitCallback, Action offlineModeCallback, byte code, int offset = 0, double scale = 1)
+        {
+            FlashWriteCallback = flashWriteCallback;
+            GraphWriteCallback = graphWriteCallback;
+            SetActiveRealTimePageCallback = setActiveRealTimePageCallback;
+            ExitCallback = exitCallback;
+            OfflineModeCallback = offlineModeCallback;
+            this.code = code;
+            this.offset = offset;
+            this.scale = scale;
+        }
+
+        protected SetupTable Setup => App.SharedConnectedDevice.SetupTableData;
+        protected abstract byte[] Table { get; set; }
+        /// <summary>The X of the last point + 1 step; may set the page's axes.</summary>
+        protected abstract double Range(SetupTable setup);
+        protected abstract string Info(ChartDataPoint point);
+
+        /// <summary>Runs after the page's InitializeComponent.</summary>
+        protected void Start(BaseViewModel vm)
+        {
+            BindingContext = vm;
+            XAxis = this.FindByName<NumericXAxis>(nameof(XAxis));
+            YAxis = this.FindByName<NumericYAxis>(nameof(YAxis));
+            dataSeries = this.FindByName<ScatterLineSeries>(nameof(dataSeries));
+            adjustmentOverLay = this.FindByName<ScatterLineSeries>(nameof(adjustmentOverLay));
+            infoLabel = this.FindByName<Label>(nameof(infoLabel));
+            tuningModePicker = this.FindByName<Picker>(nameof(tuningModePicker));
+            horizontalGridView = this.FindByName<Grid>(nameof(horizontalGridView));
+            verticalGridView = this.FindByName<Grid>(nameof(verticalGridView));
+            rotateDeviceImage = this.FindByName<Image>(nameof(rotateDeviceImage));
+            width = Width;
+            height = Height;
+            tuningModePicker.SelectedIndex = vm.GraphTuningModeIndex;
+            BindGraph();
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => Device.BeginInvokeOnMainThread(BindGraph));
+            XAxis.Stroke = new Infragistics.XamarinForms.SolidColorBrush(Application.Current.RequestedTheme == OSAppTheme.Dark ? Color.Yellow : Color.Black);
+        }
+
+        protected override void OnDisappearing()
+        {
+            SetActiveRealTimePageCallback("ChartsPage");
+            MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+        }
+
+        protected override void OnSizeAllocated(double width, double height)
+        {
+            base.OnSizeAllocated(width, height);
+            if (this.width == width && this.height == height)
+                return;
+            this.width = width;
+            this.height = height;
+            horizontalGridView.IsVisible = width > height;
+            verticalGridView.IsVisible = width <= height;
+            rotateDeviceImage.IsAnimationPlaying = width <= height;
+        }
+
+        List<ChartDataPoint> Points => (List<ChartDataPoint>)dataSeries.ItemsSource;
+        double CursorX => ((List<ChartDataPoint>)adjustmentOverLay.ItemsSource)[0].X;
+
+        void BindGraph()
+        {
+            try
+            {
+                double range = Range(Setup);
+                dataSeries.ItemsSource = Table.Select((b, i) => new ChartDataPoint(range / 32 * i, (b - offset) / scale)).ToList();
+                if (adjustmentOverLay.ItemsSource == null)
+                    MoveCursor(XAxis.MinimumValue);
+                SetGraphInfoLabel();
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
+        void MoveCursor(double x) => adjustmentOverLay.ItemsSource = new List<ChartDataPoint> { new ChartDataPoint(x, YAxis.MinimumValue), new ChartDataPoint(x, YAxis.MaximumValue) };
+
+        public Task WriteGraphChange()
+        {
+            byte[] data = Points.Select(p => Convert.ToByte(p.Y * scale + offset)).ToArray();
+            Table = data;
+            GraphWriteCallback(new byte[] { code }.Concat(data).ToArray());
+            return Task.CompletedTask;
+        }
+
+        void SetGraphInfoLabel()
+        {
+            ChartDataPoint point = Points.FirstOrDefault(p => p.X >= CursorX);
+            if (point != null)
+                infoLabel.Text = Info(point);
+        }
+
+        // Mode 0 moves the cursor point, 1 all points, 2 those left of the cursor, 3 those right of
+        // it, each clamped to the Y axis; 4 sets every point to the cursor point's value.
+        async void Tune(double step, int mode)
+        {
+            try
+            {
+                ChartDataPoint at = Points.Find(p => p.X == CursorX);
+                foreach (ChartDataPoint p in Points)
+                    if (mode == 4 && at != null)
+                        p.Y = at.Y;
+                    else if (mode == 1 || mode == 0 && p == at || mode == 2 && p.X <= CursorX || mode == 3 && p.X >= CursorX)
+                        p.Y = Math.Round(step > 0 ? Math.Min(YAxis.MaximumValue, p.Y + step) : Math.Max(YAxis.MinimumValue, p.Y + step), 1);
+                SetGraphInfoLabel();
+                await WriteGraphChange();
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
+        void MoveCursorBy(int step)
+        {
+            int i = Points.FindIndex(p => p.X == CursorX);
+            if ((i >= 0 || step > 0) && i + step >= 0 && i + step < Points.Count)
+            {
+                MoveCursor(Points[i + step].X);
+                SetGraphInfoLabel();
+            }
+        }
+
+        protected void tuneUp_Tapped(object sender, EventArgs e) => Tune(1 / scale, tuningModePicker.SelectedIndex);
+        protected void tuneDown_Tapped(object sender, EventArgs e) => Tune(-1 / scale, tuningModePicker.SelectedIndex);
+        protected void initialiseGraph_Tapped(object sender, EventArgs e) => Tune(0, 4);
+        protected void tuneLeft_Tapped(object sender, EventArgs e) => MoveCursorBy(-1);
+        protected void tuneRight_Tapped(object sender, EventArgs e) => MoveCursorBy(1);
+        protected void flashWrite_Tapped(object sender, EventArgs e) => FlashWriteCallback();
+        protected void OfflineMode_Clicked(object sender, EventArgs e) => OfflineModeCallback();
+        protected void ExitThread_Clicked(object sender, EventArgs e) => ExitCallback();
+        protected void tuningModePicker_SelectedIndexChanged(object sender, EventArgs e) => ((BaseViewModel)BindingContext).GraphTuningModeIndex = tuningModePicker.SelectedIndex;
+
+        protected void tuneMenu_Tapped(object sender, EventArgs e)
+        {
+            BaseViewModel vm = (BaseViewModel)BindingContext;
+            vm.GraphTuneOptionsSize = vm.GraphTuneOptionsSize == 0 ? 175 : 0;
+        }
+    }
+}
