@@ -20,7 +20,7 @@ namespace MyApp.Views.Graphs
         }
 
         protected override byte[] Table { get => Setup.TimingChartData; set => Setup.TimingChartData = value; }
-        protected override double Range(SetupTable setup) => XAxis.MaximumValue = setup.RPMRange;
+        protected override double Range(SetupTable setup) => XMax = setup.RPMRange;
         protected override string Info(ChartDataPoint point) => "RPM: " + Math.Round(point.X * 100) + "; Timing: " + point.Y + "°";
     }
 }

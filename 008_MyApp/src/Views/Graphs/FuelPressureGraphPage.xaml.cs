@@ -21,7 +21,7 @@ namespace MyApp.Views.Graphs
         }
 
         protected override byte[] Table { get => Setup.FuelPressureCorrectionChartData; set => Setup.FuelPressureCorrectionChartData = value; }
-        protected override double Range(SetupTable setup) => XAxis.MaximumValue = setup.FuelSensorValue / 10.0;
+        protected override double Range(SetupTable setup) => XMax = setup.FuelSensorValue / 10.0;
         protected override string Info(ChartDataPoint point) => "Fuel Pressure: " + Math.Round(point.X, 2) + " Bar; Fuel Correction: " + point.Y + "%";
     }
 }

@@ -21,7 +21,7 @@ namespace MyApp.Views.Graphs
         }
 
         protected override byte[] Table { get => Setup.LambdaManifoldPressureChartData; set => Setup.LambdaManifoldPressureChartData = value; }
-        protected override double Range(SetupTable setup) => XAxis.MaximumValue = setup.MapScale / 10.0;
+        protected override double Range(SetupTable setup) => XMax = setup.MapScale / 10.0;
         protected override string Info(ChartDataPoint point) => "Map: " + Math.Round(point.X, 2) + " Bar; Target Compensation: " + point.Y + "%";
     }
 }

@@ -23,8 +23,9 @@ namespace MyApp.Views.Graphs
         protected override byte[] Table { get => Setup.TrailingDegreesChartData; set => Setup.TrailingDegreesChartData = value; }
         protected override double Range(SetupTable setup)
         {
-            YAxis.MaximumValue = setup.MaxTrailingDegrees;
-            return setup.RPMRange;
+            XMax = setup.RPMRange;
+            YMax = setup.MaxTrailingDegrees;
+            return XMax;
         }
         protected override string Info(ChartDataPoint point) => "RPM: " + Math.Round(point.X * 100) + "; Trailing: " + point.Y + "°";
     }

@@ -7,15 +7,18 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace MyApp.Views.Graphs
 {
     /// <summary>
-    /// What the one-curve graph pages share: point i of the page's 32-byte Table on dataSeries at X = Range / 32 · i,
-    /// Y = (stored - offset) / scale; the cursor on adjustmentOverLay; tuning in steps of 1 / scale; a change goes out
-    /// as {code, table}. A page's XAML names the elements; the page gives its table, range and info-label text.
+    /// What the one-curve graph pages share, with the layout in CurveGraphPage.xaml: point i of the page's 32-byte Table
+    /// on dataSeries at X = Range / 32 · i, Y = (stored - offset) / scale; the cursor on adjustmentOverLay; tuning in
+    /// steps of 1 / scale; a change goes out as {code, table}. A page's XAML sets the properties below; its code gives
+    /// its table, range and info-label text.
     /// </summary>
-    public abstract class CurveGraphPage : ContentPage
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public abstract partial class CurveGraphPage : ContentPage
     {
         double width, height;
         readonly byte code;
@@ -24,16 +27,10 @@ namespace MyApp.Views.Graphs
         readonly Action<string> SetActiveRealTimePageCallback;
         readonly Action FlashWriteCallback, ExitCallback, OfflineModeCallback;
         readonly Action<byte[]> GraphWriteCallback;
-        NumericXAxis XAxis;
-        NumericYAxis YAxis;
-        ScatterLineSeries dataSeries, adjustmentOverLay;
-        Label infoLabel;
-        Picker tuningModePicker;
-        Grid horizontalGridView, verticalGridView;
-        Image rotateDeviceImage;
 
         protected CurveGraphPage(Action flashWriteCallback, Action<byte[]> graphWriteCallback, Action<string> setActiveRealTimePageCallback, Action exitCallback, Action offlineModeCallback, byte code, int offset = 0, double scale = 1)
         {
+            InitializeComponent();
             FlashWriteCallback = flashWriteCallback;
             GraphWriteCallback = graphWriteCallback;
             SetActiveRealTimePageCallback = setActiveRealTimePageCallback;
@@ -50,19 +47,29 @@ namespace MyApp.Views.Graphs
         protected abstract double Range(SetupTable setup);
         protected abstract string Info(ChartDataPoint point);
 
+        public string Heading { get => title.Text; set => title.Text = value; }
+        public string Overlay { get => null; set => realTimeOverLay.SetBinding(Series.ItemsSourceProperty, value); }
+        public string XTitle { get => XAxis.Title; set => XAxis.Title = value; }
+        public double XMax { get => XAxis.MaximumValue; set => XAxis.MaximumValue = value; }
+        public double XInterval { get => XAxis.Interval; set => XAxis.Interval = value; }
+        public string YTitle { get => YAxis.Title; set => YAxis.Title = value; }
+        public double YMin { get => YAxis.MinimumValue; set => YAxis.MinimumValue = value; }
+        public double YMax { get => YAxis.MaximumValue; set => YAxis.MaximumValue = value; }
+        public double YInterval { get => YAxis.Interval; set => YAxis.Interval = value; }
+        public Color CurveColor
+        {
+            get => infoLabel.TextColor;
+            set
+            {
+                infoLabel.TextColor = value;
+                XAxis.TitleTextColor = YAxis.TitleTextColor = dataSeries.Brush = dataSeries.MarkerBrush = dataSeries.MarkerOutline = new Infragistics.XamarinForms.SolidColorBrush(value);
+            }
+        }
+
         /// <summary>Runs after the page's InitializeComponent.</summary>
         protected void Start(BaseViewModel vm)
         {
             BindingContext = vm;
-            XAxis = this.FindByName<NumericXAxis>(nameof(XAxis));
-            YAxis = this.FindByName<NumericYAxis>(nameof(YAxis));
-            dataSeries = this.FindByName<ScatterLineSeries>(nameof(dataSeries));
-            adjustmentOverLay = this.FindByName<ScatterLineSeries>(nameof(adjustmentOverLay));
-            infoLabel = this.FindByName<Label>(nameof(infoLabel));
-            tuningModePicker = this.FindByName<Picker>(nameof(tuningModePicker));
-            horizontalGridView = this.FindByName<Grid>(nameof(horizontalGridView));
-            verticalGridView = this.FindByName<Grid>(nameof(verticalGridView));
-            rotateDeviceImage = this.FindByName<Image>(nameof(rotateDeviceImage));
             width = Width;
             height = Height;
             tuningModePicker.SelectedIndex = vm.GraphTuningModeIndex;
