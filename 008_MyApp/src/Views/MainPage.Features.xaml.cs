@@ -1,4 +1,3 @@
-using Microsoft.AppCenter.Crashes;
 using MyApp.Views.Features;
 using System;
 using Xamarin.Forms;
@@ -8,55 +7,13 @@ namespace MyApp.Views
     // The Features menu's pages and the Engine Information entry. None of them shows real-time data.
     public partial class MainPage : ContentPage
     {
-        async void engineInformation_Tapped(object sender, EventArgs e)
-        {
-            try
-            {
-                await Navigation.PushAsync(new EngineInformationPage(flashWriteDeviceCallback, threePartWriteDeviceCallback, vm));
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-        }
-
-        async void fuelStartACCTiming_Tapped(object sender, EventArgs e)
-        {
-            try
-            {
-                await Navigation.PushAsync(new FuelStartAndACCTimingPage(flashWriteDeviceCallback, threePartWriteDeviceCallback, vm));
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-        }
-
-        async void antiLag_Tapped(object sender, EventArgs e)
-        {
-            try
-            {
-                await Navigation.PushAsync(new AntiLagPage(flashWriteDeviceCallback, threePartWriteDeviceCallback, vm));
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-        }
+        void engineInformation_Tapped(object sender, EventArgs e) => OpenPage(null, () => new EngineInformationPage(flashWriteDeviceCallback, threePartWriteDeviceCallback, vm));
+        void fuelStartACCTiming_Tapped(object sender, EventArgs e) => OpenPage(null, () => new FuelStartAndACCTimingPage(flashWriteDeviceCallback, threePartWriteDeviceCallback, vm));
+        void antiLag_Tapped(object sender, EventArgs e) => OpenPage(null, () => new AntiLagPage(flashWriteDeviceCallback, threePartWriteDeviceCallback, vm));
 
         /// <summary>
         /// The VVTI cam control settings are on TurboPage.
         /// </summary>
-        async void camControl_Tapped(object sender, EventArgs e)
-        {
-            try
-            {
-                await Navigation.PushAsync(new TurboPage(flashWriteDeviceCallback, threePartWriteDeviceCallback, vm, exitCallback, offlineModeCallback));
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-        }
+        void camControl_Tapped(object sender, EventArgs e) => OpenPage(null, () => new TurboPage(flashWriteDeviceCallback, threePartWriteDeviceCallback, vm, exitCallback, offlineModeCallback));
     }
 }

@@ -355,77 +355,31 @@ namespace MyApp.Views
         }
 
         /// <summary>
+        /// Opens a menu row's page. A real-time page is first named to ProcessRealTimeData, as
+        /// GraphsPage.2's handlers do; the others pass null.
+        /// </summary>
+        async void OpenPage(string realTimePage, Func<Page> createPage)
+        {
+            try
+            {
+                if (realTimePage != null)
+                    setActiveRealTimePageCallback(realTimePage);
+                await Navigation.PushAsync(createPage());
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
+        /// <summary>
         /// The TPS, battery, lambda, crank TDC and cam home sensors and the lambda, fuel pump and idle
         /// control features are all set on SensorsPage.
         /// </summary>
-        async void sensorsPage_Tapped(object sender, EventArgs e)
-        {
-            try
-            {
-                setActiveRealTimePageCallback("TPSSensorPage");
-                tpsSensorPage = new SensorsPage(flashWriteDeviceCallback, threePartWriteDeviceCallback, vm, exitCallback, offlineModeCallback);
-                await Navigation.PushAsync(tpsSensorPage);
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-        }
-
-        async void timingMatrix_Tapped(object sender, EventArgs e)
-        {
-            try
-            {
-                setActiveRealTimePageCallback("TimingMatrix");
-                timingMatrixPage = new TimingMatrixPage(flashWriteDeviceCallback, graphWriteDeviceCallback, threePartWriteDeviceCallback, vm, exitCallback, offlineModeCallback);
-                await Navigation.PushAsync(timingMatrixPage);
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-        }
-
-        async void fuelMatrix_Tapped(object sender, EventArgs e)
-        {
-            try
-            {
-                setActiveRealTimePageCallback("FuelMatrix");
-                fuelMatrixPage = new FuelMatrixPage(flashWriteDeviceCallback, graphWriteDeviceCallback, threePartWriteDeviceCallback, vm, exitCallback, offlineModeCallback);
-                await Navigation.PushAsync(fuelMatrixPage);
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-        }
-
-        async void camIntakeMatrix_Tapped(object sender, EventArgs e)
-        {
-            try
-            {
-                setActiveRealTimePageCallback("CamIntakeMatrix");
-                camIntakeMatrixPage = new CamIntakeMatrixPage(flashWriteDeviceCallback, graphWriteDeviceCallback, threePartWriteDeviceCallback, vm, exitCallback, offlineModeCallback);
-                await Navigation.PushAsync(camIntakeMatrixPage);
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-        }
-
-        async void camExhaustMatrix_Tapped(object sender, EventArgs e)
-        {
-            try
-            {
-                setActiveRealTimePageCallback("CamExhaustMatrix");
-                camExhaustMatrixPage = new CamExhaustMatrixPage(flashWriteDeviceCallback, graphWriteDeviceCallback, threePartWriteDeviceCallback, vm, exitCallback, offlineModeCallback);
-                await Navigation.PushAsync(camExhaustMatrixPage);
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-        }
+        void sensorsPage_Tapped(object sender, EventArgs e) => OpenPage("TPSSensorPage", () => tpsSensorPage = new SensorsPage(flashWriteDeviceCallback, threePartWriteDeviceCallback, vm, exitCallback, offlineModeCallback));
+        void timingMatrix_Tapped(object sender, EventArgs e) => OpenPage("TimingMatrix", () => timingMatrixPage = new TimingMatrixPage(flashWriteDeviceCallback, graphWriteDeviceCallback, threePartWriteDeviceCallback, vm, exitCallback, offlineModeCallback));
+        void fuelMatrix_Tapped(object sender, EventArgs e) => OpenPage("FuelMatrix", () => fuelMatrixPage = new FuelMatrixPage(flashWriteDeviceCallback, graphWriteDeviceCallback, threePartWriteDeviceCallback, vm, exitCallback, offlineModeCallback));
+        void camIntakeMatrix_Tapped(object sender, EventArgs e) => OpenPage("CamIntakeMatrix", () => camIntakeMatrixPage = new CamIntakeMatrixPage(flashWriteDeviceCallback, graphWriteDeviceCallback, threePartWriteDeviceCallback, vm, exitCallback, offlineModeCallback));
+        void camExhaustMatrix_Tapped(object sender, EventArgs e) => OpenPage("CamExhaustMatrix", () => camExhaustMatrixPage = new CamExhaustMatrixPage(flashWriteDeviceCallback, graphWriteDeviceCallback, threePartWriteDeviceCallback, vm, exitCallback, offlineModeCallback));
     }
 }
