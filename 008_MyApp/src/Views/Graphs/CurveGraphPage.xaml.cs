@@ -132,18 +132,11 @@ namespace MyApp.Views.Graphs
                 infoLabel.Text = Info(point);
         }
 
-        // Mode 0 moves the cursor point, 1 all points, 2 those left of the cursor, 3 those right of
-        // it, each clamped to the Y axis; 4 sets every point to the cursor point's value.
         async void Tune(double step, int mode)
         {
             try
             {
-                ChartDataPoint at = Points.Find(p => p.X == CursorX);
-                foreach (ChartDataPoint p in Points)
-                    if (mode == 4 && at != null)
-                        p.Y = at.Y;
-                    else if (mode == 1 || mode == 0 && p == at || mode == 2 && p.X <= CursorX || mode == 3 && p.X >= CursorX)
-                        p.Y = Math.Round(step > 0 ? Math.Min(YAxis.MaximumValue, p.Y + step) : Math.Max(YAxis.MinimumValue, p.Y + step), 1);
+                CurveTuning.Tune(Points, CursorX, step, mode, YAxis.MinimumValue, YAxis.MaximumValue);
                 SetGraphInfoLabel();
                 await WriteGraphChange();
             }
@@ -155,10 +148,10 @@ namespace MyApp.Views.Graphs
 
         void MoveCursorBy(int step)
         {
-            int i = Points.FindIndex(p => p.X == CursorX);
-            if ((i >= 0 || step > 0) && i + step >= 0 && i + step < Points.Count)
+            ChartDataPoint next = CurveTuning.Neighbour(Points, CursorX, step);
+            if (next != null)
             {
-                MoveCursor(Points[i + step].X);
+                MoveCursor(next.X);
                 SetGraphInfoLabel();
             }
         }
