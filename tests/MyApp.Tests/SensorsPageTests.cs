@@ -11,19 +11,26 @@ namespace MyApp.Tests
     [Collection("SharedConnectedDevice")]
     public class SensorsPageTests
     {
-        [Fact]
-        public void TpsCalibrationStartsThenSavesThroughThreePartWrites()
+        // A SensorsPage on the UI thread over the given tables, recording its three-part writes.
+        static SensorsPage Open(SetupTable setup, LimitTable limits, List<byte[]> writes)
         {
             Forms.Init(null, null);
-            var writes = new List<byte[]>();
             SensorsPage page = null;
             HeadlessScreen.UiThread.Invoke(() =>
             {
                 Application.Current = new Application();
                 Application.Current.Resources = new ResourceDictionary { { "Primary", Color.Red }, { "LightHeaderLabelColor", Color.Red }, { "DarkHeaderLabelColor", Color.White } };
-                App.SharedConnectedDevice = new ConnectedDevice { SetupTableData = new SetupTable(), LimitTableData = new LimitTable() };
+                App.SharedConnectedDevice = new ConnectedDevice { SetupTableData = setup, LimitTableData = limits };
                 page = new SensorsPage(() => { }, (a, b, c) => writes.Add(new[] { a, b, c }), new BaseViewModel(), () => { }, () => { });
             });
+            return page;
+        }
+
+        [Fact]
+        public void TpsCalibrationStartsThenSavesThroughThreePartWrites()
+        {
+            var writes = new List<byte[]>();
+            var page = Open(new SetupTable(), new LimitTable(), writes);
             HeadlessScreen.UiThread.Invoke(() =>
             {
                 var open = page.FindByName<Image>("activeSensorsTPSButton");
@@ -36,6 +43,23 @@ namespace MyApp.Tests
                 Assert.False(page.FindByName<ContentView>("tpsCalibrationDialog").IsVisible);
             });
             Assert.Equal(new[] { new byte[] { 230, 112, 1 }, new byte[] { 230, 112, 3 } }, writes);
+        }
+
+        [Fact]
+        public void AltitudeZeroOffsetIsWrittenAtItsOwnSetupByte()
+        {
+            var writes = new List<byte[]>();
+            var page = Open(new SetupTable { AltitudeSensorCalibrateZeroOffset = 120 }, new LimitTable { AltitudeSensorCalibrateZeroOffsetMax = 100 }, writes);
+            HeadlessScreen.UiThread.Invoke(() =>
+            {
+                var open = page.FindByName<Image>("activeSensorsAltitudeButton");
+                ((TapGestureRecognizer)open.GestureRecognizers[0]).SendTapped(open);
+                Assert.True(page.FindByName<ContentView>("altitudeCalibrationDialog").IsVisible);
+                page.FindByName<Stepper>("altitudeCalibrationZeroOffsetNumericUpDown").Value = 7;
+            });
+            // The out-of-range offset is clamped to its maximum on opening, then the user's change is written.
+            Assert.Equal(new[] { new byte[] { 230, 216, 100 }, new byte[] { 230, 216, 7 } }, writes);
+            Assert.DoesNotContain(writes, w => w[1] == 165);
         }
     }
 }

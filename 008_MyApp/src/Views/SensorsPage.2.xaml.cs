@@ -497,13 +497,13 @@ namespace MyApp.Views
                     {
                         mapCalibrationZeroOffsetNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.MapSensorCalibrateZeroOffsetMin;
                         App.SharedConnectedDevice.SetupTableData.MapSensorCalibrateZeroOffset = Convert.ToInt32(mapCalibrationZeroOffsetNumericUpDown.Value);
-                        ThreePartWriteCallback(0xE6, 0xA4, (byte)App.SharedConnectedDevice.SetupTableData.MapSensorCalibrateZeroOffset);
+                        ThreePartWriteCallback(0xE6, 0xD7, (byte)App.SharedConnectedDevice.SetupTableData.MapSensorCalibrateZeroOffset);
                     }
                     else if (App.SharedConnectedDevice.SetupTableData.MapSensorCalibrateZeroOffset > App.SharedConnectedDevice.LimitTableData.MapSensorCalibrateZeroOffsetMax)
                     {
                         mapCalibrationZeroOffsetNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.MapSensorCalibrateZeroOffsetMax;
                         App.SharedConnectedDevice.SetupTableData.MapSensorCalibrateZeroOffset = Convert.ToInt32(mapCalibrationZeroOffsetNumericUpDown.Value);
-                        ThreePartWriteCallback(0xE6, 0xA4, (byte)App.SharedConnectedDevice.SetupTableData.MapSensorCalibrateZeroOffset);
+                        ThreePartWriteCallback(0xE6, 0xD7, (byte)App.SharedConnectedDevice.SetupTableData.MapSensorCalibrateZeroOffset);
                     }
                     else
                     {

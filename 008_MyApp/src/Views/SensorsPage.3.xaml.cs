@@ -315,13 +315,13 @@ namespace MyApp.Views
                     {
                         altitudeCalibrationZeroOffsetNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.AltitudeSensorCalibrateZeroOffsetMin;
                         App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateZeroOffset = Convert.ToInt32(altitudeCalibrationZeroOffsetNumericUpDown.Value);
-                        ThreePartWriteCallback(230, 165, (byte)App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateZeroOffset);
+                        ThreePartWriteCallback(230, 216, (byte)App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateZeroOffset);
                     }
                     else if (App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateZeroOffset > App.SharedConnectedDevice.LimitTableData.AltitudeSensorCalibrateZeroOffsetMax)
                     {
                         altitudeCalibrationZeroOffsetNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.AltitudeSensorCalibrateZeroOffsetMax;
                         App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateZeroOffset = Convert.ToInt32(altitudeCalibrationZeroOffsetNumericUpDown.Value);
-                        ThreePartWriteCallback(230, 165, (byte)App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateZeroOffset);
+                        ThreePartWriteCallback(230, 216, (byte)App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateZeroOffset);
                     }
                     else
                     {

@@ -198,7 +198,7 @@ namespace MyApp.Views
                 {
                     App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateZeroOffset = Convert.ToInt32(altitudeCalibrationZeroOffsetNumericUpDown.Value);
                     // The same low-8-bit truncation applies to the zero offset.
-                    this.ThreePartWriteCallback(0xE6, 0xA5, (byte)App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateZeroOffset);
+                    this.ThreePartWriteCallback(0xE6, 0xD8, (byte)App.SharedConnectedDevice.SetupTableData.AltitudeSensorCalibrateZeroOffset);
                 }
             }
             catch (Exception ex)
