@@ -248,7 +248,7 @@ public sealed class Screen
     Element Find(string target, string command)
     {
         var matches = Elements().Where(x => x.name == target || Text(x.element) == target).Select(x => x.element).ToList();
-        var fit = matches.FirstOrDefault(e => command switch
+        var fit = matches.OrderBy(e => e is not Button).FirstOrDefault(e => command switch
         {
             "tap" => e is Button || e is Entry,
             "enter" => e is Entry,

@@ -47,6 +47,8 @@ public class SheetTests
         var typed = Do(s, "tap 7", "tap ,", "tap 5", "tap Valider", "tap 9", "tap Suppr");
         Assert.Contains("cellGrid[0,0] NoKeyboardEntry \"7,5\"\n", typed);
         Assert.Contains("cellGrid[0,1] NoKeyboardEntry \"\" focused", typed);
+        // A key whose text a cell shows too still types into the focused cell.
+        Assert.Contains("cellGrid[0,2] NoKeyboardEntry \"7\" focused", Do(s, "tap 7", "tap Valider", "tap 7"));
     }
 
     [Fact]
