@@ -425,6 +425,7 @@ namespace Infragistics.Controls.DataSource.Implementation
 				case BaseDataSource.IsSectionCollapsablePropertyName:
 				case BaseDataSource.IncludeSummaryRowsInSectionPropertyName:
 				case BaseDataSource.IsSectionSummaryRowsAtBottomPropertyName:
+				case BaseDataSource.IsSectionHeaderNormalRowPropertyName:
 				case BaseDataSource.IsSectionContentVisiblePropertyName:
 					this.QueueAutoRefresh();
 					break;
