@@ -894,7 +894,7 @@ namespace Infragistics.Controls.DataSource.Implementation
 		public override void ClearPinnedRows()
 		{
 			// Backwards iteration is needed because UnpinRow removes entries from _pinnedKeys.
-			for (int i = _pinnedKeys.Count - 1; i >= 0; i--)
+			for (int i = _pinnedKeys.Count - 1; i >= 0; i = Math.Min(i, _pinnedKeys.Count) - 1)
 			{
 				this.UnpinRow(_pinnedKeys[i]);
 			}
