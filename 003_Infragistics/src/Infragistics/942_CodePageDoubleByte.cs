@@ -107,7 +107,7 @@ namespace Infragistics
             // charsCount counts every decoded character, even ones that do not fit, so the return
             // value can be larger than what was written.
             int charsCount = 0;
-            int currentCharIndex = 0;
+            int currentCharIndex = charIndex;
 
             // Breaking decode into two steps:
             // 1) Decode bytes into a string
@@ -115,20 +115,14 @@ namespace Infragistics
 
             foreach (char currentChar in GetString(bytes, byteIndex, byteCount).ToCharArray())
             {
-                // charIndex is compared with the character's code value, not used as a write
-                // position, so characters below it are dropped. Writing always starts at index 0
-                // of chars.
-                if (charIndex > currentChar) continue;
-                else
+                // Writing starts at index charIndex of chars.
+                if (currentCharIndex < chars.Length)
                 {
-                    if (currentCharIndex < chars.Length)
-                    {
-                        chars[currentCharIndex] = currentChar;
-                        currentCharIndex += 1;
-                    }
-
-                    charsCount += 1;
+                    chars[currentCharIndex] = currentChar;
+                    currentCharIndex += 1;
                 }
+
+                charsCount += 1;
             }
             return charsCount;
         }
@@ -264,9 +258,9 @@ namespace Infragistics
 
             while (currentByte < index + count)
             {
-                // A byte that is a key in the layouts is taken as a lead byte and reads the next
-                // byte as its trail. A lead byte in the last position reads past the range.
-                if (_codePageLayouts.ContainsKey(bytes[currentByte]))
+                // A nonzero byte that is a key in the layouts is taken as a lead byte and reads the
+                // next byte as its trail, when that byte is inside the range.
+                if (bytes[currentByte] != 0 && currentByte + 1 < index + count && _codePageLayouts.ContainsKey(bytes[currentByte]))
                 {
                     char?[] codePageLayouts = _codePageLayouts[bytes[currentByte]];
                     // Appending a null char? adds nothing, so unassigned slots vanish from the
@@ -430,7 +424,7 @@ namespace Infragistics
             var codePageLayout = _codePageLayout;
             var reverseCodePage = _reverseCodePage;
             var charsCount = 0;
-            var currentCharIndex = 0;
+            var currentCharIndex = charIndex;
 
             // Each byte indexes the layout directly, so the layout must have an entry for every
             // possible byte value, 256 in all.
@@ -438,9 +432,8 @@ namespace Infragistics
             {
                 var currentChar = codePageLayout[bytes[currentByte]];
 
-                // Null slots are skipped, and so are characters whose code is below charIndex.
-                // Output always starts at index 0 of chars.
-                if (currentChar != null && reverseCodePage.ContainsKey(currentChar.Value) && charIndex <= currentChar.Value)
+                // Null slots are skipped. Output starts at index charIndex of chars.
+                if (currentChar != null && reverseCodePage.ContainsKey(currentChar.Value))
                 {
                     if (currentCharIndex < chars.Length)
                     {
