@@ -111,6 +111,7 @@ namespace MyApp.Views
                                 // DisplayActionSheet returns the tapped button text, "Cancel" for
                                 // the cancel button, or null when it is dismissed another way.
                                 result = await Application.Current.MainPage.DisplayActionSheet("What action do you want to perform?", "Cancel", null, "Download", "Open");
+                                if (string.IsNullOrWhiteSpace(result)) vm.ShowLoadingIndicator = false;
                                 if (result != null && result.Trim() != "")
                                 {
                                     switch (result)
@@ -142,7 +143,10 @@ namespace MyApp.Views
                                                             MainThread.BeginInvokeOnMainThread(() =>
                                                             {
                                                                 vm.ShowLoadingIndicator = false;
-                                                                DisplayAlert("Success", "File downloaded successfully to your device downlaod folder", "OK");
+                                                                if (success)
+                                                                    DisplayAlert("Success", "File downloaded successfully to your device downlaod folder", "OK");
+                                                                else
+                                                                    DisplayAlert("Download", "The file could not be downloaded", "OK");
                                                             });
                                                         }
                                                     }
@@ -203,7 +207,10 @@ namespace MyApp.Views
                                                 MainThread.BeginInvokeOnMainThread(() =>
                                                 {
                                                     vm.ShowLoadingIndicator = false;
-                                                    DisplayAlert("Success", "File downloaded successfully to your device downlaod folder", "OK");
+                                                    if (success)
+                                                        DisplayAlert("Success", "File downloaded successfully to your device downlaod folder", "OK");
+                                                    else
+                                                        DisplayAlert("Download", "The file could not be downloaded", "OK");
                                                 });
                                             }
                                         }
@@ -354,6 +361,11 @@ namespace MyApp.Views
             }
             catch (Exception ex)
             {
+                MainThread.BeginInvokeOnMainThread(() =>
+                {
+                    vm.ShowLoadingIndicator = false;
+                    DisplayAlert("Share", "The file could not be shared", "OK");
+                });
                 Crashes.TrackError(ex);
             }
         }
@@ -396,7 +408,10 @@ namespace MyApp.Views
                                 MainThread.BeginInvokeOnMainThread(() =>
                                 {
                                     vm.ShowLoadingIndicator = false;
-                                    DisplayAlert("Success", "File downloaded successfully to your device downlaod folder", "OK");
+                                    if (success)
+                                        DisplayAlert("Success", "File downloaded successfully to your device downlaod folder", "OK");
+                                    else
+                                        DisplayAlert("Download", "The file could not be downloaded", "OK");
                                 });
                             }
                         }
