@@ -31,6 +31,7 @@ namespace AndroidHost
         static UiThread Ui => HeadlessScreen.UiThread;
 
         public bool Quit { get; private set; }
+        Activity activity;
 
         public Screen(TextWriter output)
         {
@@ -63,7 +64,7 @@ namespace AndroidHost
             Type launcher = app.GetTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
                 ?? throw new InvalidOperationException(app.GetName().Name + " has no activity with MainLauncher = true");
             Screen screen = new Screen(output);
-            Ui.Invoke(() => ((Activity)Activator.CreateInstance(launcher)).PerformCreate(null));
+            Ui.Invoke(() => (screen.activity = (Activity)Activator.CreateInstance(launcher)).PerformCreate(null));
             screen.Run("show");
             return screen;
         }
@@ -99,7 +100,8 @@ namespace AndroidHost
             if (!Quit)
             {
                 Ui.WaitIdle();
-                Ui.Invoke(PrintPage);
+                if (activity.IsFinishing) { Print("(the activity finishes)"); Quit = true; }
+                else Ui.Invoke(PrintPage);
             }
             return Flush();
         }

@@ -200,7 +200,12 @@ namespace Android.App
         public override Android.Content.Res.Resources Resources => baseContext.Resources;
         public Android.Views.IWindowManager WindowManager { get; } = new Android.Views.WindowManager();
 
+        public bool IsFinishing { get; private set; }
+
         protected virtual void OnCreate(Android.OS.Bundle savedInstanceState) { }
+
+        /// <summary>Finishes this activity and the ones below it: the app's task ends.</summary>
+        public void FinishAffinity() { IsFinishing = true; }
 
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Android.Content.PM.Permission[] grantResults) { }
 

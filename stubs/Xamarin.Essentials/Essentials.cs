@@ -184,11 +184,14 @@ namespace Xamarin.Essentials
             Handler == null ? Task.FromResult<FileResult>(null) : Handler(options);
     }
 
-    // Permission requests are answered at once here, so there is nothing to set up or forward.
+    // Permission requests are answered at once here, so Init only keeps the activity.
     public static class Platform
     {
+        public static Activity CurrentActivity { get; private set; }
+
         public static void Init(Activity activity, Bundle bundle)
         {
+            CurrentActivity = activity;
         }
 
         public static void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)

@@ -118,7 +118,7 @@ namespace MyApp.Views
                var result = await DisplayAlert("Confirmation", "Are you sure you want to exit the application?", "Yes", "No");
                if (result == true)
                {
-                   System.Diagnostics.Process.GetCurrentProcess().CloseMainWindow();
+                   Xamarin.Essentials.Platform.CurrentActivity?.FinishAffinity();
                }
             });
             return true;
@@ -517,7 +517,7 @@ namespace MyApp.Views
                                             loadingActivityIndicator.IsRunning = false;
                                             loadingIndicatorLayout.IsVisible = false;
                                         });
-                                        informationFrame.IsVisible = true;
+                                        MainThread.BeginInvokeOnMainThread(() => informationFrame.IsVisible = true);
                                     }
                                     else
                                     {
