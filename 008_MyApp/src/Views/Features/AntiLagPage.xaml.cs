@@ -144,6 +144,7 @@ namespace MyApp.Views.Features
                 {
                     //UNSUPPORTED
                     antiLagEnabledCheckbox.IsVisible = false;
+                    antilagMinRPMNumericUpDown.IsVisible = false;
                     antiLagTPSCutNumericUpDown.IsVisible = false;
                     antiLagMapVacuumFuelCutOffNumericUpDown.IsVisible = false;
                     antiLagSparkTimingNumericUpDown.IsVisible = false;
