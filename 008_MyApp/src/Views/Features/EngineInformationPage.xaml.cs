@@ -135,6 +135,20 @@ namespace MyApp.Views.Features
                 this.twoStrikeEngineCheckbox.IsChecked = false;
                 this.enableAndroidCommunicationCheckbox.IsChecked = false;
 
+                // Visibility and enabled state are restored as well, so a reload does not keep
+                // controls hidden or locked by the previous device's limits.
+                this.engineTypeComboBox.IsVisible = true;
+                this.cylindersTypeComboBox.IsVisible = true;
+                this.cylindersTypeComboBox.IsEnabled = true;
+                this.engineConfigurationRPMRangeNumericUpDown.IsVisible = true;
+                this.engineConfigurationRPMRangeNumericUpDown.IsEnabled = true;
+                this.twoStrikeEngineCheckbox.IsVisible = true;
+                this.twoStrikeEngineCheckbox.IsEnabled = true;
+                this.engineShutdownTypeComboBox.IsVisible = true;
+                this.engineShutdownTypeComboBox.IsEnabled = true;
+                this.enableAndroidCommunicationCheckbox.IsVisible = true;
+                this.enableAndroidCommunicationCheckbox.IsEnabled = true;
+
                 #region Engine Type Combobox
 
                 //Engine Type
@@ -317,8 +331,8 @@ namespace MyApp.Views.Features
                     }
                     else
                     {
-                        // Minimum and Maximum are assigned straight from the limit table and are
-                        // not scaled by 100 as the displayed value is.
+                        // Minimum and Maximum come from the limit table, which already holds RPM
+                        // as the displayed value does.
                         engineConfigurationRPMRangeNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.RPMRangeMin;
                         engineConfigurationRPMRangeNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.RPMRangeMax;
                     }
