@@ -174,6 +174,8 @@ namespace MyApp.Views.Features
                 }
                 else
                 {
+                    rpmSpeedSensorCalculationComboBox.IsVisible = true;
+                    rpmSpeedSensorCalculationComboBox.IsEnabled = true;
                     rpmSpeedSensorCalculationComboBox.ItemDisplayBinding = new Binding("Description");
                     rpmSpeedSensorCalculationComboBox.SetBinding(Picker.SelectedItemProperty, "ID");
                     List<PickerControlItem> rpmSpeedSensorTypes = new List<PickerControlItem>
