@@ -157,8 +157,6 @@ namespace MyApp.Views.Features
 					// Value is set while loadCompleted is false, so ValueChanged does not echo the
 					// loaded value back to the device. On a Stepper, a Value outside the current
 					// Minimum/Maximum is clamped.
-					speedometerPulsesNumericUpDown.Value = (double)App.SharedConnectedDevice.SetupTableData.SpeedOutputPulses;
-
 					if (App.SharedConnectedDevice.LimitTableData.SpeedOutputPulsesMin == App.SharedConnectedDevice.LimitTableData.SpeedOutputPulsesMax)
 					{
 						// Disable if the value isn't adjustable
@@ -171,6 +169,8 @@ namespace MyApp.Views.Features
 						speedometerPulsesNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.SpeedOutputPulsesMin;
 						speedometerPulsesNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.SpeedOutputPulsesMax;
 					}
+
+					speedometerPulsesNumericUpDown.Value = (double)App.SharedConnectedDevice.SetupTableData.SpeedOutputPulses;
 				}
 
 				// Speedometer Calibration
@@ -222,8 +222,8 @@ namespace MyApp.Views.Features
 				else
 				{
 					// Initialize all controls visibility
-					speedometerPulsesNumericUpDown.IsVisible = true;
-					speedoMeterCalibrationNumericUpDown.IsVisible = true;
+					speedometerPulsesNumericUpDown.IsVisible = !(App.SharedConnectedDevice.LimitTableData.SpeedOutputPulsesMin == 255 && App.SharedConnectedDevice.LimitTableData.SpeedOutputPulsesMax == 255);
+					speedoMeterCalibrationNumericUpDown.IsVisible = !(App.SharedConnectedDevice.LimitTableData.SpeedometerCalibrationMin == 255 && App.SharedConnectedDevice.LimitTableData.SpeedometerCalibrationMax == 255);
 				}
 			}
 			catch (Exception e)
