@@ -188,9 +188,8 @@ namespace MyApp.Views.Features
                     }
                     else
                     {
-                        // These limits go onto the stepper unscaled, while its Value was scaled by
-                        // 100 just above, so the limit table and the stored speed are read in
-                        // different units here.
+                        // The limit table already holds RPM, the same units as the Value just
+                        // above.
                         torqueConverterStallSpeedNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.TorqueConverterStallSpeedMin;
                         torqueConverterStallSpeedNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.TorqueConverterStallSpeedMax;
                     }
