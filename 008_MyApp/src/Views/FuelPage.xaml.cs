@@ -126,9 +126,8 @@ namespace MyApp.Views
                 }
                 else
                 {
-                    // Stored in hundreds of RPM; a stored 65 shows as 6500. The limits below are
-                    // not multiplied by 100, so they are on a different scale from the displayed
-                    // value.
+                    // Stored in hundreds of RPM; a stored 65 shows as 6500. The limit table already
+                    // holds RPM, the same scale as the displayed value.
                     fuelRPMFuelCutOffNumericUpDown.Value =  App.SharedConnectedDevice.SetupTableData.FuelCutOffRPM * 100;
 
                     if (App.SharedConnectedDevice.LimitTableData.FuelCutOffRPMMin ==
