@@ -177,9 +177,8 @@ namespace MyApp.Views
                     outputSelectedComboBox.ItemDisplayBinding = new Binding("Description");
                     outputSelectedComboBox.SetBinding(Picker.SelectedItemProperty, "ID");
                     // If the range filter and the pin checks remove every output,
-                    // tmpGPOutputTypesList is empty and indexing element zero throws; the catch
-                    // below then records the error and loadCompleted stays false.
-                    outputSelectedComboBox.SelectedItem = tmpGPOutputTypesList[0];
+                    // tmpGPOutputTypesList is empty and no item is selected.
+                    outputSelectedComboBox.SelectedItem = tmpGPOutputTypesList.FirstOrDefault();
                     if (App.SharedConnectedDevice.LimitTableData.NumberOfGPOutputsAvailableMin == App.SharedConnectedDevice.LimitTableData.NumberOfGPOutputsAvailableMax)
                         outputSelectedComboBox.IsEnabled = false;
                 }
