@@ -124,9 +124,30 @@ namespace MyApp.Views.Graphs
         {
             try
             {
-                // The subscription made in the constructor is released here. It is not added again
+                // The subscription made in the constructor is released here. It is added again
                 // when the page reappears.
                 MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                {
+                    loadCompleted = false;
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        buildPage();
+                    });
+                });
             }
             catch (Exception ex)
             {
