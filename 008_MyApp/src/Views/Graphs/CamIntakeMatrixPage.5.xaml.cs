@@ -34,7 +34,7 @@ public partial class CamIntakeMatrixPage : ContentPage
                     // match no band and leave the earlier values in place.
                     if (mapTPSValue <= 16)
                     {
-                        matrixIndex = 0;
+                        matrixRowsIndex = 0;
                     }
                     else if (mapTPSValue <= 48)
                     {
@@ -42,31 +42,31 @@ public partial class CamIntakeMatrixPage : ContentPage
                     }
                     else if (mapTPSValue <= 80)
                     {
-                        matrixIndex = 2;
+                        matrixRowsIndex = 2;
                     }
                     else if (mapTPSValue <= 112)
                     {
-                        matrixIndex = 3;
+                        matrixRowsIndex = 3;
                     }
                     else if (mapTPSValue <= 144)
                     {
-                        matrixIndex = 4;
+                        matrixRowsIndex = 4;
                     }
                     else if (mapTPSValue <= 176)
                     {
-                        matrixIndex = 5;
+                        matrixRowsIndex = 5;
                     }
                     else if (mapTPSValue <= 208)
                     {
-                        matrixIndex = 6;
+                        matrixRowsIndex = 6;
                     }
                     else if (mapTPSValue <= 240)
                     {
-                        matrixIndex = 7;
+                        matrixRowsIndex = 7;
                     }
                     else if (mapTPSValue <= 272)
                     {
-                        matrixIndex = 8;
+                        matrixRowsIndex = 8;
                     }
                     // Clamped to the last table line and made one-based. For example, with
                     // MatrixSize 9 and an index of 12 this gives 8 + 1 = 9.
@@ -89,49 +89,49 @@ public partial class CamIntakeMatrixPage : ContentPage
                         ValueY = 0;
                         matrixPointerGraphYAxis.MaximumValue = 16;
                     }
-                    else if (mapTPSValue >= 17 && mapTPSValue < 48)
+                    else if (mapTPSValue >= 17 && mapTPSValue <= 48)
                     {
                         matrixPointerGraphYAxis.MinimumValue = 16;
                         ValueY = 32;
                         matrixPointerGraphYAxis.MaximumValue = 48;
                     }
-                    else if (mapTPSValue >= 49 && mapTPSValue < 80)
+                    else if (mapTPSValue >= 49 && mapTPSValue <= 80)
                     {
                         matrixPointerGraphYAxis.MinimumValue = 48;
                         ValueY = 64;
                         matrixPointerGraphYAxis.MaximumValue = 80;
                     }
-                    else if (mapTPSValue >= 81 && mapTPSValue < 112)
+                    else if (mapTPSValue >= 81 && mapTPSValue <= 112)
                     {
                         matrixPointerGraphYAxis.MinimumValue = 80;
                         ValueY = 96;
                         matrixPointerGraphYAxis.MaximumValue = 112;
                     }
-                    else if (mapTPSValue >= 113 && mapTPSValue < 144)
+                    else if (mapTPSValue >= 113 && mapTPSValue <= 144)
                     {
                         matrixPointerGraphYAxis.MinimumValue = 112;
                         ValueY = 128;
                         matrixPointerGraphYAxis.MaximumValue = 144;
                     }
-                    else if (mapTPSValue >= 145 && mapTPSValue < 176)
+                    else if (mapTPSValue >= 145 && mapTPSValue <= 176)
                     {
                         matrixPointerGraphYAxis.MinimumValue = 144;
                         ValueY = 160;
                         matrixPointerGraphYAxis.MaximumValue = 176;
                     }
-                    else if (mapTPSValue >= 177 && mapTPSValue < 208)
+                    else if (mapTPSValue >= 177 && mapTPSValue <= 208)
                     {
                         matrixPointerGraphYAxis.MinimumValue = 176;
                         ValueY = 192;
                         matrixPointerGraphYAxis.MaximumValue = 208;
                     }
-                    else if (mapTPSValue >= 209 && mapTPSValue < 240)
+                    else if (mapTPSValue >= 209 && mapTPSValue <= 240)
                     {
                         matrixPointerGraphYAxis.MinimumValue = 208;
                         ValueY = 224;
                         matrixPointerGraphYAxis.MaximumValue = 240;
                     }
-                    else if (mapTPSValue >= 241 && mapTPSValue < 272)
+                    else if (mapTPSValue >= 241 && mapTPSValue <= 272)
                     {
                         matrixPointerGraphYAxis.MinimumValue = 240;
                         ValueY = 256;
