@@ -109,7 +109,7 @@ namespace MyApp.Views.Graphs
                         Packet[i++] = value;
                     }
                 }
-                if (Packet.Length > 1)
+                if (Packet[0] != 0)
                 {
                     GraphWriteCallback(Packet);
                 }
