@@ -22,7 +22,7 @@ namespace MyApp.Views.Graphs
                 {
                     int count = 0;
                     fuelTableBytes = new byte[65];
-                    App.SharedConnectedDevice.SetupTableData.ManifoldVSFuelPressureChartData = new byte[64];
+                    byte[] pressureData = new byte[64];
                     // Each point fills the next of 64 slots. More than 64 points throws
                     // IndexOutOfRangeException, and fewer leave trailing zeros.
                     foreach (ChartDataPoint fp in ((List<ChartDataPoint>)((XamDataChart)chart).Series[1].ItemsSource))
@@ -31,16 +31,17 @@ namespace MyApp.Views.Graphs
                         {
                             // Convert.ToByte rounds to nearest, ties to even, and throws
                             // OverflowException outside 0-255. For example, Y=201 gives 100.
-                            App.SharedConnectedDevice.SetupTableData.ManifoldVSFuelPressureChartData[count] = Convert.ToByte(fp.Y / 2);
+                            pressureData[count] = Convert.ToByte(fp.Y / 2);
                         }
                         else
                         {
                             // Other modes store tenths, so Y=12.5 gives 125, and Y above about
                             // 25.5 overflows.
-                            App.SharedConnectedDevice.SetupTableData.ManifoldVSFuelPressureChartData[count] = Convert.ToByte(fp.Y * 10);
+                            pressureData[count] = Convert.ToByte(fp.Y * 10);
                         }
                         count++;
                     }
+                    App.SharedConnectedDevice.SetupTableData.ManifoldVSFuelPressureChartData = pressureData;
                     // The command byte comes first, so the table occupies indexes 1-64.
                     fuelTableBytes[0] = Convert.ToByte(228);
                     count = 1;
@@ -55,19 +56,20 @@ namespace MyApp.Views.Graphs
                 {
                     int count = 0;
                     fuelTableBytes = new byte[33];
-                    App.SharedConnectedDevice.SetupTableData.MicroFuelVacuumCorrectionChartData = new byte[32];
+                    byte[] vacuumData = new byte[32];
                     foreach (ChartDataPoint mf in ((List<ChartDataPoint>)((XamDataChart)chart).Series[0].ItemsSource))
                     {
                         if (App.SharedConnectedDevice.SetupTableData.FuelTuningMode == 4)
                         {
-                            App.SharedConnectedDevice.SetupTableData.MicroFuelVacuumCorrectionChartData[count] = Convert.ToByte(mf.Y);
+                            vacuumData[count] = Convert.ToByte(mf.Y);
                         }
                         else
                         {
-                            App.SharedConnectedDevice.SetupTableData.MicroFuelVacuumCorrectionChartData[count] = Convert.ToByte(mf.Y * 10);
+                            vacuumData[count] = Convert.ToByte(mf.Y * 10);
                         }
                         count++;
                     }
+                    App.SharedConnectedDevice.SetupTableData.MicroFuelVacuumCorrectionChartData = vacuumData;
                     // Same layout as the pressure table: command byte, then 32 data bytes.
                     fuelTableBytes[0] = Convert.ToByte(222);
                     count = 1;
@@ -85,9 +87,10 @@ namespace MyApp.Views.Graphs
             }
             catch(Exception ex)
             {
-                // After any conversion or index failure nothing is sent, though SetupTableData may
-                // already hold the new array.
+                // After any conversion or index failure nothing is sent, and SetupTableData keeps
+                // its previous arrays.
                 Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
+                await DisplayAlert("Error", "The fuel table could not be saved. Check the chart values and try again.", "OK");
             }
         }
     }
