@@ -74,6 +74,25 @@ namespace MyApp.Views.Graphs
             }
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => {
+                    Device.BeginInvokeOnMainThread(() => {
+                        this.loadCompleted = false;
+                        this.BindGraph();
+                    });
+                });
+            }
+            catch (Exception ex)
+            {
+                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
+            }
+        }
+
         protected override void OnDisappearing()
         {
             try
@@ -81,7 +100,7 @@ namespace MyApp.Views.Graphs
                 // Leaving the page hands the real-time view back to the charts page and drops the
                 // reload subscription so a hidden page is not redrawn.
                 this.SetActiveRealTimePageCallback.Invoke("ChartsPage");
-                MessagingCenter.Unsubscribe<FuelLoadGraphPage>(this, "ReloadPage");
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
             }
             catch (Exception ex)
             {
