@@ -43,6 +43,8 @@ namespace MyApp.Views.Graphs
         /// </summary>
         public void SetRealTimeValues(int rpmFull, int mapTPSValue)
         {
+            Device.BeginInvokeOnMainThread(() =>
+            {
             try
             {
                 // A resolution below 1 would make the row divisors zero, so the whole pointer
@@ -461,6 +463,7 @@ namespace MyApp.Views.Graphs
                 // updates the pointer.
                 Crashes.TrackError(ex);
             }
+            });
         }
 
         /// <summary>
