@@ -11,8 +11,7 @@ namespace MyApp.Views.Graphs
     {
         /// <summary>
         /// Sends the selected gear's kick-down speed to the device and mirrors it into the setup
-        /// table. Any exception is swallowed, so a failed write leaves no trace beyond the table
-        /// not being updated.
+        /// table. Any exception is shown to the user, and the table is not updated.
         /// </summary>
         private void kickDownSpeedNumericUpDown_ValueChanged(object sender, ValueChangedEventArgs e)
         {
@@ -39,7 +38,7 @@ namespace MyApp.Views.Graphs
                                 // 208 within the block).
                                 ThreePartWrite(233, 16, Convert.ToInt32(kickDownSpeedNumericUpDown.Value));
                                 // The table is updated only after ThreePartWrite returns. If the
-                                // write throws, the empty catch skips this line, the table keeps
+                                // write throws, the catch skips this line, the table keeps
                                 // the old value, and the next change to the same value is still
                                 // seen as a difference and retried.
                                 App.SharedConnectedDevice.SetupTableData.Gear1Data.KickDownSpeed = Convert.ToInt32(kickDownSpeedNumericUpDown.Value);
@@ -124,8 +123,9 @@ namespace MyApp.Views.Graphs
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Device.BeginInvokeOnMainThread(() => DisplayAlert("Error", ex.Message, "OK"));
             }
         }
 
@@ -202,8 +202,9 @@ namespace MyApp.Views.Graphs
                     BindGraph();
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Device.BeginInvokeOnMainThread(() => DisplayAlert("Error", ex.Message, "OK"));
             }
         }
 
@@ -311,8 +312,9 @@ namespace MyApp.Views.Graphs
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Device.BeginInvokeOnMainThread(() => DisplayAlert("Error", ex.Message, "OK"));
             }
         }
 
@@ -415,8 +417,9 @@ namespace MyApp.Views.Graphs
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Device.BeginInvokeOnMainThread(() => DisplayAlert("Error", ex.Message, "OK"));
             }
         }
 
@@ -525,8 +528,9 @@ namespace MyApp.Views.Graphs
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Device.BeginInvokeOnMainThread(() => DisplayAlert("Error", ex.Message, "OK"));
             }
         }
 
