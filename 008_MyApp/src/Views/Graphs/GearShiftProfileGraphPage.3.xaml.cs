@@ -90,7 +90,7 @@ namespace MyApp.Views.Graphs
                                     ThreePartWrite(234, 69, Convert.ToInt32(fnsDownshiftshif[1].Y));
                                     break;
                                 case 7:
-                                    App.SharedConnectedDevice.SetupTableData.Gear6Data.DLT = Convert.ToInt32(fnsDownshiftshif[1].Y);
+                                    App.SharedConnectedDevice.SetupTableData.Gear7Data.DLT = Convert.ToInt32(fnsDownshiftshif[1].Y);
                                     ThreePartWrite(234, 133, Convert.ToInt32(fnsDownshiftshif[1].Y));
                                     break;
                                 case 8:
@@ -146,7 +146,7 @@ namespace MyApp.Views.Graphs
                                     ThreePartWrite(234, 94, Convert.ToInt32(fnsDownshiftshif[2].Y));
                                     break;
                                 case 7:
-                                    App.SharedConnectedDevice.SetupTableData.Gear6Data.DLMT = Convert.ToInt32(fnsDownshiftshif[2].Y);
+                                    App.SharedConnectedDevice.SetupTableData.Gear7Data.DLMT = Convert.ToInt32(fnsDownshiftshif[2].Y);
                                     ThreePartWrite(234, 158, Convert.ToInt32(fnsDownshiftshif[2].Y));
                                     break;
                                 case 8:
@@ -199,7 +199,7 @@ namespace MyApp.Views.Graphs
                                     ThreePartWrite(234, 66, Convert.ToInt32(fnsDownshiftshif[3].Y));
                                     break;
                                 case 7:
-                                    App.SharedConnectedDevice.SetupTableData.Gear6Data.DMT = Convert.ToInt32(fnsDownshiftshif[3].Y);
+                                    App.SharedConnectedDevice.SetupTableData.Gear7Data.DMT = Convert.ToInt32(fnsDownshiftshif[3].Y);
                                     ThreePartWrite(234, 130, Convert.ToInt32(fnsDownshiftshif[3].Y));
                                     break;
                                 case 8:
@@ -252,7 +252,7 @@ namespace MyApp.Views.Graphs
                                     ThreePartWrite(234, 96, Convert.ToInt32(fnsDownshiftshif[4].Y));
                                     break;
                                 case 7:
-                                    App.SharedConnectedDevice.SetupTableData.Gear6Data.DMHT = Convert.ToInt32(fnsDownshiftshif[4].Y);
+                                    App.SharedConnectedDevice.SetupTableData.Gear7Data.DMHT = Convert.ToInt32(fnsDownshiftshif[4].Y);
                                     ThreePartWrite(234, 160, Convert.ToInt32(fnsDownshiftshif[4].Y));
                                     break;
                                 case 8:
@@ -306,7 +306,7 @@ namespace MyApp.Views.Graphs
                                     ThreePartWrite(234, 68, Convert.ToInt32(fnsDownshiftshif[5].Y));
                                     break;
                                 case 7:
-                                    App.SharedConnectedDevice.SetupTableData.Gear6Data.DHT = Convert.ToInt32(fnsDownshiftshif[5].Y);
+                                    App.SharedConnectedDevice.SetupTableData.Gear7Data.DHT = Convert.ToInt32(fnsDownshiftshif[5].Y);
                                     ThreePartWrite(234, 132, Convert.ToInt32(fnsDownshiftshif[5].Y));
                                     break;
                                 case 8:
@@ -363,7 +363,7 @@ namespace MyApp.Views.Graphs
                                     ThreePartWrite(234, 75, Convert.ToInt32(fnsUpshiftshif[1].Y));
                                     break;
                                 case 7:
-                                    App.SharedConnectedDevice.SetupTableData.Gear6Data.ULT = Convert.ToInt32(fnsUpshiftshif[1].Y);
+                                    App.SharedConnectedDevice.SetupTableData.Gear7Data.ULT = Convert.ToInt32(fnsUpshiftshif[1].Y);
                                     ThreePartWrite(234, 139, Convert.ToInt32(fnsUpshiftshif[1].Y));
                                     break;
                                 case 8:
@@ -416,7 +416,7 @@ namespace MyApp.Views.Graphs
                                     ThreePartWrite(234, 100, Convert.ToInt32(fnsUpshiftshif[2].Y));
                                     break;
                                 case 7:
-                                    App.SharedConnectedDevice.SetupTableData.Gear6Data.ULMT = Convert.ToInt32(fnsUpshiftshif[2].Y);
+                                    App.SharedConnectedDevice.SetupTableData.Gear7Data.ULMT = Convert.ToInt32(fnsUpshiftshif[2].Y);
                                     ThreePartWrite(234, 164, Convert.ToInt32(fnsUpshiftshif[2].Y));
                                     break;
                                 case 8:
@@ -469,7 +469,7 @@ namespace MyApp.Views.Graphs
                                     ThreePartWrite(234, 72, Convert.ToInt32(fnsUpshiftshif[3].Y));
                                     break;
                                 case 7:
-                                    App.SharedConnectedDevice.SetupTableData.Gear6Data.UMT = Convert.ToInt32(fnsUpshiftshif[3].Y);
+                                    App.SharedConnectedDevice.SetupTableData.Gear7Data.UMT = Convert.ToInt32(fnsUpshiftshif[3].Y);
                                     ThreePartWrite(234, 136, Convert.ToInt32(fnsUpshiftshif[3].Y));
                                     break;
                                 case 8:
@@ -523,7 +523,7 @@ namespace MyApp.Views.Graphs
                                     ThreePartWrite(234, 102, Convert.ToInt32(fnsUpshiftshif[4].Y));
                                     break;
                                 case 7:
-                                    App.SharedConnectedDevice.SetupTableData.Gear6Data.UMHT = Convert.ToInt32(fnsUpshiftshif[4].Y);
+                                    App.SharedConnectedDevice.SetupTableData.Gear7Data.UMHT = Convert.ToInt32(fnsUpshiftshif[4].Y);
                                     ThreePartWrite(234, 166, Convert.ToInt32(fnsUpshiftshif[4].Y));
                                     break;
                                 case 8:
@@ -576,7 +576,7 @@ namespace MyApp.Views.Graphs
                                     ThreePartWrite(234, 74, Convert.ToInt32(fnsUpshiftshif[5].Y));
                                     break;
                                 case 7:
-                                    App.SharedConnectedDevice.SetupTableData.Gear6Data.UHT = Convert.ToInt32(fnsUpshiftshif[5].Y);
+                                    App.SharedConnectedDevice.SetupTableData.Gear7Data.UHT = Convert.ToInt32(fnsUpshiftshif[5].Y);
                                     ThreePartWrite(234, 138, Convert.ToInt32(fnsUpshiftshif[5].Y));
                                     break;
                                 case 8:
@@ -634,7 +634,7 @@ namespace MyApp.Views.Graphs
                                     ThreePartWrite(234, 79, Convert.ToInt32(fnLockup[1].Y));
                                     break;
                                 case 7:
-                                    App.SharedConnectedDevice.SetupTableData.Gear6Data.LHT = Convert.ToInt32(fnLockup[1].Y);
+                                    App.SharedConnectedDevice.SetupTableData.Gear7Data.LHT = Convert.ToInt32(fnLockup[1].Y);
                                     ThreePartWrite(234, 143, Convert.ToInt32(fnLockup[1].Y));
                                     break;
                                 case 8:
