@@ -19,7 +19,7 @@ namespace MyApp.Views.Graphs
         /// before it in the same series. A tap that would go below the floor does nothing.
         /// </summary>
         private void tuneDown_Tapped(object sender, EventArgs e) {
-            // Any exception ends the handler without a message. This includes no picker selection,
+            // Any exception ends the handler with an alert. This includes no picker selection,
             // a series that is not a List<ChartDataPoint>, too few points, or a failed write. A
             // point already lowered before the failure stays lowered on the chart and in the
             // table.
@@ -627,6 +627,7 @@ namespace MyApp.Views.Graphs
             catch
             {
                 //Could not update Gear Profile.
+                DisplayAlert("Gear Profile", "Could not update Gear Profile.", "OK");
             }
         }
     }
