@@ -84,7 +84,7 @@ public partial class GearShiftProfileGraphPage : ContentPage
                                 ThreePartWrite(0xEA, 0x40, Convert.ToInt32(downshiftData[1].X));
                                 break;
                             case 7:
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.DLR = Convert.ToInt32(downshiftData[1].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.DLR = Convert.ToInt32(downshiftData[1].X);
                                 ThreePartWrite(0xEA, 0x80, Convert.ToInt32(downshiftData[1].X));
                                 break;
                             case 8:
@@ -144,7 +144,7 @@ public partial class GearShiftProfileGraphPage : ContentPage
                                 ThreePartWrite(0xEA, 0x5D, Convert.ToInt32(downshiftData[2].X));
                                 break;
                             case 7:
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.DLMR = Convert.ToInt32(downshiftData[2].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.DLMR = Convert.ToInt32(downshiftData[2].X);
                                 ThreePartWrite(0xEA, 0x9D, Convert.ToInt32(downshiftData[2].X));
                                 break;
                             case 8:
@@ -198,7 +198,7 @@ public partial class GearShiftProfileGraphPage : ContentPage
                                 ThreePartWrite(0xEA, 0x41, Convert.ToInt32(downshiftData[3].X));
                                 break;
                             case 7:
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.DMR = Convert.ToInt32(downshiftData[3].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.DMR = Convert.ToInt32(downshiftData[3].X);
                                 ThreePartWrite(0xEA, 0x81, Convert.ToInt32(downshiftData[3].X));
                                 break;
                             case 8:
@@ -251,7 +251,7 @@ public partial class GearShiftProfileGraphPage : ContentPage
                                 ThreePartWrite(0xEA, 0x5F, Convert.ToInt32(downshiftData[4].X));
                                 break;
                             case 7:
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.DMHR = Convert.ToInt32(downshiftData[4].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.DMHR = Convert.ToInt32(downshiftData[4].X);
                                 ThreePartWrite(0xEA, 0x9F, Convert.ToInt32(downshiftData[4].X));
                                 break;
                             case 8:
@@ -308,7 +308,7 @@ public partial class GearShiftProfileGraphPage : ContentPage
                                 ThreePartWrite(0xEA, 0x43, Convert.ToInt32(downshiftData[5].X));
                                 break;
                             case 7:
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.DHR = Convert.ToInt32(downshiftData[5].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.DHR = Convert.ToInt32(downshiftData[5].X);
                                 ThreePartWrite(0xEA, 0x83, Convert.ToInt32(downshiftData[5].X));
                                 break;
                             case 8:
@@ -365,7 +365,7 @@ public partial class GearShiftProfileGraphPage : ContentPage
                                 ThreePartWrite(0xEA, 0x46, Convert.ToInt32(upshiftData[1].X));
                                 break;
                             case 7:
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.ULR = Convert.ToInt32(upshiftData[1].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.ULR = Convert.ToInt32(upshiftData[1].X);
                                 ThreePartWrite(0xEA, 0x86, Convert.ToInt32(upshiftData[1].X));
                                 break;
                             case 8:
@@ -419,7 +419,7 @@ public partial class GearShiftProfileGraphPage : ContentPage
                                 ThreePartWrite(0xEA, 0x63, Convert.ToInt32(upshiftData[2].X));
                                 break;
                             case 7:
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.ULMR = Convert.ToInt32(upshiftData[2].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.ULMR = Convert.ToInt32(upshiftData[2].X);
                                 ThreePartWrite(0xEA, 0xA3, Convert.ToInt32(upshiftData[2].X));
                                 break;
                             case 8:
@@ -470,7 +470,7 @@ public partial class GearShiftProfileGraphPage : ContentPage
                                 ThreePartWrite(0xEA, 0x47, Convert.ToInt32(upshiftData[3].X));
                                 break;
                             case 7:
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.UMR = Convert.ToInt32(upshiftData[3].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.UMR = Convert.ToInt32(upshiftData[3].X);
                                 ThreePartWrite(0xEA, 0x87, Convert.ToInt32(upshiftData[3].X));
                                 break;
                             case 8:
@@ -523,7 +523,7 @@ public partial class GearShiftProfileGraphPage : ContentPage
                                 ThreePartWrite(0xEA, 0x65, Convert.ToInt32(upshiftData[4].X));
                                 break;
                             case 7:
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.UMHR = Convert.ToInt32(upshiftData[4].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.UMHR = Convert.ToInt32(upshiftData[4].X);
                                 ThreePartWrite(0xEA, 0xA5, Convert.ToInt32(upshiftData[4].X));
                                 break;
                             case 8:
@@ -576,7 +576,7 @@ public partial class GearShiftProfileGraphPage : ContentPage
                                 ThreePartWrite(0xEA, 0x49, Convert.ToInt32(upshiftData[5].X));
                                 break;
                             case 7:
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.UHR = Convert.ToInt32(upshiftData[5].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.UHR = Convert.ToInt32(upshiftData[5].X);
                                 ThreePartWrite(0xEA, 0x89, Convert.ToInt32(upshiftData[5].X));
                                 break;
                             case 8:
@@ -632,7 +632,7 @@ public partial class GearShiftProfileGraphPage : ContentPage
                                 ThreePartWrite(0xEA, 0x4D, Convert.ToInt32(tcLockupData[0].X));
                                 break;
                             case 7:
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.LL = Convert.ToInt32(tcLockupData[0].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.LL = Convert.ToInt32(tcLockupData[0].X);
                                 ThreePartWrite(0xEA, 0x8D, Convert.ToInt32(tcLockupData[0].X));
                                 break;
                             case 8:
@@ -686,7 +686,7 @@ public partial class GearShiftProfileGraphPage : ContentPage
                                 ThreePartWrite(0xEA, 0x4E, Convert.ToInt32(tcLockupData[1].X));
                                 break;
                             case 7:
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.LHR = Convert.ToInt32(tcLockupData[1].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.LHR = Convert.ToInt32(tcLockupData[1].X);
                                 ThreePartWrite(0xEA, 0x8E, Convert.ToInt32(tcLockupData[1].X));
                                 break;
                             case 8:
