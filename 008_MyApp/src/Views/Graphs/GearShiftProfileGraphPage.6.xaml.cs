@@ -103,7 +103,7 @@ namespace MyApp.Views.Graphs
                             }
                             else if (selectedGearNo == 7)
                             {
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.DLR = Convert.ToInt32(downData[1].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.DLR = Convert.ToInt32(downData[1].X);
                                 ThreePartWrite(234, 128, Convert.ToInt32(downData[1].X));
                             }
                             else if (selectedGearNo == 8)
@@ -172,7 +172,7 @@ namespace MyApp.Views.Graphs
                             }
                             else if (selectedGearNo == 7)
                             {
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.DLMR = Convert.ToInt32(downData[2].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.DLMR = Convert.ToInt32(downData[2].X);
                                 ThreePartWrite(234, 157, Convert.ToInt32(downData[2].X));
                             }
                             else if (selectedGearNo == 8)
@@ -235,7 +235,7 @@ namespace MyApp.Views.Graphs
                             }
                             else if (selectedGearNo == 7)
                             {
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.DMR = Convert.ToInt32(downData[3].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.DMR = Convert.ToInt32(downData[3].X);
                                 ThreePartWrite(234, 129, Convert.ToInt32(downData[3].X));
                             }
                             else if (selectedGearNo == 8)
@@ -298,7 +298,7 @@ namespace MyApp.Views.Graphs
                             }
                             else if (selectedGearNo == 7)
                             {
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.DMHR = Convert.ToInt32(downData[4].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.DMHR = Convert.ToInt32(downData[4].X);
                                 ThreePartWrite(234, 159, Convert.ToInt32(downData[4].X));
                             }
                             else if (selectedGearNo == 8)
@@ -367,7 +367,7 @@ namespace MyApp.Views.Graphs
                             }
                             else if (selectedGearNo == 7)
                             {
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.DHR = Convert.ToInt32(downData[5].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.DHR = Convert.ToInt32(downData[5].X);
                                 ThreePartWrite(234, 131, Convert.ToInt32(downData[5].X));
                             }
                             else if (selectedGearNo == 8)
@@ -434,7 +434,7 @@ namespace MyApp.Views.Graphs
                             }
                             else if (selectedGearNo == 7)
                             {
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.ULR = Convert.ToInt32(upData[1].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.ULR = Convert.ToInt32(upData[1].X);
                                 ThreePartWrite(234, 134, Convert.ToInt32(upData[1].X));
                             }
                             else if (selectedGearNo == 8)
@@ -497,7 +497,7 @@ namespace MyApp.Views.Graphs
                             }
                             else if (selectedGearNo == 7)
                             {
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.ULMR = Convert.ToInt32(upData[2].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.ULMR = Convert.ToInt32(upData[2].X);
                                 ThreePartWrite(234, 163, Convert.ToInt32(upData[2].X));
                             }
                             else if (selectedGearNo == 8)
@@ -560,7 +560,7 @@ namespace MyApp.Views.Graphs
                             }
                             else if (selectedGearNo == 7)
                             {
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.UMR = Convert.ToInt32(upData[3].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.UMR = Convert.ToInt32(upData[3].X);
                                 ThreePartWrite(234, 135, Convert.ToInt32(upData[3].X));
                             }
                             else if (selectedGearNo == 8)
@@ -623,7 +623,7 @@ namespace MyApp.Views.Graphs
                             }
                             else if (selectedGearNo == 7)
                             {
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.UMHR = Convert.ToInt32(upData[4].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.UMHR = Convert.ToInt32(upData[4].X);
                                 ThreePartWrite(234, 165, Convert.ToInt32(upData[4].X));
                             }
                             else if (selectedGearNo == 8)
@@ -690,7 +690,7 @@ namespace MyApp.Views.Graphs
                             }
                             else if (selectedGearNo == 7)
                             {
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.UHR = Convert.ToInt32(upData[5].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.UHR = Convert.ToInt32(upData[5].X);
                                 ThreePartWrite(234, 137, Convert.ToInt32(upData[5].X));
                             }
                             else if (selectedGearNo == 8)
@@ -756,7 +756,7 @@ namespace MyApp.Views.Graphs
                             }
                             else if (selectedGearNo == 7)
                             {
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.LL = Convert.ToInt32(lockupData[0].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.LL = Convert.ToInt32(lockupData[0].X);
                                 ThreePartWrite(234, 141, Convert.ToInt32(lockupData[0].X));
                             }
                             else if (selectedGearNo == 8)
@@ -821,7 +821,7 @@ namespace MyApp.Views.Graphs
                             }
                             else if (selectedGearNo == 7)
                             {
-                                App.SharedConnectedDevice.SetupTableData.Gear6Data.LHR = Convert.ToInt32(lockupData[1].X);
+                                App.SharedConnectedDevice.SetupTableData.Gear7Data.LHR = Convert.ToInt32(lockupData[1].X);
                                 ThreePartWrite(234, 142, Convert.ToInt32(lockupData[1].X));
                             }
                             else if (selectedGearNo == 8)
