@@ -18,9 +18,9 @@ namespace MyApp.Views.Graphs
         /// </summary>
         void initialiseGraph_Tapped(object sender, System.EventArgs e)
         {
-            // Any exception lands in the empty catch, whether from the casts, the conversions or a
-            // device write. The handler stops at that point, shows no message and never reaches
-            // BindGraph. Values stored and written before the failing line stay in place, so a
+            // Any exception lands in the catch, whether from the casts, the conversions or a
+            // device write. The handler stops at that point, shows the error message and then
+            // runs BindGraph. Values stored and written before the failing line stay in place, so a
             // failure part-way through leaves the gear half reset.
             try
             {
@@ -739,7 +739,11 @@ namespace MyApp.Views.Graphs
                 // selectedGearNo matched no case, even though nothing was stored.
                 BindGraph();
             }
-            catch { }
+            catch (Exception ex)
+            {
+                DisplayAlert("Error", ex.Message, "OK");
+                BindGraph();
+            }
 
         }
     }
