@@ -67,7 +67,9 @@ namespace MyApp.Views.Graphs
 				chart.Series[index].ItemsSource = dataPoints;
 				SetGraphInfoLabel();
 				await WriteGraphChange();
-            }catch { //do nothing
+            }catch (System.Exception ex) {
+				Crashes.TrackError(ex);
+				await DisplayAlert("Error", "The curve could not be saved.", "OK");
             }
 		}
 		void flashWrite_Tapped(object sender, EventArgs e)
