@@ -21,6 +21,8 @@ namespace MyApp.Views.Graphs
     {
         public void SetRealTimeValues(int rpmFull, int mapTPSValue)
         {
+            Device.BeginInvokeOnMainThread(() =>
+            {
             try
             {
                 // A resolution below 1 skips the whole update. This also keeps the divisions above
@@ -455,6 +457,7 @@ namespace MyApp.Views.Graphs
                 // their previous state until the next call succeeds.
                 Crashes.TrackError(er);
             }
+            });
         }
 
         /// <summary>
