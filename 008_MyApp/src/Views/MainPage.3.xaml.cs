@@ -869,13 +869,13 @@ namespace MyApp.Views
                     // percentage to compare with the limits. For example, 204 / 2.55 = 80.
                     if (Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.FuelCutTPS) / Convert.ToDouble(2.55)) < App.SharedConnectedDevice.LimitTableData.FuelCutTPSMin)
                     {
-                        App.SharedConnectedDevice.SetupTableData.FuelCutTPS = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.FuelCutTPSMin);
+                        App.SharedConnectedDevice.SetupTableData.FuelCutTPS = Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.LimitTableData.FuelCutTPSMin) * 2.55);
                         limitSettingValues.Add("Fuel cut tps minimum");
                         threePartWriteDeviceCallback(230, 107, (byte)App.SharedConnectedDevice.SetupTableData.FuelCutTPS);
                     }
                     else if (Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.FuelCutTPS) / Convert.ToDouble(2.55)) > Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.FuelCutTPSMax))
                     {
-                        App.SharedConnectedDevice.SetupTableData.FuelCutTPS = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.FuelCutTPSMax);
+                        App.SharedConnectedDevice.SetupTableData.FuelCutTPS = Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.LimitTableData.FuelCutTPSMax) * 2.55);
                         limitSettingValues.Add("Fuel cut tps maximum");
                         threePartWriteDeviceCallback(230, 107, (byte)App.SharedConnectedDevice.SetupTableData.FuelCutTPS);
                     }
@@ -1431,13 +1431,13 @@ namespace MyApp.Views
                     // what gets compared. For example, a stored 40 compares as 10.
                     if (Convert.ToInt32(App.SharedConnectedDevice.SetupTableData.LaunchControlTiming) - 30 < Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.LaunchControlTimingMin))
                     {
-                        App.SharedConnectedDevice.SetupTableData.LaunchControlTiming = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.LaunchControlTimingMin);
+                        App.SharedConnectedDevice.SetupTableData.LaunchControlTiming = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.LaunchControlTimingMin) + 30;
                         limitSettingValues.Add("Launch timing minimum");
                         threePartWriteDeviceCallback(230, 47, (byte)App.SharedConnectedDevice.SetupTableData.LaunchControlTiming);
                     }
                     else if (Convert.ToInt32(App.SharedConnectedDevice.SetupTableData.LaunchControlTiming) - 30 > Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.LaunchControlTimingMax))
                     {
-                        App.SharedConnectedDevice.SetupTableData.LaunchControlTiming = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.LaunchControlTimingMax);
+                        App.SharedConnectedDevice.SetupTableData.LaunchControlTiming = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.LaunchControlTimingMax) + 30;
                         limitSettingValues.Add("Launch timing maximum");
                         threePartWriteDeviceCallback(230, 47, (byte)App.SharedConnectedDevice.SetupTableData.LaunchControlTiming);
                     }
@@ -1567,13 +1567,13 @@ namespace MyApp.Views
                         // stored 25 compares as -5.
                         if (Convert.ToInt32(App.SharedConnectedDevice.SetupTableData.AntiLagSparkTiming) - 30 < Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.AntiLagSparkTimingMin))
                         {
-                            App.SharedConnectedDevice.SetupTableData.AntiLagSparkTiming = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.AntiLagSparkTimingMin);
+                            App.SharedConnectedDevice.SetupTableData.AntiLagSparkTiming = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.AntiLagSparkTimingMin) + 30;
                             limitSettingValues.Add("Anti lag spark timing minimum");
                             threePartWriteDeviceCallback(230, 164, (byte)App.SharedConnectedDevice.SetupTableData.AntiLagSparkTiming);
                         }
                         else if (Convert.ToInt32(App.SharedConnectedDevice.SetupTableData.AntiLagSparkTiming) - 30 > Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.AntiLagSparkTimingMax))
                         {
-                            App.SharedConnectedDevice.SetupTableData.AntiLagSparkTiming = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.AntiLagSparkTimingMax);
+                            App.SharedConnectedDevice.SetupTableData.AntiLagSparkTiming = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.AntiLagSparkTimingMax) + 30;
                             limitSettingValues.Add("Anti lag spark timing maximum");
                             threePartWriteDeviceCallback(230, 164, (byte)App.SharedConnectedDevice.SetupTableData.AntiLagSparkTiming);
                         }
@@ -1648,15 +1648,14 @@ namespace MyApp.Views
 
                 if (App.SharedConnectedDevice.LimitTableData.FuelSensorValueMin != App.SharedConnectedDevice.LimitTableData.FuelSensorValueMax || (App.SharedConnectedDevice.LimitTableData.FuelSensorValueMin == App.SharedConnectedDevice.LimitTableData.FuelSensorValueMax && App.SharedConnectedDevice.LimitTableData.FuelSensorValueMin != 255))
                 {
-                    // The stored value is divided by 10 as a double, so the tenths are kept. For
-                    // example, 125 compares as 12.5.
-                    if (Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.FuelSensorValue) / 10 < App.SharedConnectedDevice.LimitTableData.FuelSensorValueMin)
+                    // The stored value and the limits are both in tenths, so they compare directly.
+                    if (App.SharedConnectedDevice.SetupTableData.FuelSensorValue < App.SharedConnectedDevice.LimitTableData.FuelSensorValueMin)
                     {
                         App.SharedConnectedDevice.SetupTableData.FuelSensorValue = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.FuelSensorValueMin);
                         limitSettingValues.Add("Fuel sensor minimum");
                         threePartWriteDeviceCallback(230, 89, (byte)App.SharedConnectedDevice.SetupTableData.FuelSensorValue);
                     }
-                    else if (Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.FuelSensorValue) / 10 > App.SharedConnectedDevice.LimitTableData.FuelSensorValueMax)
+                    else if (App.SharedConnectedDevice.SetupTableData.FuelSensorValue > App.SharedConnectedDevice.LimitTableData.FuelSensorValueMax)
                     {
                         App.SharedConnectedDevice.SetupTableData.FuelSensorValue = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.FuelSensorValueMax);
                         limitSettingValues.Add("Fuel sensor maximum");
