@@ -771,9 +771,10 @@ namespace MyApp.Views
             }
             catch (Exception ex)
             {
-                // Failures while picking or parsing are reported to App Center and otherwise
-                // ignored.
+                // Failures while picking or parsing are reported to App Center, and the
+                // connection thread is resumed.
                 Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
+                PauseDeviceConnectionThread = false;
             }
         }
     }
