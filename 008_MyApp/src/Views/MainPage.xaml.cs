@@ -45,13 +45,14 @@ namespace MyApp.Views
                 {
                     tpsSensorMenuItem.IsVisible = true;
                     // The TPS graph is shown only for TPS mode 3. When the mode is 0, the graph
-                    // entry is not touched, so it keeps its earlier state.
+                    // entry is hidden.
                     if (App.SharedConnectedDevice.SetupTableData.TPSSensorMode > 0) {
                         tpsSensorMenuItemIcon.Source = "icon_done.png";
                         if (App.SharedConnectedDevice.SetupTableData.TPSSensorMode == 3) { tpsGraphMenuItem.IsVisible = true; } else { tpsGraphMenuItem.IsVisible = false; }
                     }
                     else { 
                         tpsSensorMenuItemIcon.Source = "icon_close.png";
+                        tpsGraphMenuItem.IsVisible = false;
                     }
                 }
 
