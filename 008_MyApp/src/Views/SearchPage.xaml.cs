@@ -113,8 +113,8 @@ namespace MyApp.Views
                         {
                             // The overlay goes up before the action sheet is shown, so every
                             // branch below must lower it. A dismissed sheet returns "Cancel" or
-                            // null, and a null or blank result skips the switch, which leaves the
-                            // overlay up.
+                            // null, and a null or blank result skips the switch and lowers the
+                            // overlay.
                             MainThread.BeginInvokeOnMainThread(() =>
                             {
                                 vm.ShowLoadingIndicator = true;
@@ -158,14 +158,17 @@ namespace MyApp.Views
                                                         {
                                                             streamData.CopyTo(ms);
                                                             // A null Description becomes an empty file name. The
-                                                            // success alert below is shown whatever result
-                                                            // holds.
+                                                            // success alert below is shown only when result is
+                                                            // true.
                                                             bool result = Task.Run(() => dependency.DownloadFileToDisk(ms.ToArray(), fileName ?? "")).Result;
 
                                                             MainThread.BeginInvokeOnMainThread(() =>
                                                             {
                                                                 vm.ShowLoadingIndicator = false;
-                                                                DisplayAlert("Success", "File downloaded successfully to your device downlaod folder", "OK");
+                                                                if (result)
+                                                                    DisplayAlert("Success", "File downloaded successfully to your device downlaod folder", "OK");
+                                                                else
+                                                                    DisplayAlert("Download", "The file could not be downloaded to your device", "OK");
                                                             });
                                                         }
                                                     }
@@ -173,6 +176,10 @@ namespace MyApp.Views
                                             }
                                             else
                                             {
+                                                MainThread.BeginInvokeOnMainThread(() =>
+                                                {
+                                                    vm.ShowLoadingIndicator = false;
+                                                });
                                                 await Application.Current.MainPage.DisplayAlert("Download", "You didn't give permission. If you wish to give permission, please agree to the permission", "OK");
                                             }
                                             break;
@@ -212,6 +219,13 @@ namespace MyApp.Views
                                             break;
                                     }
                                 }
+                                else
+                                {
+                                    MainThread.BeginInvokeOnMainThread(() =>
+                                    {
+                                        vm.ShowLoadingIndicator = false;
+                                    });
+                                }
                             }
                             else
                             {
@@ -234,7 +248,10 @@ namespace MyApp.Views
                                                 MainThread.BeginInvokeOnMainThread(() =>
                                                 {
                                                     vm.ShowLoadingIndicator = false;
-                                                    DisplayAlert("Success", "File downloaded successfully to your device downlaod folder", "OK");
+                                                    if (result)
+                                                        DisplayAlert("Success", "File downloaded successfully to your device downlaod folder", "OK");
+                                                    else
+                                                        DisplayAlert("Download", "The file could not be downloaded to your device", "OK");
                                                 });
                                             }
                                         }
@@ -242,6 +259,10 @@ namespace MyApp.Views
                                 }
                                 else
                                 {
+                                    MainThread.BeginInvokeOnMainThread(() =>
+                                    {
+                                        vm.ShowLoadingIndicator = false;
+                                    });
                                     await Application.Current.MainPage.DisplayAlert("Download", "You didn't give permission. If you wish to give permission, please agree to the permission", "OK");
                                 }
                             }
@@ -371,7 +392,7 @@ namespace MyApp.Views
         /// <summary>
         /// Runs on a worker thread. Files are downloaded and shared as a local file, and folders
         /// are shared as their Path URI. The share sheets are opened on the main thread. If an
-        /// exception occurs, it is reported but the overlay stays up.
+        /// exception occurs, it is reported, the overlay is cleared and an alert is shown.
         /// </summary>
         private void ShareFile(FTPData shareItemData)
         {
@@ -413,6 +434,12 @@ namespace MyApp.Views
             }
             catch(Exception ex)
             {
+                MainThread.BeginInvokeOnMainThread(() =>
+                {
+                    vm.ShowLoadingIndicator = false;
+                    DisplayAlert("Share", "The item could not be shared", "OK");
+                });
+
                 Crashes.TrackError(ex);
             }
         }
@@ -457,7 +484,10 @@ namespace MyApp.Views
                                     MainThread.BeginInvokeOnMainThread(() =>
                                     {
                                         vm.ShowLoadingIndicator = false;
-                                        DisplayAlert("Success", "File downloaded successfully to your device downlaod folder", "OK");
+                                        if (result)
+                                            DisplayAlert("Success", "File downloaded successfully to your device downlaod folder", "OK");
+                                        else
+                                            DisplayAlert("Download", "The file could not be downloaded to your device", "OK");
                                     });
                                 }
                             }
