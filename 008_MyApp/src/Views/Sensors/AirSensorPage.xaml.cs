@@ -63,13 +63,36 @@ namespace MyApp.Views.Sensors
             }
         }
 
+        protected override void OnAppearing()
+        {
+            try
+            {
+                base.OnAppearing();
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage",
+                (sender, args) =>
+                {
+                    loadCompleted = false;
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        buildPage();
+                    });
+                });
+            }
+            catch (Exception exc)
+            {
+                Crashes.TrackError(exc);
+            }
+        }
+
         protected override void OnDisappearing()
         {
             try
             {
                 // Must match the Subscribe key; otherwise the message keeps rebuilding a page that
                 // is no longer shown.
-                MessagingCenter.Unsubscribe<AirSensorPage>(this, "ReloadPage");
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
             }
             catch (Exception exc)
             {
@@ -134,12 +157,16 @@ namespace MyApp.Views.Sensors
 
                 // AirTemp
                 activeSensorsAirTempCheckBox.IsChecked = false;
+                activeSensorsAirTempCheckBox.IsEnabled = true;
+                activeSensorsAirTempCheckBox.IsVisible = true;
+                activeSensorsAirTempButton.IsEnabled = true;
 
                 // Both mode limits at 255 mean the device has no air sensor, so the whole row is
                 // hidden.
                 if ((App.SharedConnectedDevice.LimitTableData.AirTempSensorModeMin == 255) && (App.SharedConnectedDevice.LimitTableData.AirTempSensorModeMax == 255))
                 {
                     activeSensorsAirTempCheckBox.IsVisible = false;
+                    activeSensorsAirTempButton.IsVisible = false;
                     creditLabel.IsVisible = false;
                 }
                 else if ((App.SharedConnectedDevice.LimitTableData.AirTempSensorModeMin == App.SharedConnectedDevice.LimitTableData.AirTempSensorModeMax) && (App.SharedConnectedDevice.LimitTableData.AirTempSensorModeMin == 0))
