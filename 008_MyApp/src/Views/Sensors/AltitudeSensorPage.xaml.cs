@@ -248,7 +248,7 @@ namespace MyApp.Views.Sensors
                     {
                         ignitionTimingAdjustmentNumericUpDown.IsVisible = false;
                     }
-                    else if (ignitionTimingAdjustmentNumericUpDown.IsVisible)
+                    else
                     {
                         ignitionTimingAdjustmentNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.IgnitionTimingAdjustment;
                         if (App.SharedConnectedDevice.LimitTableData.IgnitionTimingAdjustmentMin == App.SharedConnectedDevice.LimitTableData.IgnitionTimingAdjustmentMax)
