@@ -150,6 +150,7 @@ namespace MyApp.Views.Sensors
                     // cannot be changed from this page.
                     if (App.SharedConnectedDevice.LimitTableData.BrakeSwitchMin == App.SharedConnectedDevice.LimitTableData.BrakeSwitchMax && App.SharedConnectedDevice.LimitTableData.BrakeSwitchMin == 0)
                     {
+                        SetBrakeSwitchLayout();
                         this.activeSensorsBrakeSwitchCheckbox.IsVisible = false;
                         this.activeSensorsBrakeSwitchButton.IsVisible = false;
                     }
@@ -182,9 +183,9 @@ namespace MyApp.Views.Sensors
                             this.activeSensorsBrakeSwitchCheckbox.IsEnabled = true;
                             this.activeSensorsBrakeSwitchButton.IsEnabled = false;
                         }
-                    }
 
-                    SetBrakeSwitchLayout();
+                        SetBrakeSwitchLayout();
+                    }
                 }
 
                 // Set last, so taps and checkbox changes are handled only once the controls match
