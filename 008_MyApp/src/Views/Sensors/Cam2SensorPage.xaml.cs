@@ -305,7 +305,7 @@ namespace MyApp.Views.Sensors
         /// <summary>
         /// Matches the edge icon, label and exhaust picker visibility to the stored mode. Any mode
         /// besides 1 or 2 hides the edge controls and the picker. The picker is shown only while a
-        /// nonzero exhaust type is stored, so once it is set to Off it stays hidden.
+        /// nonzero exhaust type is allowed by the limits.
         /// </summary>
         public void SetCam2SensorLayout()
         {
@@ -330,7 +330,7 @@ namespace MyApp.Views.Sensors
                         }
                         else
                         {
-                            if (App.SharedConnectedDevice.SetupTableData.CamExhaustType > 0)
+                            if (App.SharedConnectedDevice.LimitTableData.CamExhaustTypeMax > 0)
                             {
                                 this.camTypeComboBox.IsVisible = true;
                             }
@@ -353,7 +353,7 @@ namespace MyApp.Views.Sensors
                         }
                         else
                         {
-                            if (App.SharedConnectedDevice.SetupTableData.CamExhaustType > 0)
+                            if (App.SharedConnectedDevice.LimitTableData.CamExhaustTypeMax > 0)
                             {
                                 this.camTypeComboBox.IsVisible = true;
                             }
@@ -411,7 +411,7 @@ namespace MyApp.Views.Sensors
                             {
                                 // On Cancel the stored mode is unchanged, so SetCam2SensorLayout
                                 // below redraws the old edge.
-                                this.handleSelection = false;
+                                this.handleSelection = true;
                             }
 
                             this.SetCam2SensorLayout();
