@@ -66,14 +66,36 @@ namespace MyApp.Views.Sensors
                 Crashes.TrackError(ex);
             }
         }
+        protected override void OnAppearing()
+        {
+            try
+            {
+                base.OnAppearing();
+
+                // Subscribe for reloads again after a previous disappearance
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage",
+                                                            (sender, args) =>
+                                                            {
+                                                                loadCompleted = false;
+                                                                Device.BeginInvokeOnMainThread(() =>
+                                                                {
+                                                                    buildPage();
+                                                                });
+                                                            });
+            }
+            catch (System.Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
         protected override void OnDisappearing()
         {
             try
             {
-                // This unsubscribes with FourWheelDriveSensorPage as the sender type, while the
-                // subscription used object; the unsubscribe has to use the same type arguments as
-                // the subscribe to match it.
-                MessagingCenter.Unsubscribe<FourWheelDriveSensorPage>(
+                // The unsubscribe uses the same type arguments as the subscribe so that it matches
+                // it; OnAppearing subscribes again.
+                MessagingCenter.Unsubscribe<object, object>(
                     this,
                     "ReloadPage");
             }
