@@ -316,7 +316,7 @@ namespace MyApp.Views.Sensors
             fuelCalibrationRangeGainNumericUpDown = new Stepper
             {
                 Minimum = 0,
-                Maximum = 100,
+                Maximum = 255,
                 Increment = 1,
                 VerticalOptions = LayoutOptions.Center,
                 HorizontalOptions = LayoutOptions.End
@@ -324,7 +324,7 @@ namespace MyApp.Views.Sensors
             fuelCalibrationZeroOffsetNumericUpDown = new Stepper
             {
                 Minimum = 0,
-                Maximum = 100,
+                Maximum = 255,
                 Increment = 1,
                 VerticalOptions = LayoutOptions.Center,
                 HorizontalOptions = LayoutOptions.End
