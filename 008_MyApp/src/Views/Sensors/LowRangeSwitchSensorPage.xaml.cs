@@ -359,7 +359,7 @@ namespace MyApp.Views.Sensors
                             }
                             else
                             {
-                                handleSelection = false;
+                                handleSelection = true;
                             }
 
                             SetLowRangeSwitchLayout();
