@@ -373,11 +373,11 @@ namespace MyApp.Views.Sensors
                 }
                 else
                 {
-                    engineConfigurationMapRangeNumericUpDown.IsEnabled = true;
+                    engineConfigurationMapRangeNumericUpDown.IsEnabled = App.SharedConnectedDevice.LimitTableData.MapScaleMin != App.SharedConnectedDevice.LimitTableData.MapScaleMax;
                     engineConfigurationMapRangeNumericUpDown.Maximum = Convert.ToDouble(7.0); //Map Range (0.7-7.0)
                 }
-                // Whatever the earlier checks decided, this makes the calibration button visible.
-                activeSensorsMapButton.IsVisible = true;
+                // The calibration button is shown only while the sensor is ticked and map scale is supported.
+                activeSensorsMapButton.IsVisible = activeSensorsMapCheckBox.IsChecked && !(App.SharedConnectedDevice.LimitTableData.MapScaleMin == 255 && App.SharedConnectedDevice.LimitTableData.MapScaleMax == 255);
             }
             catch (Exception ex)
             {
@@ -505,6 +505,9 @@ namespace MyApp.Views.Sensors
                         // filtered setting is lost when the box is toggled.
                         ThreePartWriteCallback(230, 9, 1);
                         App.SharedConnectedDevice.SetupTableData.MapSensorMode = 1;
+                        loadCompleted = false;
+                        activeSensorsMapFilteredCheckbox.IsChecked = false;
+                        loadCompleted = true;
                     }
                     else
                     {
