@@ -245,14 +245,17 @@ namespace MyApp.Views.Sensors
                 // in-range branch sends nothing.
                 loadCompleted = false;
 
+                //widen the stepper range to hold the limits before the value is set
+                oilCalibrationValveNumericUpDown.Maximum = Math.Max(oilCalibrationValveNumericUpDown.Maximum, App.SharedConnectedDevice.LimitTableData.OilTemperature2CalibrationPercentageMax);
+                oilCalibrationValveNumericUpDown.Minimum = Math.Min(oilCalibrationValveNumericUpDown.Minimum, App.SharedConnectedDevice.LimitTableData.OilTemperature2CalibrationPercentageMin);
+
                 //bind calibration value to setup table
                 if (App.SharedConnectedDevice.SetupTableData.OilTemperature2CalibrationPercentage < App.SharedConnectedDevice.LimitTableData.OilTemperature2CalibrationPercentageMin)
                 {
                     // A stored value outside the limits is pulled to the nearest limit, saved and
                     // written before the dialog opens. For example, a stored 120 with a maximum of
-                    // 100 shows, stores and writes 100. Value is assigned before Minimum and
-                    // Maximum are updated, so the stepper's current range also coerces it (0–100
-                    // from the XAML on the first open).
+                    // 100 shows, stores and writes 100. The stepper's range is widened to hold
+                    // the limits first, so its previous range does not coerce the value.
                     oilCalibrationValveNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.OilTemperature2CalibrationPercentageMin;
                     App.SharedConnectedDevice.SetupTableData.OilTemperature2CalibrationPercentage = Convert.ToInt32(oilCalibrationValveNumericUpDown.Value);
 
@@ -274,7 +277,7 @@ namespace MyApp.Views.Sensors
                 if (App.SharedConnectedDevice.LimitTableData.OilTemperature2CalibrationPercentageMin == App.SharedConnectedDevice.LimitTableData.OilTemperature2CalibrationPercentageMax)
                 {
                     // When the limits are equal, the stepper only shows the clamped value, and its
-                    // range is left as it was.
+                    // range is only widened to hold that value.
                     oilCalibrationValveNumericUpDown.IsEnabled = false;
                 }
                 else
