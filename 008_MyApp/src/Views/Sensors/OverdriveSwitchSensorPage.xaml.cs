@@ -127,10 +127,13 @@ namespace MyApp.Views.Sensors
             try
             {   
                 
-                // Only the checkbox is reset here. The toggle image and both labels follow its
-                // IsVisible and IsEnabled through XAML bindings, so hiding or disabling the
-                // checkbox hides or disables them too.
+                // The checkbox and the toggle's enabled state are reset here. The toggle image and
+                // both labels follow its IsVisible and IsEnabled through XAML bindings, so hiding or
+                // disabling the checkbox hides or disables them too.
                 activeSensorsOverDriveCheckbox.IsChecked = false;
+                activeSensorsOverDriveCheckbox.IsVisible = true;
+                activeSensorsOverDriveCheckbox.IsEnabled = true;
+                activeSensorsOverDriveButton.IsEnabled = true;
                 // A limit pair of 255/255 hides the checkbox. The "Enable" label and the toggle
                 // image are bound to its visibility, so they hide with it.
                 if (App.SharedConnectedDevice.LimitTableData.OverDriveSwitchMin == 255 && 
