@@ -206,8 +206,10 @@ namespace MyApp.Views.Sensors {
         public void SetTuningPotSensorLayout(bool reset) {
             try {
                 if(App.SharedConnectedDevice.SetupTableData.POTSelectionType > 0) {
-                    tuningPOTTypeComboBox.IsVisible = true;
-                    potRegisterNumericUpDown.IsVisible = true;
+                    tuningPOTTypeComboBox.IsVisible = !(App.SharedConnectedDevice.LimitTableData.POTSelectionTypeMin == 255 &&
+                                                        App.SharedConnectedDevice.LimitTableData.POTSelectionTypeMax == 255);
+                    potRegisterNumericUpDown.IsVisible = !(App.SharedConnectedDevice.LimitTableData.POTValueMin == 255 &&
+                                                           App.SharedConnectedDevice.LimitTableData.POTValueMax == 255);
 
                     if(reset) {
                         tuningPOTTypeComboBox.SelectedIndex = 0;
