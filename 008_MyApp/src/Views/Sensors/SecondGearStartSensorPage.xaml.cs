@@ -61,11 +61,32 @@ namespace MyApp.Views.Sensors
 
         }
 
+        protected override void OnAppearing()
+        {
+            try
+            {
+                base.OnAppearing();
+                MessagingCenter.Unsubscribe<Object, Object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<Object, Object>(this, "ReloadPage", (sender, args) =>
+                {
+                    loadCompleted = false;
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        buildPage();
+                    });
+                });
+            }
+            catch (Exception e)
+            {
+                Crashes.TrackError(e);
+            }
+        }
+
         protected override void OnDisappearing()
         {
             try
             {
-                MessagingCenter.Unsubscribe<SecondGearStartSensorPage>(this, "ReloadPage");
+                MessagingCenter.Unsubscribe<Object, Object>(this, "ReloadPage");
             }
             catch (Exception e)
             {
@@ -127,12 +148,12 @@ namespace MyApp.Views.Sensors
                 // loadCompleted false fires CheckedChanged without writing to the device. A
                 // rebuild from the constructor alone runs while loadCompleted is still false.
                 activeSensorsSecondGearStartCheckbox.IsChecked = false;
-                // Both limits at 255 hide only the checkbox. Its Enable label follows it by
-                // binding, but the mode arrow keeps its own visibility and is set by no later step
-                // here.
+                // Both limits at 255 hide the checkbox and the mode arrow. The Enable label
+                // follows the checkbox by binding.
                 if (App.SharedConnectedDevice.LimitTableData.SecondGearStartMin == 255 && App.SharedConnectedDevice.LimitTableData.SecondGearStartMax == 255)
                 {
                     activeSensorsSecondGearStartCheckbox.IsVisible = false;
+                    activeSensorsSecondGearStartButton.IsVisible = false;
                 }
                 else if (App.SharedConnectedDevice.LimitTableData.SecondGearStartMin == App.SharedConnectedDevice.LimitTableData.SecondGearStartMax && App.SharedConnectedDevice.LimitTableData.SecondGearStartMin == 0)
                 {
