@@ -297,7 +297,7 @@ namespace MyApp.Views.Sensors
             gridShifterType.Children.Add(shifterTypeIDPRNDCheckBoxLabel);
 
             shifterTypeIDPRND21CheckBox.SetValue(Grid.RowProperty, 0);
-            shifterTypeIDPRND21CheckBox.SetValue(Grid.ColumnProperty, 3);
+            shifterTypeIDPRND21CheckBox.SetValue(Grid.ColumnProperty, 2);
             shifterTypeIDPRND21CheckBox.IsChecked = true;
             shifterTypeIDPRND21CheckBox.HorizontalOptions = LayoutOptions.Start;
             shifterTypeIDPRND21CheckBox.VerticalOptions = LayoutOptions.CenterAndExpand;
@@ -306,7 +306,7 @@ namespace MyApp.Views.Sensors
 
             Label shifterTypeIDPRND21CheckBoxLabel = new Label();
             shifterTypeIDPRND21CheckBoxLabel.SetValue(Grid.RowProperty, 0);
-            shifterTypeIDPRND21CheckBoxLabel.SetValue(Grid.ColumnProperty, 4);
+            shifterTypeIDPRND21CheckBoxLabel.SetValue(Grid.ColumnProperty, 3);
             shifterTypeIDPRND21CheckBoxLabel.Text = "PRND21";
             shifterTypeIDPRND21CheckBoxLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding() { Source = shifterTypeIDPRND21CheckBox, Path = "IsVisible" });
             shifterTypeIDPRND21CheckBoxLabel.SetBinding(VisualElement.IsEnabledProperty, new Binding() { Source = shifterTypeIDPRND21CheckBox, Path = "IsEnabled" });
@@ -315,7 +315,7 @@ namespace MyApp.Views.Sensors
             gridShifterType.Children.Add(shifterTypeIDPRND21CheckBoxLabel);
 
             shifterTypeIDPRND321CheckBox.SetValue(Grid.RowProperty, 0);
-            shifterTypeIDPRND321CheckBox.SetValue(Grid.ColumnProperty, 5);
+            shifterTypeIDPRND321CheckBox.SetValue(Grid.ColumnProperty, 4);
             shifterTypeIDPRND321CheckBox.IsChecked = true;
             shifterTypeIDPRND321CheckBox.HorizontalOptions = LayoutOptions.Start;
             shifterTypeIDPRND321CheckBox.VerticalOptions = LayoutOptions.CenterAndExpand;
@@ -324,7 +324,7 @@ namespace MyApp.Views.Sensors
 
             Label shifterTypeIDPRND321CheckBoxLabel = new Label();
             shifterTypeIDPRND321CheckBoxLabel.SetValue(Grid.RowProperty, 0);
-            shifterTypeIDPRND321CheckBoxLabel.SetValue(Grid.ColumnProperty, 6);
+            shifterTypeIDPRND321CheckBoxLabel.SetValue(Grid.ColumnProperty, 5);
             shifterTypeIDPRND321CheckBoxLabel.Text = "PRND321";
             shifterTypeIDPRND321CheckBoxLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding() { Source = shifterTypeIDPRND321CheckBox, Path = "IsVisible" });
             shifterTypeIDPRND321CheckBoxLabel.SetBinding(VisualElement.IsEnabledProperty, new Binding() { Source = shifterTypeIDPRND321CheckBox, Path = "IsEnabled" });
@@ -334,7 +334,7 @@ namespace MyApp.Views.Sensors
             gridShifterType.Children.Add(shifterTypeIDPRND321CheckBoxLabel);
 
             shifterTypeIDPRND4321CheckBox.SetValue(Grid.RowProperty, 0);
-            shifterTypeIDPRND4321CheckBox.SetValue(Grid.ColumnProperty, 7);
+            shifterTypeIDPRND4321CheckBox.SetValue(Grid.ColumnProperty, 6);
             shifterTypeIDPRND4321CheckBox.IsChecked = true;
             shifterTypeIDPRND4321CheckBox.HorizontalOptions = LayoutOptions.Start;
             shifterTypeIDPRND4321CheckBox.VerticalOptions = LayoutOptions.CenterAndExpand;
@@ -343,7 +343,7 @@ namespace MyApp.Views.Sensors
 
             Label shifterTypeIDPRND4321CheckBoxLabel = new Label();
             shifterTypeIDPRND4321CheckBoxLabel.SetValue(Grid.RowProperty, 0);
-            shifterTypeIDPRND4321CheckBoxLabel.SetValue(Grid.ColumnProperty, 8);
+            shifterTypeIDPRND4321CheckBoxLabel.SetValue(Grid.ColumnProperty, 7);
             shifterTypeIDPRND4321CheckBoxLabel.Text = "PRND4321";
             shifterTypeIDPRND4321CheckBoxLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding() { Source = shifterTypeIDPRND4321CheckBox, Path = "IsVisible" });
             shifterTypeIDPRND4321CheckBoxLabel.SetBinding(VisualElement.IsEnabledProperty, new Binding() { Source = shifterTypeIDPRND4321CheckBox, Path = "IsEnabled" });
