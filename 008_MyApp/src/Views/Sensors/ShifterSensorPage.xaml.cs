@@ -285,18 +285,18 @@ namespace MyApp.Views.Sensors
                     // Otherwise only PRND4321 is left enabled.
                     if (App.SharedConnectedDevice.LimitTableData.ShifterTypeIDMin != App.SharedConnectedDevice.LimitTableData.ShifterTypeIDMax && App.SharedConnectedDevice.LimitTableData.ShifterTypeIDMin >= 3 && App.SharedConnectedDevice.LimitTableData.ShifterTypeIDMax <= 7)
                     {
-                        if (App.SharedConnectedDevice.LimitTableData.ShifterTypeIDMin >= 3)
+                        if (App.SharedConnectedDevice.LimitTableData.ShifterTypeIDMin == 3)
                         {
                             if (App.SharedConnectedDevice.LimitTableData.ShifterTypeIDMax == 7)
                             {
                                 // The enabled set depends on Max: 7 enables all four options, 5
-                                // enables down to PRND21, and 4 enables PRND321 and PRND4321.
+                                // or 6 enables down to PRND21, and 4 enables PRND321 and PRND4321.
                                 shifterTypeIDPRND4321CheckBox.IsEnabled = true;
                                 shifterTypeIDPRND321CheckBox.IsEnabled = true;
                                 shifterTypeIDPRND21CheckBox.IsEnabled = true;
                                 shifterTypeIDPRNDCheckBox.IsEnabled = true;
                             }
-                            else if (App.SharedConnectedDevice.LimitTableData.ShifterTypeIDMax == 5)
+                            else if (App.SharedConnectedDevice.LimitTableData.ShifterTypeIDMax >= 5)
                             {
                                 shifterTypeIDPRND4321CheckBox.IsEnabled = true;
                                 shifterTypeIDPRND321CheckBox.IsEnabled = true;
@@ -308,18 +308,16 @@ namespace MyApp.Views.Sensors
                                 shifterTypeIDPRND321CheckBox.IsEnabled = true;
                             }
                         }
-                        else if (App.SharedConnectedDevice.LimitTableData.ShifterTypeIDMin >= 4)
+                        else if (App.SharedConnectedDevice.LimitTableData.ShifterTypeIDMin == 4)
                         {
                             if (App.SharedConnectedDevice.LimitTableData.ShifterTypeIDMax == 7)
                             {
-                                shifterTypeIDPRND4321CheckBox.IsEnabled = true;
                                 shifterTypeIDPRND321CheckBox.IsEnabled = true;
                                 shifterTypeIDPRND21CheckBox.IsEnabled = true;
                                 shifterTypeIDPRNDCheckBox.IsEnabled = true;
                             }
-                            else if (App.SharedConnectedDevice.LimitTableData.ShifterTypeIDMax == 5)
+                            else if (App.SharedConnectedDevice.LimitTableData.ShifterTypeIDMax >= 5)
                             {
-                                shifterTypeIDPRND4321CheckBox.IsEnabled = true;
                                 shifterTypeIDPRND321CheckBox.IsEnabled = true;
                                 shifterTypeIDPRND21CheckBox.IsEnabled = true;
                             }
@@ -328,10 +326,12 @@ namespace MyApp.Views.Sensors
                         {
                             if (App.SharedConnectedDevice.LimitTableData.ShifterTypeIDMax == 7)
                             {
-                                shifterTypeIDPRND4321CheckBox.IsEnabled = true;
-                                shifterTypeIDPRND321CheckBox.IsEnabled = true;
-                                shifterTypeIDPRND21CheckBox.IsEnabled = true;
+                                shifterTypeIDPRND21CheckBox.IsEnabled = App.SharedConnectedDevice.LimitTableData.ShifterTypeIDMin == 5;
                                 shifterTypeIDPRNDCheckBox.IsEnabled = true;
+                            }
+                            else
+                            {
+                                shifterTypeIDPRND21CheckBox.IsEnabled = true;
                             }
                         }
                         else
@@ -478,6 +478,7 @@ namespace MyApp.Views.Sensors
 
                     // The device gets the same 230, 54 sequence used when clamping, with this
                     // option's type value.
+                    App.SharedConnectedDevice.SetupTableData.ShifterTypeID = 7;
                     ThreePartWriteCallback(230, 54, 7, false);
 
                     blockChanging = false;
@@ -502,6 +503,7 @@ namespace MyApp.Views.Sensors
                     shifterTypeIDPRND4321CheckBox.IsChecked = false;
                     SetupShifterSensorUI(5);
 
+                    App.SharedConnectedDevice.SetupTableData.ShifterTypeID = 5;
                     ThreePartWriteCallback(230, 54, 5, false);
 
                     blockChanging = false;
@@ -526,6 +528,7 @@ namespace MyApp.Views.Sensors
                     shifterTypeIDPRND4321CheckBox.IsChecked = false;
                     SetupShifterSensorUI(4);
 
+                    App.SharedConnectedDevice.SetupTableData.ShifterTypeID = 4;
                     ThreePartWriteCallback(230, 54, 4, false);
 
                     blockChanging = false;
@@ -550,6 +553,7 @@ namespace MyApp.Views.Sensors
                     shifterTypeIDPRND321CheckBox.IsChecked = false;
                     SetupShifterSensorUI(3);
 
+                    App.SharedConnectedDevice.SetupTableData.ShifterTypeID = 3;
                     ThreePartWriteCallback(230, 54, 3, false);
 
                     blockChanging = false;
