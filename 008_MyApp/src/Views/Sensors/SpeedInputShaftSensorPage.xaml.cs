@@ -127,6 +127,7 @@ namespace MyApp.Views.Sensors
             try
             {
                 activeSensorsSpeedCheckBox.IsChecked = false;
+                activeSensorsSpeedCheckBox.IsVisible = true;
 
                 // A limit pair of 255/255 means the device has no active setting for this sensor,
                 // so both the checkbox and the pulses control are hidden and nothing else is set
@@ -196,6 +197,11 @@ namespace MyApp.Views.Sensors
                                     break;
                             };
                         }
+                        else
+                        {
+                            activeSensorsSpeedCheckBox.IsEnabled = true;
+                            activeSensorsSpeedButton.IsEnabled = true;
+                        }
                     }
 
                     // A pulses-per-revolution limit pair of 255/255 marks the setting as not
@@ -216,6 +222,7 @@ namespace MyApp.Views.Sensors
                         }
                         else
                         {
+                            speedInputShaftSensorPulsesRevolutionNumericUpDown.IsEnabled = true;
                             speedInputShaftSensorPulsesRevolutionNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.SpeedInputShaftSensorPulsesPerRevolutionMin;
                             speedInputShaftSensorPulsesRevolutionNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.SpeedInputShaftSensorPulsesPerRevolutionMax;
                         }
@@ -303,6 +310,7 @@ namespace MyApp.Views.Sensors
                 }
                 else
                 {
+                    speedCalibrationValveNumericUpDown.IsEnabled = true;
                     speedCalibrationValveNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.SpeedInputShaftSensorCalibrationPercentageMin;
                     speedCalibrationValveNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.SpeedInputShaftSensorCalibrationPercentageMax;
                 }
