@@ -241,7 +241,7 @@ namespace MyApp.Views.Sensors
                             }
                             else
                             {
-                                handleSelection = false;
+                                handleSelection = true;
                             }
                             SetSportSwitchLayout();
                         });
