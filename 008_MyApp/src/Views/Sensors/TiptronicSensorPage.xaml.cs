@@ -71,7 +71,29 @@ namespace MyApp.Views.Sensors
         {
             try
             {
-                MessagingCenter.Unsubscribe<TiptronicSensorPage>(this, "ReloadPage");
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+            }
+            catch (Exception e)
+            {
+                Microsoft.AppCenter.Crashes.Crashes.TrackError(e);
+            }
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Resubscribe when the page is shown again; unsubscribing first avoids a second handler.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                {
+                    loadCompleted = false;
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        buildPage();
+                    });
+                });
             }
             catch (Exception e)
             {
@@ -136,6 +158,7 @@ namespace MyApp.Views.Sensors
                 }
                 else 
                 {
+                    tiptronicComboBox.IsVisible = true;
                     tiptronicComboBox.ItemDisplayBinding = new Binding("Description");
                     tiptronicComboBox.SetBinding(Picker.SelectedItemProperty, "ID");
                     var list = new[]
@@ -169,6 +192,10 @@ namespace MyApp.Views.Sensors
                     if(App.SharedConnectedDevice.LimitTableData.TipTronicTypeIDMin == App.SharedConnectedDevice.LimitTableData.TipTronicTypeIDMax)
                     {
                         tiptronicComboBox.IsEnabled = false;
+                    }
+                    else
+                    {
+                        tiptronicComboBox.IsEnabled = true;
                     }
                 }
                 loadCompleted = true;
