@@ -95,15 +95,15 @@ namespace MyApp.Views
                             }
                             else
                             {
-                                // Clearing the flag makes the next call of this handler skip the
-                                // warning once, after which it is set back to true.
-                                handleSelection = false;
+                                // Nothing was changed, so the next call of this handler asks
+                                // again.
+                                handleSelection = true;
                             }
                             SetCam1SensorLayout();
                         });
                     }
-                    // Runs on every call, including the one that skipped the warning, so that
-                    // exactly one later change is let through without asking.
+                    // Runs on every call, so only the change raised by a checkbox restore skips
+                    // the warning.
                     handleSelection = true;
                 }
             }
@@ -143,9 +143,9 @@ namespace MyApp.Views
                             }
                             else
                             {
-                                // The next call of this handler skips the warning once, then the
-                                // flag goes back to true.
-                                handleSelection = false;
+                                // Nothing was changed, so the next call of this handler asks
+                                // again.
+                                handleSelection = true;
                             }
                             SetCam2SensorLayout();
                         });
