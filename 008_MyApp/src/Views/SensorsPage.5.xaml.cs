@@ -135,26 +135,26 @@ namespace MyApp.Views
                         }
 
                         activeSensorsTPSCheckBox.IsChecked = activeSensorsState[(int)Config.ActiveSensorTypes.SensorTypeTPS];
-                        activeSensorsTPSShowGraphCheckbox.IsChecked = (e[2] == '1');
-                        activeSensorsMapCheckBox.IsChecked = (e[(int)Config.ActiveSensorTypes.SensorTypeMAP] == '1');
-                        activeSensorsMapFilteredCheckbox.IsChecked = (e[8] == '1');
-                        activeSensorsAltitudeCheckBox.IsChecked = (e[(int)Config.ActiveSensorTypes.SensorTypeALT] == '1');
-                        activeSensorsAltitudeCompensateCheckbox.IsChecked = (e[10] == '1');
-                        activeSensorsMapAltitudeSwopCheckBox.IsChecked = (e[12] == '1');
-                        activeSensorsWaterTempCheckBox.IsChecked = (e[(int)Config.ActiveSensorTypes.SensorTypeWATER_TEMP] == '1');
-                        activeSensorsAirTempCheckBox.IsChecked = (e[(int)Config.ActiveSensorTypes.SensorTypeCOOLANT] == '1');
+                        activeSensorsTPSShowGraphCheckbox.IsChecked = SlotFlag(dataValues, Config.ActiveSensorTypes.SensorTypeTPS, 0);
+                        activeSensorsMapCheckBox.IsChecked = activeSensorsState[(int)Config.ActiveSensorTypes.SensorTypeMAP];
+                        activeSensorsMapFilteredCheckbox.IsChecked = SlotFlag(dataValues, Config.ActiveSensorTypes.SensorTypeMAP, 0);
+                        activeSensorsAltitudeCheckBox.IsChecked = activeSensorsState[(int)Config.ActiveSensorTypes.SensorTypeALT];
+                        activeSensorsAltitudeCompensateCheckbox.IsChecked = SlotFlag(dataValues, Config.ActiveSensorTypes.SensorTypeALT, 0);
+                        activeSensorsMapAltitudeSwopCheckBox.IsChecked = SlotFlag(dataValues, Config.ActiveSensorTypes.SensorTypeALT, 1);
+                        activeSensorsWaterTempCheckBox.IsChecked = activeSensorsState[(int)Config.ActiveSensorTypes.SensorTypeWATER_TEMP];
+                        activeSensorsAirTempCheckBox.IsChecked = activeSensorsState[(int)Config.ActiveSensorTypes.SensorTypeCOOLANT];
                         activeSensorsFuelPressureCheckBox.IsChecked = activeSensorsState[(int)Config.ActiveSensorTypes.SensorTypeFUEL_PRESSURE];
-                        activeSensorsFuelPressureShowGraphCheckBox.IsChecked = (e[15] == '1');
-                        activeSensorsBatteryCheckBox.IsChecked = (e[(int)Config.ActiveSensorTypes.SensorTypeBATTERY] == '1');
-                        activeSensorsBatteryShowGraphCheckBox.IsChecked = (e[18] == '1');
+                        activeSensorsFuelPressureShowGraphCheckBox.IsChecked = SlotFlag(dataValues, Config.ActiveSensorTypes.SensorTypeFUEL_PRESSURE, 0);
+                        activeSensorsBatteryCheckBox.IsChecked = activeSensorsState[(int)Config.ActiveSensorTypes.SensorTypeBATTERY];
+                        activeSensorsBatteryShowGraphCheckBox.IsChecked = SlotFlag(dataValues, Config.ActiveSensorTypes.SensorTypeBATTERY, 0);
                         activeSensorsLambdaCheckBox.IsChecked = activeSensorsState[(int)Config.ActiveSensorTypes.SensorTypeLAMBDA];
-                        activeSensorsLambdaShowGraphCheckBox.IsChecked = (e[20] == '1');
+                        activeSensorsLambdaShowGraphCheckBox.IsChecked = SlotFlag(dataValues, Config.ActiveSensorTypes.SensorTypeLAMBDA, 0);
                         activeSensorsTuningPotCheckBox.IsChecked = activeSensorsState[(int)Config.ActiveSensorTypes.SensorTypeTPOT];
                         activeSensorsTriggerCheckBox.IsChecked = activeSensorsState[(int)Config.ActiveSensorTypes.SensorTypeTRIGGER];
-                        activeSensorsTriggerTestCheckBox.IsChecked = (e[23] == '1');
+                        activeSensorsTriggerTestCheckBox.IsChecked = SlotFlag(dataValues, Config.ActiveSensorTypes.SensorTypeTRIGGER, 0);
                         activeSensorsHomeCheckBox.IsChecked = activeSensorsState[(int)Config.ActiveSensorTypes.SensorTypeHOME];
-                        activeSensorsCam1CheckBox.IsChecked = (e[(int)Config.ActiveSensorTypes.SensorTypeCam1In] == '1');
-                        activeSensorsCam2CheckBox.IsChecked = (e[(int)Config.ActiveSensorTypes.SensorTypeCam2In] == '1');
+                        activeSensorsCam1CheckBox.IsChecked = activeSensorsState[(int)Config.ActiveSensorTypes.SensorTypeCam1In];
+                        activeSensorsCam2CheckBox.IsChecked = activeSensorsState[(int)Config.ActiveSensorTypes.SensorTypeCam2In];
                     }
                     break;
                 case CommMessages.CmdHomeGetConfiguration + CommMessages.CmdGet:
@@ -267,6 +267,12 @@ namespace MyApp.Views
                     }
                     break;
             }
+        }
+
+        private static bool SlotFlag(string[] values, Config.ActiveSensorTypes sensor, int position)
+        {
+            var i = (int)sensor;
+            return i < values.Length && position < values[i].Length && values[i][position] == '1';
         }
         #endregion
 
