@@ -1166,8 +1166,8 @@ namespace MyApp.Views
                     else
                     {
                         // The stored idle RPM is in hundreds; for example, a stored 8 shows as
-                        // 800. The Minimum and Maximum below are assigned from the limits without
-                        // that scaling.
+                        // 800. The limits are already in RPM, so the Minimum and Maximum below
+                        // are assigned from them as they are.
                         idleControlRPMNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.IdleRPM * (Int32)100;
                         if (App.SharedConnectedDevice.LimitTableData.IdleRPMMin == App.SharedConnectedDevice.LimitTableData.IdleRPMMax)
                         { idleControlRPMNumericUpDown.IsEnabled = false; }
@@ -1410,7 +1410,7 @@ namespace MyApp.Views
                 else
                 {
                     // As with idle RPM, the stored value is in hundreds: a stored 15 shows as
-                    // 1500. The limits are applied unscaled.
+                    // 1500. The limits are already in RPM.
                     lambdaLowRPMLimitNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.LambdaRPMLowLimit * 100;
                     if (App.SharedConnectedDevice.LimitTableData.LambdaRPMLowLimitMin == App.SharedConnectedDevice.LimitTableData.LambdaRPMLowLimitMax)
                     { lambdaLowRPMLimitNumericUpDown.IsEnabled = false; }
@@ -1528,7 +1528,7 @@ namespace MyApp.Views
                 #region TUNING POT CONTROL
                 // The tuning pot picker has no ID 0. A stored type of 0, or any type outside the
                 // limits, selects the first remaining item. A limit range of 0..0 leaves the list
-                // empty, and list[0] then throws and ends the rebuild.
+                // empty, and then nothing is selected.
                 if ((App.SharedConnectedDevice.LimitTableData.POTSelectionTypeMin == 255)
                    && (App.SharedConnectedDevice.LimitTableData.POTSelectionTypeMax == 255))
                 {
@@ -1555,7 +1555,7 @@ namespace MyApp.Views
 
                     if (pci != null)
                         tuningPOTTypeComboBox.SelectedItem = pci;
-                    else
+                    else if (list.Count > 0)
                         tuningPOTTypeComboBox.SelectedItem = list[0];
 
                     if (App.SharedConnectedDevice.LimitTableData.POTSelectionTypeMin == App.SharedConnectedDevice.LimitTableData.POTSelectionTypeMax)
@@ -1587,15 +1587,15 @@ namespace MyApp.Views
                 }
                 else
                 {
-                    // The stored value is in tenths: a raw 35 shows as 3.5. The limits are applied
-                    // unscaled.
+                    // The stored value is in tenths: a raw 35 shows as 3.5. The limits are scaled
+                    // the same way.
                     fuelSensorValveNumericUpDown.Value = Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.FuelSensorValue) / 10;
                     if (App.SharedConnectedDevice.LimitTableData.FuelSensorValueMin == App.SharedConnectedDevice.LimitTableData.FuelSensorValueMax)
                     { fuelSensorValveNumericUpDown.IsEnabled = false; }
                     else
                     {
-                        fuelSensorValveNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.FuelSensorValueMin;
-                        fuelSensorValveNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.FuelSensorValueMax;
+                        fuelSensorValveNumericUpDown.Minimum = Convert.ToDouble(App.SharedConnectedDevice.LimitTableData.FuelSensorValueMin) / 10;
+                        fuelSensorValveNumericUpDown.Maximum = Convert.ToDouble(App.SharedConnectedDevice.LimitTableData.FuelSensorValueMax) / 10;
                     }
                 }
 
@@ -1627,8 +1627,8 @@ namespace MyApp.Views
                     { fuelSaftyPressureNumericUpDown.IsEnabled = false; }
                     else
                     {
-                        fuelSaftyPressureNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.FuelSafetyPressureMin;
-                        fuelSaftyPressureNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.FuelSafetyPressureMax;
+                        fuelSaftyPressureNumericUpDown.Minimum = Convert.ToDouble(App.SharedConnectedDevice.LimitTableData.FuelSafetyPressureMin) / 10;
+                        fuelSaftyPressureNumericUpDown.Maximum = Convert.ToDouble(App.SharedConnectedDevice.LimitTableData.FuelSafetyPressureMax) / 10;
                     }
                 }
 
