@@ -38,22 +38,11 @@ namespace MyApp.Views {
 							// A fresh GUID gives each opened document its own temporary file, so
 							// two pages never overwrite each other's download.
 							var fileName = Guid.NewGuid().ToString();
-							HttpClientHandler handler = new HttpClientHandler();
-							using (HttpClient httpClient = new HttpClient(handler)) {
-								Stream pdfStream = Task.Run(() => httpClient.GetStreamAsync(documentURL)).Result;
-								localPath = Task.Run(() => dependency.SaveFileToDisk(pdfStream, fileName + ".pdf")).Result;
-							}
-
-							if (string.IsNullOrWhiteSpace(localPath)) {
-								DisplayAlert("Error", "Device cannot load file", "OK");
-								return;
-							}
-							break;
+							LoadPdfAsync(documentURL, fileName);
+							return;
 					}
 
-					// The local path is URL-encoded so that its slashes and spaces survive as the
-					// single value of the viewer's file query parameter.
-					webViewControl.Source = "file:///android_asset/Viewer/web/viewer.html?file=file:///" + WebUtility.UrlEncode(localPath);
+					webViewControl.Source = documentURL;
 				} else {
 					webViewControl.Source = documentURL;
 				}
@@ -61,6 +50,29 @@ namespace MyApp.Views {
 			} catch (Exception e) {
 				Crashes.TrackError(e);
 				// The overlay is cleared here too, so a failed load never leaves the page covered.
+				vm.ShowLoadingIndicator = false;
+			}
+		}
+
+		async void LoadPdfAsync(string documentURL, string fileName) {
+			try {
+				HttpClientHandler handler = new HttpClientHandler();
+				using (HttpClient httpClient = new HttpClient(handler)) {
+					Stream pdfStream = await httpClient.GetStreamAsync(documentURL);
+					localPath = await Task.Run(() => dependency.SaveFileToDisk(pdfStream, fileName + ".pdf"));
+				}
+
+				if (string.IsNullOrWhiteSpace(localPath)) {
+					await DisplayAlert("Error", "Device cannot load file", "OK");
+					return;
+				}
+
+				// The local path is URL-encoded so that its slashes and spaces survive as the
+				// single value of the viewer's file query parameter.
+				webViewControl.Source = "file:///android_asset/Viewer/web/viewer.html?file=file:///" + WebUtility.UrlEncode(localPath);
+				vm.ShowLoadingIndicator = false;
+			} catch (Exception e) {
+				Crashes.TrackError(e);
 				vm.ShowLoadingIndicator = false;
 			}
 		}
