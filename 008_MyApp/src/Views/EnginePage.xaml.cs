@@ -80,12 +80,38 @@ namespace MyApp.Views
 			}
 		}
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                {
+                    // Clear the flag before rebuilding so the SelectedItem and Value assignments
+                    // made during the rebuild do not fire writes back to the unit.
+                    loadCompleted = false;
+
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        // Build the screen dynamically
+                        buildPage();
+                    });
+                });
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
         protected override void OnDisappearing()
         {
             try
             {
                 // Unsubscribe from messages
-                MessagingCenter.Unsubscribe<EnginePage>(this, "ReloadPage");
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
             }
             catch (Exception ex)
             {

@@ -48,6 +48,28 @@ namespace MyApp.Views
             }
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                {
+                    // buildPage appends to both lists, so a rebuild starts from empty ones.
+                    loadCompleted = false;
+                    tmpGPOutputTypesList = new List<PickerControlItem>();
+                    tmpOutputSettingTypesList = new List<PickerControlItem>();
+                    Device.BeginInvokeOnMainThread(() => buildPage());
+                });
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
         protected override void OnDisappearing()
         {
             MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");

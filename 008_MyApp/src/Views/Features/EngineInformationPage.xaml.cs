@@ -65,11 +65,36 @@ namespace MyApp.Views.Features
             }
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                {
+                    // The flag is cleared immediately and not on the UI thread, so no write can
+                    // happen while the rebuild is still queued.
+                    loadCompleted = false;
+
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        buildPage();
+                    });
+                });
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
         protected override void OnDisappearing()
         {
             try
             {
-                MessagingCenter.Unsubscribe<EngineInformationPage>(this, "ReloadPage");
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
             }
             catch (Exception ex)
             {

@@ -61,11 +61,35 @@ namespace MyApp.Views.Features
 
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<Object, Object>(this, "ReloadPage", (sender, args) =>
+                {
+                    // Handlers are muted until the rebuild finishes, so repopulating the controls
+                    // does not write back to the device.
+                    loadCompleted = false;
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        buildPage();
+                    });
+                });
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
         protected override void OnDisappearing()
         {
             try
             {
-                MessagingCenter.Unsubscribe<EngineMonitorPage>(this, "ReloadPage");
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
             }
             catch (Exception ex)
             {

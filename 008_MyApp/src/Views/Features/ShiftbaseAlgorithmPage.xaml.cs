@@ -89,6 +89,30 @@ namespace MyApp.Views.Features
             }
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                {
+                    // Clearing the flag stops the rebuild from writing the existing selection back
+                    // to the device.
+                    loadCompleted = false;
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        buildPage();
+                    });
+                });
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
         /// <summary>
         /// Overrides the OnDisappearing method to unsubscribe from the "ReloadPage" message.
         /// </summary>
@@ -96,9 +120,9 @@ namespace MyApp.Views.Features
         {
             try
             {
-                // Removes the "ReloadPage" handler when the page leaves the screen. The type
-                // argument here differs from the Subscribe call.
-                MessagingCenter.Unsubscribe<ShiftbaseAlgorithmPage>(this, "ReloadPage");
+                // Removes the "ReloadPage" handler when the page leaves the screen; OnAppearing
+                // adds it again.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
             }
             catch (Exception e)
             {

@@ -59,13 +59,35 @@ namespace MyApp.Views.Features
 			}
 		}
 
+		protected override void OnAppearing()
+		{
+			base.OnAppearing();
+			try
+			{
+				// Renewed on every appearance because OnDisappearing removes it.
+				MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+				MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+				{
+					// Blocks writes while the page is rebuilt from fresh device data.
+					loadCompleted = false;
+
+					Device.BeginInvokeOnMainThread(() =>
+					{
+						buildPage();
+					});
+				});
+			}
+			catch (Exception ex)
+			{
+				Crashes.TrackError(ex);
+			}
+		}
+
 		protected override void OnDisappearing()
 		{
 			try
 			{
-				// The subscription was made with sender type object, so this overload with a
-				// different sender type may not match it.
-				MessagingCenter.Unsubscribe<SpeedometerOutputPage>(this, "ReloadPage");
+				MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
 			}
 			catch (Exception e)
 			{

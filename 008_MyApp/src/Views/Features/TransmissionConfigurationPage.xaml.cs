@@ -76,13 +76,26 @@ namespace MyApp.Views.Features
             }
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => { loadCompleted = false; Device.BeginInvokeOnMainThread(() => { buildPage(); }); });
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
         protected override void OnDisappearing()
         {
             try
             {
-                // The handler was subscribed with sender type object and args object, but this
-                // call uses a single type argument, TransmissionConfigurationPage.
-                MessagingCenter.Unsubscribe<TransmissionConfigurationPage>(this, "ReloadPage");
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
             }
             catch (Exception ex)
             {

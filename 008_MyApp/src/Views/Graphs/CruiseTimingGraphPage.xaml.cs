@@ -98,6 +98,27 @@ namespace MyApp.Views.Graphs
         #endregion Public Constructor
 
         #region Protected Methods
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                {
+                    Device.BeginInvokeOnMainThread((() =>
+                    {
+                        BindGraph();
+                    }));
+                });
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
         protected override void OnDisappearing()
         {
             try
@@ -105,7 +126,7 @@ namespace MyApp.Views.Graphs
                 // This tells the owner that the charts page is the active real-time page again
                 // once this page leaves the screen.
                 SetActiveRealTimePageCallback("ChartsPage");
-                MessagingCenter.Unsubscribe<CruiseTimingGraphPage>(this, "ReloadPage");
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
             }
             catch (Exception ex)
             {

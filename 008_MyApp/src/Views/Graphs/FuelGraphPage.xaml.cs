@@ -82,6 +82,27 @@ namespace MyApp.Views.Graphs
 			}
 		}
 
+		protected override void OnAppearing()
+		{
+			base.OnAppearing();
+			try
+			{
+				// Renewed on every appearance because OnDisappearing removes it.
+				MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+				MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+				{
+					Device.BeginInvokeOnMainThread(() =>
+					{
+						BindGraph();
+					});
+				});
+			}
+			catch (Exception ex)
+			{
+				Crashes.TrackError(ex);
+			}
+		}
+
 		protected override void OnDisappearing()
 		{
 			try
@@ -90,7 +111,7 @@ namespace MyApp.Views.Graphs
 				SetActiveRealTimePageCallback("ChartsPage");
 				// Unsubscribing here stops a hidden page from rebuilding its chart on later reload
 				// messages.
-				MessagingCenter.Unsubscribe<FuelGraphPage>(this, "ReloadPage");
+				MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
 			}
 			catch (Exception ex)
 			{

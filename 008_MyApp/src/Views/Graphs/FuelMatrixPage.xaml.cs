@@ -91,7 +91,7 @@ namespace MyApp.Views.Graphs
                 });
 
                 // A reload clears loadCompleted first and then rebuilds from the device data. The
-                // subscription is removed in OnDisappearing.
+                // subscription is removed in OnDisappearing and renewed in OnAppearing.
                 MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
                 {
                     this.loadCompleted = false;
@@ -118,6 +118,29 @@ namespace MyApp.Views.Graphs
                 // Errors are logged and not rethrown, so the page can open with only part of its
                 // setup applied.
                 Crashes.TrackError(er);
+            }
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                {
+                    this.loadCompleted = false;
+
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        this.buildPage();
+                    });
+                });
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
             }
         }
 

@@ -40,7 +40,8 @@ namespace MyApp.Views.Graphs
             BindGraph();
 
             // The ReloadPage message may arrive off the UI thread, so the rebind is marshalled to
-            // the main thread; the subscription is removed in OnDisappearing.
+            // the main thread; the subscription is removed in OnDisappearing and renewed in
+            // OnAppearing.
             MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
                 Device.BeginInvokeOnMainThread(() =>
@@ -59,6 +60,27 @@ namespace MyApp.Views.Graphs
             }
             // Set last so that value-changed handlers fired during setup do nothing.
             loadCompleted = true;
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                {
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        BindGraph();
+                    });
+                });
+            }
+            catch (Exception ex)
+            {
+                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
+            }
         }
 
         protected override void OnDisappearing()

@@ -68,12 +68,33 @@ namespace MyApp.Views.Graphs
             }
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                {
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        BindGraph();
+                    });
+                });
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
         protected override void OnDisappearing()
         {
             // Tells the owner that the charts list page is the active real-time page again once
             // this page is left.
             SetActiveRealTimePageCallback.Invoke("ChartsPage");
-            MessagingCenter.Unsubscribe<OilTemperature2KGraphPage>(this, "ReloadPage");
+            MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
         }
 
         protected override void OnSizeAllocated(double width, double height)

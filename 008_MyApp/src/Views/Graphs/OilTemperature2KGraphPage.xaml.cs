@@ -69,11 +69,32 @@ namespace MyApp.Views.Graphs
 
         }
         
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => 
+                {
+
+                    Device.BeginInvokeOnMainThread(() => {
+                        BindGraph();
+                    });
+                });
+            }
+            catch (Exception ex)
+            {
+                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
+            }
+        }
+
         protected override void OnDisappearing()
         {
             // This tells the owner that the charts page is the active real-time page again.
             SetActiveRealTimePageCallback("ChartsPage");
-            MessagingCenter.Unsubscribe<OilTemperature2KGraphPage>(this, "ReloadPage");
+            MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
 
         }
         protected override void OnSizeAllocated(double width, double height)

@@ -98,11 +98,35 @@ namespace MyApp.Views.Graphs
             } catch (Exception ex) { Crashes.TrackError(ex); }
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<Object, Object>(this, "ReloadPage", (sender, args) =>
+                {
+                    // Cleared before the queued rebuild so the page reads as not loaded until
+                    // buildPage completes.
+                    loadCompleted = false;
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        buildPage();
+                    });
+                });
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
         protected override void OnDisappearing()
         {
             try
             {
-                MessagingCenter.Unsubscribe<TimingMatrixPage>(this, "ReloadPage");
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
             } catch (Exception ex) { Crashes.TrackError(ex); }
         }
 

@@ -47,6 +47,21 @@ namespace MyApp.Views.Graphs
             }
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => Device.BeginInvokeOnMainThread(BindGraph));
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
         protected override void OnDisappearing()
         {
             SetActiveRealTimePageCallback("ChartsPage");

@@ -68,14 +68,34 @@ namespace MyApp.Views.Sensors
             }
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                {
+                    loadCompleted = false;
+
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        buildPage();
+                    });
+                });
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
         protected override void OnDisappearing()
         {
             try
             {
-                // The subscription is dropped whenever the page is hidden and is only added in the
-                // constructor. After the first OnDisappearing, this instance stops reacting to
-                // "ReloadPage" even if it is shown again.
-                MessagingCenter.Unsubscribe<Cam1SensorPage>(this, "ReloadPage");
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
             }
             catch (Exception ex)
             {

@@ -70,13 +70,35 @@ namespace MyApp.Views.Sensors
 
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<System.Object, System.Object>(this, "ReloadPage", (sender, args) =>
+                {
+                    this.loadCompleted = false;
+
+                    //Post to Main
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        this.buildPage();
+                    });
+                });
+            }
+            catch (Exception ex)
+            {
+                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
+            }
+        }
+
         protected override void OnDisappearing()
         {
             try
             {
-                // The unsubscribe uses a different type argument from the Subscribe<object,
-                // object> call above, so it may not match that subscription.
-                MessagingCenter.Unsubscribe<Cam2SensorPage>(this, "ReloadPage");
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
             }
             catch (Exception ex)
             {

@@ -74,12 +74,35 @@ namespace MyApp.Views.Sensors
             }
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                {
+                    loadCompleted = false;
+
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        buildPage();
+                    });
+                });
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
         protected override void OnDisappearing()
         {
             try
             {
-                // This pairs with the subscription made in the constructor. Once the page has
-                // disappeared, reload messages no longer rebuild it.
+                // This pairs with the subscription made in the constructor and renewed in
+                // OnAppearing.
                 MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
             }
             catch (Exception exc)

@@ -65,11 +65,37 @@ namespace MyApp.Views.Sensors
             }
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                {
+                    // This is cleared before the rebuild so that buildPage's programmatic
+                    // IsChecked changes fire CheckedChanged while loadCompleted is false, and so
+                    // write nothing to the device.
+                    loadCompleted = false;
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        buildPage();
+                    });
+                    
+                });
+            }
+            catch (Exception ex)
+            {
+                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
+            }
+        }
+
         protected override void OnDisappearing()
         {
             try
             {
-                MessagingCenter.Unsubscribe<OverdriveSwitchSensorPage>(this, "ReloadPage");
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
             }
             catch (Exception e)
             {

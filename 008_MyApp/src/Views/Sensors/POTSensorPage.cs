@@ -58,12 +58,32 @@ namespace MyApp.Views.Sensors {
             }
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => {
+                    // Clearing loadCompleted suppresses writes and warnings while the rebuild
+                    // repopulates the controls. buildPage sets it again when it finishes.
+                    loadCompleted = false;
+
+                    Device.BeginInvokeOnMainThread(() => {
+                        buildPage();
+                    });
+                });
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
         protected override void OnDisappearing() {
             try {
-                // The unsubscribe happens on every disappearance, even though the subscription is
-                // made only in the constructor. If the same instance is shown again, it no longer
-                // reacts to ReloadPage.
-                MessagingCenter.Unsubscribe<POTSensorPage>(this, "ReloadPage");
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
             } catch(Exception exception) {
                 Crashes.TrackError(exception);
             }

@@ -72,6 +72,31 @@ namespace MyApp.Views.Sensors
             }
         }
     
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                {
+                    // Clearing the flag before the rebuild stops selection events raised while the
+                    // page reloads from being treated as user changes.
+                    loadCompleted = false;
+
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        buildPage();
+                    });
+                });
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
         /// <summary>
         /// The reload subscription is removed when the page leaves view, so the messages no longer
         /// rebuild it.
@@ -80,7 +105,7 @@ namespace MyApp.Views.Sensors
         {
             try
             {
-                MessagingCenter.Unsubscribe<ShifterSensorPage>(this, "ReloadPage");
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
             }
             catch (Exception ex)
             {

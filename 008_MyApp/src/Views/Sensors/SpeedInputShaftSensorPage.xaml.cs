@@ -64,11 +64,31 @@ namespace MyApp.Views.Sensors
                 Crashes.TrackError(ex);
             }
         }
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => {
+                    // The flag is cleared first so that control events raised while the page
+                    // rebuilds are not sent to the device.
+                    loadCompleted = false;
+                    Device.BeginInvokeOnMainThread(() => { buildPage(); });
+                });
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
         protected override void OnDisappearing()
         {
             try
             {
-                MessagingCenter.Unsubscribe<SpeedInputShaftSensorPage>(this, "ReloadPage");
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
             }
             catch (Exception ex)
             {

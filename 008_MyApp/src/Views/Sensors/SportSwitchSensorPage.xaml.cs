@@ -63,11 +63,35 @@ namespace MyApp.Views.Sensors
             }
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
+                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                {
+                    // The flag is cleared so control changes made while the page rebuilds are not
+                    // treated as user edits and written to the device.
+                    loadCompleted = false;
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        buildPage();
+                    });
+                });
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
         protected override void OnDisappearing()
         {
             try
             {
-                MessagingCenter.Unsubscribe<SportSwitchSensorPage>(this, "ReloadPage");
+                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
             }
             catch (Exception ex)
             {

@@ -39,8 +39,30 @@ namespace MyApp.Views.Sensors
                     buildPage();
                 });
 
-                // The subscription is registered for sender type object. The unsubscribe in
-                // OnDisappearing names WaterSensorPage, so the two keys differ.
+                Xamarin.Forms.MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                {
+                    // Clearing loadCompleted before rebuilding stops the checkbox reset inside
+                    // buildPage from being treated as a user change.
+                    loadCompleted = false;
+                    Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
+                    {
+                        buildPage();
+                    });
+                });
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                // Renewed on every appearance because OnDisappearing removes it.
+                Xamarin.Forms.MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
                 Xamarin.Forms.MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
                 {
                     // Clearing loadCompleted before rebuilding stops the checkbox reset inside
@@ -62,7 +84,7 @@ namespace MyApp.Views.Sensors
         {
             try
             {
-                Xamarin.Forms.MessagingCenter.Unsubscribe<WaterSensorPage>(this, "ReloadPage");
+                Xamarin.Forms.MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
             }
             catch (Exception ex)
             {
