@@ -228,6 +228,9 @@ namespace MyApp.Views
                     {
                         ThreePartWriteCallback(230, 9, 1);
                         App.SharedConnectedDevice.SetupTableData.MapSensorMode = 1;
+                        loadCompleted = false;
+                        activeSensorsMapFilteredCheckbox.IsChecked = false;
+                        loadCompleted = true;
                     }
                     else
                     {

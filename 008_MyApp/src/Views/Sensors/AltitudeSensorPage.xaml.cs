@@ -152,12 +152,14 @@ namespace MyApp.Views.Sensors
             {
                 activeSensorsAltitudeCheckBox.IsChecked = false;
                 activeSensorsAltitudeCompensateCheckbox.IsChecked = false;
+                activeSensorsAltitudeCheckBox.IsVisible = true;
                 // A min and max of 255 in the limit table mean the device has no altitude
                 // selection, so the controls are hidden instead of limited.
                 if (App.SharedConnectedDevice.LimitTableData.AltitudeSelectionTypeMin == 255 && App.SharedConnectedDevice.LimitTableData.AltitudeSelectionTypeMax == 255)
                 {
                     activeSensorsAltitudeCheckBox.IsVisible = false;
                     activeSensorsAltitudeCompensateCheckbox.IsVisible = false;
+                    activeSensorsAltitudeButton.IsVisible = false;
                     creditLabel.IsVisible = false;
                 }
                 else if (App.SharedConnectedDevice.LimitTableData.AltitudeSelectionTypeMin == App.SharedConnectedDevice.LimitTableData.AltitudeSelectionTypeMax && App.SharedConnectedDevice.LimitTableData.AltitudeSelectionTypeMin == 0)

@@ -160,11 +160,14 @@ namespace MyApp.Views.Sensors
                 // false during a build (the reload handler clears it first), so no warning or
                 // device write follows.
                 activeSensorsBrakeSwitchCheckbox.IsChecked = false;
-                // A limit pair of 255/255 hides only the checkbox; the setup value below is not
-                // read and the layout is not refreshed in that case.
+                activeSensorsBrakeSwitchCheckbox.IsVisible = true;
+                activeSensorsBrakeSwitchButton.IsEnabled = true;
+                // A limit pair of 255/255 hides the checkbox and the direction button; the setup
+                // value below is not read and the layout is not refreshed in that case.
                 if (App.SharedConnectedDevice.LimitTableData.BrakeSwitchMin == 255 && App.SharedConnectedDevice.LimitTableData.BrakeSwitchMax == 255)
                 {
                     this.activeSensorsBrakeSwitchCheckbox.IsVisible = false;
+                    this.activeSensorsBrakeSwitchButton.IsVisible = false;
                 }
                 else
                 {

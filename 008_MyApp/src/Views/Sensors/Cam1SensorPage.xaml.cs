@@ -160,13 +160,15 @@ namespace MyApp.Views.Sensors
                 // The checkbox starts unchecked on every rebuild. The branches below check it
                 // again only when the setup mode is 1 or 2.
                 activeSensorsCam1CheckBox.IsChecked = false;
+                activeSensorsCam1CheckBox.IsVisible = true;
 
-                // Both Cam1LevelInputMode limits at 255 hide the enable checkbox. The edge arrow
-                // and Enable label bind to the checkbox's visibility, so they hide with it, and
-                // the cam intake picker is left as it was.
+                // Both Cam1LevelInputMode limits at 255 hide the enable checkbox and the edge
+                // arrow. The Enable label binds to the checkbox's visibility, so it hides with it,
+                // and the cam intake picker is left as it was.
                 if (App.SharedConnectedDevice.LimitTableData.Cam1LevelInputModeMin == 255 && App.SharedConnectedDevice.LimitTableData.Cam1LevelInputModeMax == 255)
                 {
                     activeSensorsCam1CheckBox.IsVisible = false;
+                    activeSensorsCam1Button.IsVisible = false;
                 }
                 else if (App.SharedConnectedDevice.LimitTableData.Cam1LevelInputModeMin == App.SharedConnectedDevice.LimitTableData.Cam1LevelInputModeMax && App.SharedConnectedDevice.LimitTableData.Cam1LevelInputModeMin == 0)
                 {
@@ -290,7 +292,7 @@ namespace MyApp.Views.Sensors
 
                     // This runs last so its visibility rules for the edge arrow and the cam intake
                     // picker override the ones set above. For example, the picker is hidden while
-                    // the intake type is 0.
+                    // the intake type limits allow only 0.
                     SetCam1SensorLayout();
                 }
 
@@ -325,7 +327,7 @@ namespace MyApp.Views.Sensors
                         {
                             camTypeComboBox.IsVisible = false;
                         }
-                        else if (App.SharedConnectedDevice.SetupTableData.CamIntakeType > 0)
+                        else if (App.SharedConnectedDevice.LimitTableData.CamIntakeTypeMax > 0)
                         {
                             camTypeComboBox.IsVisible = true;
                         }
@@ -343,7 +345,7 @@ namespace MyApp.Views.Sensors
                         {
                             camTypeComboBox.IsVisible = false;
                         }
-                        else if (App.SharedConnectedDevice.SetupTableData.CamIntakeType > 0)
+                        else if (App.SharedConnectedDevice.LimitTableData.CamIntakeTypeMax > 0)
                         {
                             camTypeComboBox.IsVisible = true;
                         }
@@ -398,7 +400,7 @@ namespace MyApp.Views.Sensors
                             }
                             else
                             {
-                                handleSelection = false;
+                                handleSelection = true;
                             }
                             SetCam1SensorLayout();
                         });

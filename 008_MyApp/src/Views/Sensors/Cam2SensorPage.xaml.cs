@@ -307,7 +307,7 @@ namespace MyApp.Views.Sensors
                     }
 
                     // Runs after the picker is filled, because it can hide the picker again
-                    // depending on the edge mode and the exhaust type.
+                    // depending on the edge mode and the exhaust type limits.
                     this.SetCam2SensorLayout();
                 }
 

@@ -137,6 +137,7 @@ namespace MyApp.Views.Sensors
             {
                 // Unchecked is the default for every branch that does not set the box explicitly.
                 activeSensorsDualMapSwitchCheckBox.IsChecked = false;
+                activeSensorsDualMapSwitchCheckBox.IsVisible = true;
                 // Min and max both 255 means the unit has no dual map switch, so the check box is
                 // hidden entirely.
                 if (App.SharedConnectedDevice.LimitTableData.DualMapSwitchMin == 255 &&

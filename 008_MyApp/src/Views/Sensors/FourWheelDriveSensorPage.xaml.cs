@@ -157,13 +157,15 @@ namespace MyApp.Views.Sensors
                 // Resetting to unchecked first means every exit path below leaves the checkbox in
                 // a known state, even when the setup value is not 0, 1 or 2.
                 activeSensorsFourWheelDriveCheckbox.IsChecked = false;
+                activeSensorsFourWheelDriveCheckbox.IsVisible = true;
 
-                // Min and max both at 255 hides only the checkbox; the arrow button and its label
-                // follow through their XAML bindings to the checkbox's IsVisible.
+                // Min and max both at 255 hide the checkbox and the arrow button; their labels
+                // follow them through XAML bindings.
                 if (App.SharedConnectedDevice.LimitTableData.FourWheelDriveMin == 255 &&
                     App.SharedConnectedDevice.LimitTableData.FourWheelDriveMax == 255)
                 {
                     activeSensorsFourWheelDriveCheckbox.IsVisible = false;
+                    activeSensorsFourWheelDriveButton.IsVisible = false;
                 }
                 else if (App.SharedConnectedDevice.LimitTableData.FourWheelDriveMin == App.SharedConnectedDevice.LimitTableData.FourWheelDriveMax &&
                          App.SharedConnectedDevice.LimitTableData.FourWheelDriveMin == 0)
@@ -205,6 +207,10 @@ namespace MyApp.Views.Sensors
                                 activeSensorsFourWheelDriveButton.IsEnabled = true;
                                 break;
                         }
+                    }
+                    else
+                    {
+                        activeSensorsFourWheelDriveCheckbox.IsEnabled = true;
                     }
 
                     SetFourWheelDriveLayout();

@@ -163,12 +163,14 @@ namespace MyApp.Views.Sensors
                 // nothing to the device.
                 activeSensorsFuelPressureCheckBox.IsChecked = false;
                 activeSensorsFuelPressureShowGraphCheckBox.IsChecked = false;
+                activeSensorsFuelPressureCheckBox.IsVisible = true;
 
                 // A limit pair of 255/255 means the device has no fuel pressure sensor, so the
                 // whole row is hidden.
                 if (App.SharedConnectedDevice.LimitTableData.FuelPressureModeMin == 255 && App.SharedConnectedDevice.LimitTableData.FuelPressureModeMax == 255)
                 {
                     activeSensorsFuelPressureCheckBox.IsVisible = false;
+                    activeSensorsFuelPressureButton.IsVisible = false;
                 }
                 else  if (App.SharedConnectedDevice.LimitTableData.FuelPressureModeMin == App.SharedConnectedDevice.LimitTableData.FuelPressureModeMax && App.SharedConnectedDevice.LimitTableData.FuelPressureModeMin == 0)
                 {

@@ -181,10 +181,12 @@ namespace MyApp.Views.Sensors
                 // CheckedChanged event raised here is ignored. Any LowRangeSwitch value other than
                 // 0, 1 or 2 therefore leaves it unchecked.
                 activeSensorsLowRangeSwitchCheckbox.IsChecked = false;
+                activeSensorsLowRangeSwitchCheckbox.IsVisible = true;
 
                 if (App.SharedConnectedDevice.LimitTableData.LowRangeSwitchMin == 255 && App.SharedConnectedDevice.LimitTableData.LowRangeSwitchMax == 255)
                 {
                     activeSensorsLowRangeSwitchCheckbox.IsVisible = false;
+                    activeSensorsLowRangeSwitchButton.IsVisible = false;
                     transferboxRatioNumericUpDown.IsVisible = false;
                 }
                 else
@@ -268,6 +270,7 @@ namespace MyApp.Views.Sensors
                             }
                             else
                             {
+                                transferboxRatioNumericUpDown.IsEnabled = true;
                                 transferboxRatioNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.TransferBoxRatioPercentageMin;
                                 transferboxRatioNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.TransferBoxRatioPercentageMax;
                             }

@@ -177,6 +177,7 @@ namespace MyApp.Views.Sensors
                 }
                 else
                 {
+                    mapSelectionComboBox.IsVisible = true;
                     mapSelectionComboBox.ItemDisplayBinding = new Binding("Description");
                     mapSelectionComboBox.SetBinding(Picker.SelectedItemProperty, "ID");
                     var itemsSource = new List<PickerControlItem>()
@@ -208,6 +209,10 @@ namespace MyApp.Views.Sensors
                     if (App.SharedConnectedDevice.LimitTableData.MapSelectionTypeIDMin == App.SharedConnectedDevice.LimitTableData.MapSelectionTypeIDMax)
                     {
                         mapSelectionComboBox.IsEnabled = false;
+                    }
+                    else
+                    {
+                        mapSelectionComboBox.IsEnabled = true;
                     }
 
                     SetupMapSelection();

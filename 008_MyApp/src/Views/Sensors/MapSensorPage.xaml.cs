@@ -151,6 +151,9 @@ namespace MyApp.Views.Sensors
                 // device.
                 activeSensorsMapCheckBox.IsChecked = false;
                 activeSensorsMapFilteredCheckbox.IsChecked = false;
+                activeSensorsMapCheckBox.IsEnabled = true;
+                activeSensorsMapCheckBox.IsVisible = true;
+                activeSensorsMapFilteredCheckbox.IsEnabled = true;
 
                 // mapsensormode
                 if (App.SharedConnectedDevice.LimitTableData.MapSensorModeMin == 255 && App.SharedConnectedDevice.LimitTableData.MapSensorModeMax == 255)

@@ -159,6 +159,7 @@ namespace MyApp.Views.Sensors
                 }
                 else
                 {
+                    oilTemperatureSensorComboBox.IsVisible = true;
                     oilTemperatureSensorComboBox.ItemDisplayBinding = new Binding("Description");
                     oilTemperatureSensorComboBox.SetBinding(Picker.SelectedItemProperty, "ID");
 
@@ -193,6 +194,10 @@ namespace MyApp.Views.Sensors
                     {
                         oilTemperatureSensorComboBox.IsEnabled = false;
                     }
+                    else
+                    {
+                        oilTemperatureSensorComboBox.IsEnabled = true;
+                    }
 
                     // The same rule applies to every limit below. Min and Max both at 255 hide the
                     // control. Equal Min and Max disable it without applying the range. Otherwise
@@ -203,10 +208,12 @@ namespace MyApp.Views.Sensors
                     }
                     else
                     {
+                        overheatTemperatureNumericUpDown.IsVisible = true;
                         // The range is applied before Value, so the initial value is set against
                         // the device's limits and not the control's defaults.
                         if (App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMin != App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMax)
                         {
+                            overheatTemperatureNumericUpDown.IsEnabled = true;
                             overheatTemperatureNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMin;
                             overheatTemperatureNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMax;
                         }
@@ -227,8 +234,10 @@ namespace MyApp.Views.Sensors
                     }
                     else
                     {
+                        overheatTemperatureMaxGearNumericUpDown.IsVisible = true;
                         if (App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMaxGearMin != App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMaxGearMax)
                         {
+                            overheatTemperatureMaxGearNumericUpDown.IsEnabled = true;
                             overheatTemperatureMaxGearNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMaxGearMin;
                             overheatTemperatureMaxGearNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMaxGearMax;
                         }
@@ -246,8 +255,10 @@ namespace MyApp.Views.Sensors
                     }
                     else
                     {
+                        highTemperatureNumericUpDown.IsVisible = true;
                         if (App.SharedConnectedDevice.LimitTableData.HighTemperatureMin != App.SharedConnectedDevice.LimitTableData.HighTemperatureMax)
                         {
+                            highTemperatureNumericUpDown.IsEnabled = true;
                             highTemperatureNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.HighTemperatureMin;
                             highTemperatureNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.HighTemperatureMax;
                         }
@@ -266,8 +277,10 @@ namespace MyApp.Views.Sensors
                     }
                     else
                     {
+                        highTemperatureMaxGearNumericUpDown.IsVisible = true;
                         if (App.SharedConnectedDevice.LimitTableData.HighTemperatureMaxGearMin != App.SharedConnectedDevice.LimitTableData.HighTemperatureMaxGearMax)
                         {
+                            highTemperatureMaxGearNumericUpDown.IsEnabled = true;
                             highTemperatureMaxGearNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.HighTemperatureMaxGearMin;
                             highTemperatureMaxGearNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.HighTemperatureMaxGearMax;
                         }
@@ -287,6 +300,7 @@ namespace MyApp.Views.Sensors
                     {
                         if (App.SharedConnectedDevice.LimitTableData.ColdTemperatureMin != App.SharedConnectedDevice.LimitTableData.ColdTemperatureMax)
                         {
+                            coldTemperatureNumericUpDown.IsEnabled = true;
                             coldTemperatureNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.ColdTemperatureMin;
                             coldTemperatureNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.ColdTemperatureMax;
                         }
@@ -308,6 +322,7 @@ namespace MyApp.Views.Sensors
                     {
                         if (App.SharedConnectedDevice.LimitTableData.ColdTemperatureMaxGearMin != App.SharedConnectedDevice.LimitTableData.ColdTemperatureMaxGearMax)
                         {
+                            coldTemperatureMaxGearNumericUpDown.IsEnabled = true;
                             coldTemperatureMaxGearNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.ColdTemperatureMaxGearMin;
                             coldTemperatureMaxGearNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.ColdTemperatureMaxGearMax;
                         }
@@ -388,6 +403,10 @@ namespace MyApp.Views.Sensors
             {
                 loadCompleted = false;
 
+                //widen the stepper range to hold the limits before the value is set
+                oilCalibrationValveNumericUpDown.Maximum = Math.Max(oilCalibrationValveNumericUpDown.Maximum, App.SharedConnectedDevice.LimitTableData.OilTemperature1CalibrationPercentageMax);
+                oilCalibrationValveNumericUpDown.Minimum = Math.Min(oilCalibrationValveNumericUpDown.Minimum, App.SharedConnectedDevice.LimitTableData.OilTemperature1CalibrationPercentageMin);
+
                 // A stored percentage below the device minimum is pulled up to the minimum, then
                 // saved and sent. Example: stored 5 with Min 10 becomes 10 and 10 is written.
                 if (App.SharedConnectedDevice.SetupTableData.OilTemperature1CalibrationPercentage < App.SharedConnectedDevice.LimitTableData.OilTemperature1CalibrationPercentageMin)
@@ -408,13 +427,14 @@ namespace MyApp.Views.Sensors
                 }
 
                 // With Min equal to Max there is only one allowed value, so the control is
-                // disabled and its range is left as it was.
+                // disabled and its range is only widened to hold that value.
                 if (App.SharedConnectedDevice.LimitTableData.OilTemperature1CalibrationPercentageMin == App.SharedConnectedDevice.LimitTableData.OilTemperature1CalibrationPercentageMax)
                 {
                     oilCalibrationValveNumericUpDown.IsEnabled = false;
                 }
                 else
                 {
+                    oilCalibrationValveNumericUpDown.IsEnabled = true;
                     oilCalibrationValveNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.OilTemperature1CalibrationPercentageMin;
                     oilCalibrationValveNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.OilTemperature1CalibrationPercentageMax;
                 }

@@ -178,8 +178,9 @@ namespace MyApp.Views.Sensors
         }
 
         /// <summary>
-        /// Min and max both at 255 mean the setting is not available. The picker is hidden, and the
-        /// calibration button and label follow it through their IsVisible binding to the picker.
+        /// Min and max both at 255 mean the setting is not available. The picker is hidden, and
+        /// setOilTempSensorLayout hides the calibration button with it; the label follows the
+        /// button.
         /// </summary>
         public void buildPage()
         {
@@ -193,6 +194,7 @@ namespace MyApp.Views.Sensors
                 }
                 else
                 {
+                    oilTemperatureSensorComboBox.IsVisible = true;
                     //build option list based on the min/max limits
                     oilTemperatureSensorComboBox.ItemDisplayBinding = new Binding("Description");
                     oilTemperatureSensorComboBox.SetBinding(Picker.SelectedItemProperty, "ID");
@@ -228,6 +230,10 @@ namespace MyApp.Views.Sensors
                         // read-only.
                         oilTemperatureSensorComboBox.IsEnabled = false;
                     }
+                    else
+                    {
+                        oilTemperatureSensorComboBox.IsEnabled = true;
+                    }
                 }
 
                 //setup layout based on sensor values
@@ -244,10 +250,10 @@ namespace MyApp.Views.Sensors
         {
             try
             {
-                // Calibration only applies to a fitted sensor. ID 0 is "None".
+                // Calibration only applies to a fitted sensor shown in the picker. ID 0 is "None".
                 if (App.SharedConnectedDevice.SetupTableData.OilTemperature2SensorTypeID > 0)
                 {
-                    activeSensorsOilTemperatureButton.IsVisible = true;
+                    activeSensorsOilTemperatureButton.IsVisible = oilTemperatureSensorComboBox.IsVisible;
                 }
                 else
                 {
@@ -306,6 +312,7 @@ namespace MyApp.Views.Sensors
                 }
                 else
                 {
+                    oilCalibrationValveNumericUpDown.IsEnabled = true;
                     //set numeric up down lower and upper limits from limit table data
                     oilCalibrationValveNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.OilTemperature2CalibrationPercentageMin;
                     oilCalibrationValveNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.OilTemperature2CalibrationPercentageMax;

@@ -153,19 +153,20 @@ namespace MyApp.Views.Sensors
             try
             {   
                 
-                // The checkbox and the toggle's enabled state are reset here. The toggle image and
-                // both labels follow its IsVisible and IsEnabled through XAML bindings, so hiding or
-                // disabling the checkbox hides or disables them too.
+                // The checkbox and the toggle's enabled state are reset here. The "Enable" label
+                // follows the checkbox's IsVisible and IsEnabled through XAML bindings, and the
+                // state label follows the toggle image the same way.
                 activeSensorsOverDriveCheckbox.IsChecked = false;
                 activeSensorsOverDriveCheckbox.IsVisible = true;
                 activeSensorsOverDriveCheckbox.IsEnabled = true;
                 activeSensorsOverDriveButton.IsEnabled = true;
-                // A limit pair of 255/255 hides the checkbox. The "Enable" label and the toggle
-                // image are bound to its visibility, so they hide with it.
+                // A limit pair of 255/255 hides the checkbox and the toggle image. Their labels
+                // are bound to their visibility, so they hide with them.
                 if (App.SharedConnectedDevice.LimitTableData.OverDriveSwitchMin == 255 && 
                     App.SharedConnectedDevice.LimitTableData.OverDriveSwitchMax == 255)
                 {
                     activeSensorsOverDriveCheckbox.IsVisible = false;
+                    activeSensorsOverDriveButton.IsVisible = false;
                 }
                 else if (App.SharedConnectedDevice.LimitTableData.OverDriveSwitchMin == App.SharedConnectedDevice.LimitTableData.OverDriveSwitchMax && 
                          App.SharedConnectedDevice.LimitTableData.OverDriveSwitchMin == 0)

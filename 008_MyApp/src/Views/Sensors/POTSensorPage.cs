@@ -188,6 +188,8 @@ namespace MyApp.Views.Sensors {
                     // A single allowed value leaves one item, so the picker is shown but locked.
                     if(App.SharedConnectedDevice.LimitTableData.POTSelectionTypeMin == App.SharedConnectedDevice.LimitTableData.POTSelectionTypeMax) {
                         tuningPOTTypeComboBox.IsEnabled = false;
+                    } else {
+                        tuningPOTTypeComboBox.IsEnabled = true;
                     }
                 }
 
@@ -203,14 +205,15 @@ namespace MyApp.Views.Sensors {
                     if(App.SharedConnectedDevice.LimitTableData.POTValueMin == App.SharedConnectedDevice.LimitTableData.POTValueMax) {
                         potRegisterNumericUpDown.IsEnabled = false;
                     } else {
+                        potRegisterNumericUpDown.IsEnabled = true;
                         potRegisterNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.POTValueMin; 
                         potRegisterNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.POTValueMax;
                     }
                 }
 
-                // This runs after the controls are filled, so it can override the visibility set
-                // above. When the unit's selection type is 0, both controls are hidden even if the
-                // firmware allows them.
+                // This runs after the controls are filled and sets their visibility. Controls with
+                // 255/255 limits stay hidden, and when the unit's selection type is 0, both
+                // controls are hidden even if the firmware allows them.
                 SetTuningPotSensorLayout(false);
                 loadCompleted = true;
 

@@ -148,6 +148,9 @@ namespace MyApp.Views.Sensors
                 // loadCompleted false fires CheckedChanged without writing to the device. A
                 // rebuild from the constructor alone runs while loadCompleted is still false.
                 activeSensorsSecondGearStartCheckbox.IsChecked = false;
+                activeSensorsSecondGearStartCheckbox.IsVisible = true;
+                activeSensorsSecondGearStartCheckbox.IsEnabled = true;
+                activeSensorsSecondGearStartButton.IsEnabled = true;
                 // Both limits at 255 hide the checkbox and the mode arrow. The Enable label
                 // follows the checkbox by binding.
                 if (App.SharedConnectedDevice.LimitTableData.SecondGearStartMin == 255 && App.SharedConnectedDevice.LimitTableData.SecondGearStartMax == 255)
@@ -186,8 +189,8 @@ namespace MyApp.Views.Sensors
                             break;
                     }
                     // Equal limits that are not 0 or 255 leave a single allowed value. The
-                    // controls stay visible to show the state but are locked. Nothing here sets
-                    // IsEnabled back to true, so the lock stays after a reload.
+                    // controls stay visible to show the state but are locked. The lock is reset at
+                    // the top of each build, so a reload with other limits lifts it.
                     if (App.SharedConnectedDevice.LimitTableData.SecondGearStartMin == App.SharedConnectedDevice.LimitTableData.SecondGearStartMax)
                     {
                         activeSensorsSecondGearStartCheckbox.IsEnabled = false;

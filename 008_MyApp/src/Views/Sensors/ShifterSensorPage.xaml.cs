@@ -174,6 +174,7 @@ namespace MyApp.Views.Sensors
                 }
                 else
                 {
+                    shifterSensorComboBox.IsVisible = true;
                     this.shifterSensorComboBox.ItemDisplayBinding = new Binding("Description");
                     shifterSensorComboBox.SetBinding(Picker.SelectedItemProperty, new Binding("ID"));
 
@@ -205,6 +206,10 @@ namespace MyApp.Views.Sensors
                     if (App.SharedConnectedDevice.LimitTableData.ShifterSensorTypeIDMin == App.SharedConnectedDevice.LimitTableData.ShifterSensorTypeIDMax)
                     {
                         shifterSensorComboBox.IsEnabled = false;
+                    }
+                    else
+                    {
+                        shifterSensorComboBox.IsEnabled = true;
                     }
                 }
 

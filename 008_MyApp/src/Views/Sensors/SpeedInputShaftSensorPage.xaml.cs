@@ -150,11 +150,12 @@ namespace MyApp.Views.Sensors
                 activeSensorsSpeedCheckBox.IsVisible = true;
 
                 // A limit pair of 255/255 means the device has no active setting for this sensor,
-                // so both the checkbox and the pulses control are hidden and nothing else is set
-                // up.
+                // so the checkbox, the calibration button and the pulses control are hidden and
+                // nothing else is set up.
                 if (App.SharedConnectedDevice.LimitTableData.SpeedInputShaftSensorActiveMin == 255 && App.SharedConnectedDevice.LimitTableData.SpeedInputShaftSensorActiveMax == 255)
                 {
                     activeSensorsSpeedCheckBox.IsVisible = false;
+                    activeSensorsSpeedButton.IsVisible = false;
                     speedInputShaftSensorPulsesRevolutionNumericUpDown.IsVisible = false;
                 }
                 else
@@ -305,6 +306,8 @@ namespace MyApp.Views.Sensors
                 // Setting the numeric control's value below raises ValueChanged. Clearing the flag
                 // keeps that handler from sending a second write while the dialog is filled in.
                 loadCompleted = false;
+                speedCalibrationValveNumericUpDown.Maximum = Math.Max(speedCalibrationValveNumericUpDown.Maximum, App.SharedConnectedDevice.LimitTableData.SpeedInputShaftSensorCalibrationPercentageMax);
+                speedCalibrationValveNumericUpDown.Minimum = Math.Min(speedCalibrationValveNumericUpDown.Minimum, App.SharedConnectedDevice.LimitTableData.SpeedInputShaftSensorCalibrationPercentageMin);
                 if (App.SharedConnectedDevice.SetupTableData.SpeedInputShaftSensorCalibrationPercentage < App.SharedConnectedDevice.LimitTableData.SpeedInputShaftSensorCalibrationPercentageMin)
                 {
                     speedCalibrationValveNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.SpeedInputShaftSensorCalibrationPercentageMin;

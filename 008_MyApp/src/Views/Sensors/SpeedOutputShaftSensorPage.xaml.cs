@@ -152,13 +152,14 @@ namespace MyApp.Views.Sensors
                 // The checkbox starts unchecked on every build. It is set again only when the
                 // sensor state is 0, 1 or 2, so any other stored state leaves it unchecked.
                 activeSensorsSpeedCheckBox.IsChecked = false;
-                // When both active limits are 255, the checkbox and the pulses control are hidden
-                // and none of the rest of this page's setup runs, including the pulses range and
-                // SetSpeedOutputShaftSensorLayout. The calibrate button keeps whatever visibility
-                // it already had.
+                activeSensorsSpeedCheckBox.IsVisible = true;
+                // When both active limits are 255, the checkbox, the calibrate button and the
+                // pulses control are hidden and none of the rest of this page's setup runs,
+                // including the pulses range and SetSpeedOutputShaftSensorLayout.
                 if (App.SharedConnectedDevice.LimitTableData.SpeedOutputShaftSensorActiveMin == 255 && App.SharedConnectedDevice.LimitTableData.SpeedOutputShaftSensorActiveMax == 255)
                 {
                     activeSensorsSpeedCheckBox.IsVisible = false;
+                    activeSensorsSpeedButton.IsVisible = false;
                     speedOutputShaftSensorPulsesRevolutionNumericUpDown.IsVisible = false;
                 }
                 else
@@ -210,6 +211,10 @@ namespace MyApp.Views.Sensors
                                 break;
                         }
                     }
+                    else
+                    {
+                        activeSensorsSpeedCheckBox.IsEnabled = true;
+                    }
                 }
 
                 // Pulses limits of 255 and 255 hide the pulses control regardless of the active
@@ -229,6 +234,7 @@ namespace MyApp.Views.Sensors
                     }
                     else
                     {
+                        this.speedOutputShaftSensorPulsesRevolutionNumericUpDown.IsEnabled = true;
                         this.speedOutputShaftSensorPulsesRevolutionNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.SpeedOutputShaftSensorPulsesPerRevolutionMin;
                         this.speedOutputShaftSensorPulsesRevolutionNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.SpeedOutputShaftSensorPulsesPerRevolutionMax;
                     }
@@ -285,6 +291,8 @@ namespace MyApp.Views.Sensors
                 // so speedCalibrationValveNumericUpDown_ValueChanged does not write again for
                 // those programmatic changes. Only the clamping branches below send a write.
                 this.loadCompleted = false;
+                this.speedCalibrationValveNumericUpDown.Maximum = Math.Max(this.speedCalibrationValveNumericUpDown.Maximum, App.SharedConnectedDevice.LimitTableData.SpeedOutputShaftSensorCalibrationPercentageMax);
+                this.speedCalibrationValveNumericUpDown.Minimum = Math.Min(this.speedCalibrationValveNumericUpDown.Minimum, App.SharedConnectedDevice.LimitTableData.SpeedOutputShaftSensorCalibrationPercentageMin);
                 // A stored percentage outside the limit range is clamped to the nearest bound,
                 // stored back and written to the device before the dialog opens. For example, with
                 // a stored value of 3 and limits 10..90, the value 10 is sent.
@@ -308,13 +316,14 @@ namespace MyApp.Views.Sensors
                 }
 
                 // Equal minimum and maximum leave nothing to choose, so the control is disabled
-                // and its range is left as it was.
+                // and its range is only widened to hold that value.
                 if (App.SharedConnectedDevice.LimitTableData.SpeedOutputShaftSensorCalibrationPercentageMin == App.SharedConnectedDevice.LimitTableData.SpeedOutputShaftSensorCalibrationPercentageMax)
                 {
                     this.speedCalibrationValveNumericUpDown.IsEnabled = false;
                 }
                 else
                 {
+                    this.speedCalibrationValveNumericUpDown.IsEnabled = true;
                     this.speedCalibrationValveNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.SpeedOutputShaftSensorCalibrationPercentageMin;
                     this.speedCalibrationValveNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.SpeedOutputShaftSensorCalibrationPercentageMax;
                 }

@@ -152,11 +152,14 @@ namespace MyApp.Views.Sensors
                 // The checkbox is reset before reading the tables. Its CheckedChanged events are
                 // ignored while loadCompleted is false.
                 activeSensorsSportSwitchCheckbox.IsChecked = false;
-                // A 255/255 limit pair hides the enable checkbox. The arrow and labels bound to
-                // its IsVisible hide with it.
+                activeSensorsSportSwitchCheckbox.IsVisible = true;
+                activeSensorsSportSwitchButton.IsEnabled = true;
+                // A 255/255 limit pair hides the enable checkbox and the arrow. The labels bound
+                // to their IsVisible hide with them.
                 if (App.SharedConnectedDevice.LimitTableData.SportSwitchMin == 255 && App.SharedConnectedDevice.LimitTableData.SportSwitchMax == 255)
                 {
                     activeSensorsSportSwitchCheckbox.IsVisible = false;
+                    activeSensorsSportSwitchButton.IsVisible = false;
                 }
                 else
                 {
@@ -270,8 +273,8 @@ namespace MyApp.Views.Sensors
                             SetSportSwitchLayout();
                         });
                     }
-                    // This runs before the queued dialog is answered. The flag only stays false
-                    // between a cancel and the next event.
+                    // This runs before the queued dialog is answered. A cancel here leaves the flag
+                    // true, so the next tap is handled.
                     handleSelection = true;
                 }
             }

@@ -150,6 +150,9 @@ namespace MyApp.Views.Sensors
                 // Unchecking first gives a known starting state for the branches below.
                 // loadCompleted is false here, so this change is not written to the device.
                 activeSensorsWaterTempCheckBox.IsChecked = false;
+                activeSensorsWaterTempCheckBox.IsEnabled = true;
+                activeSensorsWaterTempCheckBox.IsVisible = true;
+                activeSensorsWaterTempButton.IsEnabled = true;
 
 
                 // A mode limit pair of 255/255 hides the sensor controls altogether. A fixed limit
@@ -157,6 +160,7 @@ namespace MyApp.Views.Sensors
                 if (App.SharedConnectedDevice.LimitTableData.WaterTempSensorModeMin == 255 && App.SharedConnectedDevice.LimitTableData.WaterTempSensorModeMax == 255)
                 {
                     activeSensorsWaterTempCheckBox.IsVisible = false;
+                    activeSensorsWaterTempButton.IsVisible = false;
                     creditLabel.IsVisible = false;
                 }
                 else if (App.SharedConnectedDevice.LimitTableData.WaterTempSensorModeMin == App.SharedConnectedDevice.LimitTableData.WaterTempSensorModeMax && App.SharedConnectedDevice.LimitTableData.WaterTempSensorModeMin == 0)
