@@ -30,7 +30,7 @@ namespace MyApp.Views.Graphs
 
                     if (mapTPSValue <= 16)
                     {
-                        X = 0;
+                        Y = 0;
                     }
                     else if (mapTPSValue <= 48)
                     {
@@ -38,31 +38,31 @@ namespace MyApp.Views.Graphs
                     }
                     else if (mapTPSValue <= 80)
                     {
-                        X = 2;
+                        Y = 2;
                     }
                     else if (mapTPSValue <= 112)
                     {
-                        X = 3;
+                        Y = 3;
                     }
                     else if (mapTPSValue <= 144)
                     {
-                        X = 4;
+                        Y = 4;
                     }
                     else if (mapTPSValue <= 176)
                     {
-                        X = 5;
+                        Y = 5;
                     }
                     else if (mapTPSValue <= 208)
                     {
-                        X = 6;
+                        Y = 6;
                     }
                     else if (mapTPSValue <= 240)
                     {
-                        X = 7;
+                        Y = 7;
                     }
                     else if (mapTPSValue <= 272)
                     {
-                        X = 8;
+                        Y = 8;
                     }
 
                     // The column index is clamped to the last matrix cell and then made 1-based.

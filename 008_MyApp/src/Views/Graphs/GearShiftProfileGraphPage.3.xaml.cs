@@ -18,7 +18,7 @@ namespace MyApp.Views.Graphs
         /// </summary>
         private void tuneUp_Tapped(object sender, EventArgs e)
         {
-            // The empty catch below swallows every failure. This covers a picker with nothing
+            // The catch below shows an alert for every failure. This covers a picker with nothing
             // selected, a series whose ItemsSource is not a List<ChartDataPoint>, a series with
             // too few points, or a failing write. Because the point is raised before the store and
             // the write, a failure partway through can leave the chart raised while the setup
@@ -32,7 +32,7 @@ namespace MyApp.Views.Graphs
                 List<ChartDataPoint> fnsUpshiftshif = (List<ChartDataPoint>)chart.Series[1].ItemsSource;
                 List<ChartDataPoint> fnLockup = (List<ChartDataPoint>)chart.Series[2].ItemsSource;
                 // SelectedItem is null until the user picks a point. Calling ToString on it then
-                // throws, and the tap does nothing.
+                // throws, and the tap only shows the alert.
                 string pointAsString = tunePointPicker.SelectedItem.ToString();
                 // The case labels must match the picker's item text exactly. Any other text falls
                 // through with no change.
@@ -657,7 +657,7 @@ namespace MyApp.Views.Graphs
             }
             catch
             {
-
+                DisplayAlert("Gear Profile", "Could not update Gear Profile.", "OK");
             }
         }
     }

@@ -16,7 +16,7 @@ public partial class GearShiftProfileGraphPage : ContentPage
     /// </summary>
     private void tuneLeft_Tapped(object sender, EventArgs e)
     {
-        // Every exception is swallowed, so a failed tap has no visible effect. This includes a
+        // Every exception ends the handler with an alert. This includes a
         // null picker selection, an ItemsSource that is not a List<ChartDataPoint>, a series index
         // that is not there, or a throw from ThreePartWrite. Any point already moved or field
         // already set before the throw keeps its new value.
@@ -30,7 +30,7 @@ public partial class GearShiftProfileGraphPage : ContentPage
             var tcLockupData = (List<ChartDataPoint>)((Infragistics.XamarinForms.Controls.Charts.SeriesViewer)chart).Series[2].ItemsSource;
 
             // With nothing selected, SelectedItem is null and ToString throws; the catch below
-            // swallows it, so the tap is ignored.
+            // shows the alert, so the tap changes nothing.
             string tunePoint = tunePointPicker.SelectedItem.ToString();
 
             // These labels must match the picker items character for character. An unmatched label
@@ -706,6 +706,6 @@ public partial class GearShiftProfileGraphPage : ContentPage
                     break;
             }
         }
-        catch { }
+        catch { DisplayAlert("Gear Profile", "Could not update Gear Profile.", "OK"); }
     }
 }

@@ -17,18 +17,18 @@ namespace MyApp.Views.Graphs
         /// </summary>
         private void tuneRight_Tapped(object sender, EventArgs e)
         {
-            // Every exception in this handler ends up in the empty catch below, so a failed tap
-            // changes nothing visible and reports nothing. Steps that already ran are not undone.
+            // Every exception in this handler ends up in the catch below, which shows an alert.
+            // Steps that already ran are not undone.
             // A chart point that was already incremented stays incremented, and a stored table
             // field stays set even if the device write after it throws.
             try
             {
                 // Each cast requires the series ItemsSource to be a List<ChartDataPoint>. Any
-                // other source type throws InvalidCastException, which the catch swallows. Series
+                // other source type throws InvalidCastException, which the catch reports. Series
                 // 0 holds the downshift curve, series 1 the upshift curve and series 2 the lockup
                 // curve. The indices used below assume at least seven downshift points, seven
                 // upshift points and two lockup points. Shorter lists throw
-                // ArgumentOutOfRangeException and the tap is ignored.
+                // ArgumentOutOfRangeException and the tap only shows the alert.
                 List<ChartDataPoint> downData = (List<ChartDataPoint>)chart.Series[0].ItemsSource;
                 List<ChartDataPoint> upData = (List<ChartDataPoint>)chart.Series[1].ItemsSource;
                 List<ChartDataPoint> lockupData = (List<ChartDataPoint>)chart.Series[2].ItemsSource;
@@ -843,7 +843,7 @@ namespace MyApp.Views.Graphs
                         break;
                 }
             }
-            catch { }
+            catch { DisplayAlert("Gear Profile", "Could not update Gear Profile.", "OK"); }
         }
     }
 }

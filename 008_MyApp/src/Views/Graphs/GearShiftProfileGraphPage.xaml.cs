@@ -431,7 +431,7 @@ namespace MyApp.Views.Graphs
                                 {
                                     // The value is sent in tenths, for example 2.5 on screen
                                     // becomes 25. Convert.ToByte in ThreePartWrite throws above
-                                    // 255 and the empty catch below swallows it, so the stored
+                                    // 255 and the catch below shows the error, so the stored
                                     // value is then left unchanged.
                                     ThreePartWrite(233, 18, Convert.ToInt32(gearShiftTimeNumericUpDown.Value * 10));
                                     // The cached table is updated only after the write call
@@ -525,9 +525,9 @@ namespace MyApp.Views.Graphs
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Device.BeginInvokeOnMainThread(() => DisplayAlert("Error", ex.Message, "OK"));
             }
         }
     }

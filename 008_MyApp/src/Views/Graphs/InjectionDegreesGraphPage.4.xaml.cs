@@ -20,8 +20,8 @@ namespace MyApp.Views.Graphs
                 // LimeGreen is primary
                 if (injectionDegreesPrimaryImage.BackgroundColor == Color.LimeGreen)
                 {
-                    // A fresh array replaces the stored table, so entries skipped below stay zero.
-                    App.SharedConnectedDevice.SetupTableData.InjectionDegreesPrimaryChartData = new byte[15];
+                    // A fresh array, stored once filled, keeps entries skipped below at zero.
+                    byte[] primaryData = new byte[15];
                     int RpmCounter = 0;
                     foreach (var dataPoint in (chart.Series[0].ItemsSource as System.Collections.Generic.List<ChartDataPoint>))
                     {
@@ -31,10 +31,11 @@ namespace MyApp.Views.Graphs
                         {
                             // Convert.ToByte rounds halves to even, so Y=125 gives 12 and Y=135
                             // gives 14. A result outside 0–255 throws.
-                            App.SharedConnectedDevice.SetupTableData.InjectionDegreesPrimaryChartData[RpmCounter] = Convert.ToByte(dataPoint.Y / 10d);
+                            primaryData[RpmCounter] = Convert.ToByte(dataPoint.Y / 10d);
                         }
                         RpmCounter++;
                     }
+                    App.SharedConnectedDevice.SetupTableData.InjectionDegreesPrimaryChartData = primaryData;
                     // One command byte followed by the 15 table bytes.
                     var values = new byte[16];
                     values[0] = Convert.ToByte(0xCC);
@@ -51,16 +52,17 @@ namespace MyApp.Views.Graphs
                 }
                 else
                 {
-                    App.SharedConnectedDevice.SetupTableData.InjectionDegreesSecondaryChartData = new byte[15];
+                    byte[] secondaryData = new byte[15];
                     int RpmCounter = 0;
                     foreach (var dataPoint in (chart.Series[1].ItemsSource as System.Collections.Generic.List<ChartDataPoint>))
                     {
                         if ((RpmCounter * 10) <= App.SharedConnectedDevice.SetupTableData.RPMRange)
                         {
-                            App.SharedConnectedDevice.SetupTableData.InjectionDegreesSecondaryChartData[RpmCounter] = Convert.ToByte(dataPoint.Y / 10d);
+                            secondaryData[RpmCounter] = Convert.ToByte(dataPoint.Y / 10d);
                         }
                         RpmCounter++;
                     }
+                    App.SharedConnectedDevice.SetupTableData.InjectionDegreesSecondaryChartData = secondaryData;
                     var values = new byte[16];
                     values[0] = Convert.ToByte(0xC4);
                     int counter = 1;
@@ -77,8 +79,10 @@ namespace MyApp.Views.Graphs
             }
             catch (Exception ex)
             {
-                // Any exception is reported to App Center, and no packet is sent.
+                // Any exception is reported to App Center and shown, no packet is sent, and the
+                // stored tables keep their previous arrays.
                 Crashes.TrackError(ex);
+                await DisplayAlert("Error", "The injection degrees table could not be saved. Check the chart values and try again.", "OK");
             }
         }
     }

@@ -42,13 +42,13 @@ namespace MyApp.Views.Graphs
                         // throws, the stored curve is left partly zeroed.
                         App.SharedConnectedDevice.SetupTableData.LinePressureOneGraphData = new byte[50];
                         // The series must hold at most 50 points. A 51st point throws
-                        // IndexOutOfRangeException, the empty catch swallows it, and nothing is
+                        // IndexOutOfRangeException, the catch shows an alert, and nothing is
                         // sent.
                         foreach (ChartDataPoint point in (List<ChartDataPoint>)chart.Series[0].ItemsSource)
                         {
                             // Convert.ToByte rounds Y to the nearest integer, with halves going to
                             // even (for example, 12.5 becomes 12). A Y outside 0–255 throws
-                            // OverflowException, which also ends the send silently.
+                            // OverflowException, which also ends the send with the alert.
                             App.SharedConnectedDevice.SetupTableData.LinePressureOneGraphData[index] = Convert.ToByte(point.Y);
                             index++;
                         }
@@ -114,13 +114,15 @@ namespace MyApp.Views.Graphs
                         break;
                 }
 
-                if (value.Length > 1)
+                if (value[0] != 0)
                 {
                     GraphWriteCallback(value);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
+                await DisplayAlert("Error", "The curve could not be saved.", "OK");
             }
         }
     }
