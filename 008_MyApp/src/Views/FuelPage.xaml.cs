@@ -24,6 +24,54 @@ namespace MyApp.Views
         {
             try
             {
+                // Visibility and enabled state are restored first, so a reload does not keep
+                // controls hidden or locked by the previous device's limits.
+                fuelStartEnrichmentNumericUpDown.IsVisible = true;
+                fuelStartEnrichmentNumericUpDown.IsEnabled = true;
+                fuelMaximumFuelingNumericUpDown.IsVisible = true;
+                fuelMaximumFuelingNumericUpDown.IsEnabled = true;
+                fuelStartPrimePulseNumericUpDown.IsVisible = true;
+                fuelStartPrimePulseNumericUpDown.IsEnabled = true;
+                fuelVacuumFuelCutOffNumericUpDown.IsVisible = true;
+                fuelVacuumFuelCutOffNumericUpDown.IsEnabled = true;
+                fuelRPMFuelCutOffNumericUpDown.IsVisible = true;
+                fuelRPMFuelCutOffNumericUpDown.IsEnabled = true;
+                fuelInjectionTeethNumericUpDown.IsVisible = true;
+                fuelInjectionTeethNumericUpDown.IsEnabled = true;
+                fuelTPSGainNumericUpDown.IsVisible = true;
+                fuelTPSGainNumericUpDown.IsEnabled = true;
+                fuelRatioNumericUpDown.IsVisible = true;
+                fuelRatioNumericUpDown.IsEnabled = true;
+                fuelOffsetNumericUpDown.IsVisible = true;
+                fuelOffsetNumericUpDown.IsEnabled = true;
+                acceleratorPumpTypeComboBox.IsVisible = true;
+                acceleratorPumpTypeComboBox.IsEnabled = true;
+                acceleratorVacuumPumpEnrichmentNumericUpDown.IsVisible = true;
+                acceleratorVacuumPumpEnrichmentNumericUpDown.IsEnabled = true;
+                acceleratorPumpVacuumSensitivityNumericUpDown.IsVisible = true;
+                acceleratorPumpVacuumSensitivityNumericUpDown.IsEnabled = true;
+                acceleratorPumpVacuumMaxRPMNumericUpDown.IsVisible = true;
+                acceleratorPumpVacuumMaxRPMNumericUpDown.IsEnabled = true;
+                acceleratorPumpVacuumStrokesNumericUpDown.IsVisible = true;
+                acceleratorPumpVacuumStrokesNumericUpDown.IsEnabled = true;
+                acceleratorPumpTPSEnrichmentNumericUpDown.IsVisible = true;
+                acceleratorPumpTPSEnrichmentNumericUpDown.IsEnabled = true;
+                acceleratorPumpTPSSensitivityNumericUpDown.IsVisible = true;
+                acceleratorPumpTPSSensitivityNumericUpDown.IsEnabled = true;
+                acceleratorPumpTPSMaxRPMNumericUpDown.IsVisible = true;
+                acceleratorPumpTPSMaxRPMNumericUpDown.IsEnabled = true;
+                acceleratorPumpTPSStrokesNumericUpDown.IsVisible = true;
+                acceleratorPumpTPSStrokesNumericUpDown.IsEnabled = true;
+                injectionTypeComboBox.IsVisible = true;
+                injectionTypeComboBox.IsEnabled = true;
+                throttleSelectionTypeComboBox.IsVisible = true;
+                throttleSelectionTypeComboBox.IsEnabled = true;
+                fuelCalculationTypeComboBox.IsVisible = true;
+                fuelCalculationTypeComboBox.IsEnabled = true;
+                injectorTrimCountNumericUpDown.IsVisible = true;
+                injectorTrimCountNumericUpDown.IsEnabled = true;
+                injectorsGroupBox.IsVisible = true;
+
                 // Each setting here follows one pattern: a limit pair of 255 and 255 hides the
                 // control, equal limits show the value but lock it, and any other pair becomes the
                 // control's Minimum and Maximum.

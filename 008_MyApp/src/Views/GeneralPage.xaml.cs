@@ -17,6 +17,24 @@ namespace MyApp.Views
                 // The checkbox is cleared first so that it reads unchecked when the device does
                 // not support setup saving and the branch below hides it.
                 saveSetupDataCheckBox.IsChecked = false;
+                // Visibility and enabled state are restored as well, so a reload does not keep
+                // controls hidden or locked by the previous device's limits.
+                saveSetupDataCheckBox.IsVisible = true;
+                saveSetupDataCheckBox.IsEnabled = true;
+                tuningModeComboBox.IsVisible = true;
+                tuningModeComboBox.IsEnabled = true;
+                dualMapSelectionComboBox.IsVisible = true;
+                dualMapSelectionComboBox.IsEnabled = true;
+                vTecTPSNumericUpDown.IsVisible = true;
+                vTecTPSNumericUpDown.IsEnabled = true;
+                outputSelectedComboBox.IsVisible = true;
+                outputSelectedComboBox.IsEnabled = true;
+                auxiliaryPulsesNumericUpDown.IsVisible = true;
+                auxiliaryPulsesNumericUpDown.IsEnabled = true;
+                auxiliary1NumericUpDown.IsVisible = true;
+                auxiliary1NumericUpDown.IsEnabled = true;
+                auxiliary2NumericUpDown.IsVisible = true;
+                auxiliary2NumericUpDown.IsEnabled = true;
                 nameTextbox.Text = App.SharedConnectedDevice.SetupTableData.VehicleName;
                 modelTextbox.Text = App.SharedConnectedDevice.SetupTableData.VehicleModel;
                 engineTextbox.Text = App.SharedConnectedDevice.SetupTableData.EngineTypeDescription.ToString();

@@ -817,15 +817,15 @@ namespace MyApp.Views
                 {
                     if (App.SharedConnectedDevice.SetupTableData.MaxInjectionTime < App.SharedConnectedDevice.LimitTableData.MaxInjectionTimeMin * 10)
                     {
-                        // The cast applies to the limit before the multiply, so the result is the
-                        // limit times 10 as an int. For example, a limit of 12 stores 120.
-                        App.SharedConnectedDevice.SetupTableData.MaxInjectionTime = (short)App.SharedConnectedDevice.LimitTableData.MaxInjectionTimeMin * 10;
+                        // The limit is in tenths, so it is multiplied by 10 before the conversion. For
+                        // example, a limit of 12.5 stores 125.
+                        App.SharedConnectedDevice.SetupTableData.MaxInjectionTime = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.MaxInjectionTimeMin * 10);
                         limitSettingValues.Add("Max injection time minimum");
                         threePartWriteDeviceCallback(230, 42, (byte)App.SharedConnectedDevice.SetupTableData.MaxInjectionTime);
                     }
                     else if (App.SharedConnectedDevice.SetupTableData.MaxInjectionTime > App.SharedConnectedDevice.LimitTableData.MaxInjectionTimeMax * 10)
                     {
-                        App.SharedConnectedDevice.SetupTableData.MaxInjectionTime = (short)App.SharedConnectedDevice.LimitTableData.MaxInjectionTimeMax * 10;
+                        App.SharedConnectedDevice.SetupTableData.MaxInjectionTime = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.MaxInjectionTimeMax * 10);
                         limitSettingValues.Add("Max injection timemaximum");
                         threePartWriteDeviceCallback(230, 42, (byte)App.SharedConnectedDevice.SetupTableData.MaxInjectionTime);
                     }
@@ -835,13 +835,13 @@ namespace MyApp.Views
                 {
                     if (App.SharedConnectedDevice.SetupTableData.FuelCutVacuum / 100 < Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.FuelCutVacuumMin))
                     {
-                        App.SharedConnectedDevice.SetupTableData.FuelCutVacuum = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.FuelCutVacuumMin);
+                        App.SharedConnectedDevice.SetupTableData.FuelCutVacuum = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.FuelCutVacuumMin * 100);
                         limitSettingValues.Add("Fuel cut vacuum minimum");
                         threePartWriteDeviceCallback(230, 16, (byte)App.SharedConnectedDevice.SetupTableData.FuelCutVacuum);
                     }
                     else if (App.SharedConnectedDevice.SetupTableData.FuelCutVacuum / 100 > Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.FuelCutVacuumMax))
                     {
-                        App.SharedConnectedDevice.SetupTableData.FuelCutVacuum = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.FuelCutVacuumMax);
+                        App.SharedConnectedDevice.SetupTableData.FuelCutVacuum = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.FuelCutVacuumMax * 100);
                         limitSettingValues.Add("Fuel cut vacuum maximum");
                         threePartWriteDeviceCallback(230, 16, (byte)App.SharedConnectedDevice.SetupTableData.FuelCutVacuum);
                     }
@@ -1374,13 +1374,13 @@ namespace MyApp.Views
                 {
                     if (Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.IdleActiveTPS) / Convert.ToDouble(2.55)) < App.SharedConnectedDevice.LimitTableData.IdleActiveTPSMin)
                     {
-                        App.SharedConnectedDevice.SetupTableData.IdleActiveTPS = (short)App.SharedConnectedDevice.LimitTableData.IdleActiveTPSMin;
+                        App.SharedConnectedDevice.SetupTableData.IdleActiveTPS = Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.LimitTableData.IdleActiveTPSMin) * 2.55);
                         limitSettingValues.Add("Idle active tps minimum");
                         threePartWriteDeviceCallback(230, 17, (byte)App.SharedConnectedDevice.SetupTableData.IdleActiveTPS);
                     }
                     else if (Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.IdleActiveTPS) / Convert.ToDouble(2.55)) > App.SharedConnectedDevice.LimitTableData.IdleActiveTPSMax)
                     {
-                        App.SharedConnectedDevice.SetupTableData.IdleActiveTPS = (short)App.SharedConnectedDevice.LimitTableData.IdleActiveTPSMax;
+                        App.SharedConnectedDevice.SetupTableData.IdleActiveTPS = Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.LimitTableData.IdleActiveTPSMax) * 2.55);
                         limitSettingValues.Add("Idle active tps maximum");
                         threePartWriteDeviceCallback(230, 17, (byte)App.SharedConnectedDevice.SetupTableData.IdleActiveTPS);
                     }
@@ -1599,13 +1599,13 @@ namespace MyApp.Views
                     {
                         if (App.SharedConnectedDevice.SetupTableData.AntiLagMapVacuumCutOff / 100 < Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.AntiLagMapVacuumCutOffMin))
                         {
-                            App.SharedConnectedDevice.SetupTableData.AntiLagMapVacuumCutOff = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.AntiLagMapVacuumCutOffMin);
+                            App.SharedConnectedDevice.SetupTableData.AntiLagMapVacuumCutOff = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.AntiLagMapVacuumCutOffMin * 100);
                             limitSettingValues.Add("Anti lag map vacuum cut off minimum");
                             threePartWriteDeviceCallback(230, 166, (byte)App.SharedConnectedDevice.SetupTableData.AntiLagMapVacuumCutOff);
                         }
                         else if (App.SharedConnectedDevice.SetupTableData.AntiLagMapVacuumCutOff / 100 > Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.AntiLagMapVacuumCutOffMax))
                         {
-                            App.SharedConnectedDevice.SetupTableData.AntiLagMapVacuumCutOff = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.AntiLagMapVacuumCutOffMax);
+                            App.SharedConnectedDevice.SetupTableData.AntiLagMapVacuumCutOff = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.AntiLagMapVacuumCutOffMax * 100);
                             limitSettingValues.Add("Anti lag map vacuum cut off maximum");
                             threePartWriteDeviceCallback(230, 166, (byte)App.SharedConnectedDevice.SetupTableData.AntiLagMapVacuumCutOff);
                         }
@@ -1615,13 +1615,13 @@ namespace MyApp.Views
                     {
                         if (Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.AntiLagTPSCutOff) / Convert.ToDouble(2.55)) < App.SharedConnectedDevice.LimitTableData.AntiLagTPSCutOffMin)
                         {
-                            App.SharedConnectedDevice.SetupTableData.AntiLagTPSCutOff = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.AntiLagTPSCutOffMin);
+                            App.SharedConnectedDevice.SetupTableData.AntiLagTPSCutOff = Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.LimitTableData.AntiLagTPSCutOffMin) * 2.55);
                             limitSettingValues.Add("Anti lag tps cut off minimum");
                             threePartWriteDeviceCallback(230, 167, (byte)App.SharedConnectedDevice.SetupTableData.AntiLagTPSCutOff);
                         }
                         else if (Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.AntiLagTPSCutOff) / Convert.ToDouble(2.55)) > Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.AntiLagTPSCutOffMax))
                         {
-                            App.SharedConnectedDevice.SetupTableData.AntiLagTPSCutOff = Convert.ToInt32(App.SharedConnectedDevice.LimitTableData.AntiLagTPSCutOffMax);
+                            App.SharedConnectedDevice.SetupTableData.AntiLagTPSCutOff = Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.LimitTableData.AntiLagTPSCutOffMax) * 2.55);
                             limitSettingValues.Add("Anti lag tps cut off maximum");
                             threePartWriteDeviceCallback(230, 167, (byte)App.SharedConnectedDevice.SetupTableData.AntiLagTPSCutOff);
                         }
@@ -2000,13 +2000,13 @@ namespace MyApp.Views
                 {
                     if (Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.VVTICam1TPS) / Convert.ToDouble(2.55)) < App.SharedConnectedDevice.LimitTableData.VVTICam1TPSMin)
                     {
-                        App.SharedConnectedDevice.SetupTableData.VVTICam1TPS = (short)App.SharedConnectedDevice.LimitTableData.VVTICam1TPSMin;
+                        App.SharedConnectedDevice.SetupTableData.VVTICam1TPS = Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.LimitTableData.VVTICam1TPSMin) * 2.55);
                         limitSettingValues.Add("VVTI - cam 1 TPS minimum");
                         threePartWriteDeviceCallback(230, 126, (byte)App.SharedConnectedDevice.SetupTableData.VVTICam1TPS);
                     }
                     else if (Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.VVTICam1TPS) / Convert.ToDouble(2.55)) > App.SharedConnectedDevice.LimitTableData.VVTICam1TPSMax)
                     {
-                        App.SharedConnectedDevice.SetupTableData.VVTICam1TPS = (short)App.SharedConnectedDevice.LimitTableData.VVTICam1TPSMax;
+                        App.SharedConnectedDevice.SetupTableData.VVTICam1TPS = Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.LimitTableData.VVTICam1TPSMax) * 2.55);
                         limitSettingValues.Add("VVTI - cam 1 TPS maximum");
                         threePartWriteDeviceCallback(230, 126, (byte)App.SharedConnectedDevice.SetupTableData.VVTICam1TPS);
                     }
@@ -2048,13 +2048,13 @@ namespace MyApp.Views
                 {
                     if (Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.VVTICam2TPS) / Convert.ToDouble(2.55)) < App.SharedConnectedDevice.LimitTableData.VVTICam2TPSMin)
                     {
-                        App.SharedConnectedDevice.SetupTableData.VVTICam2TPS = (short)App.SharedConnectedDevice.LimitTableData.VVTICam2TPSMin;
+                        App.SharedConnectedDevice.SetupTableData.VVTICam2TPS = Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.LimitTableData.VVTICam2TPSMin) * 2.55);
                         limitSettingValues.Add("VVTI - cam 2 TPS minimum");
                         threePartWriteDeviceCallback(230, 129, (byte)App.SharedConnectedDevice.SetupTableData.VVTICam2TPS);
                     }
                     else if (Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.VVTICam2TPS) / Convert.ToDouble(2.55)) > App.SharedConnectedDevice.LimitTableData.VVTICam2TPSMax)
                     {
-                        App.SharedConnectedDevice.SetupTableData.VVTICam2TPS = (short)App.SharedConnectedDevice.LimitTableData.VVTICam2TPSMax;
+                        App.SharedConnectedDevice.SetupTableData.VVTICam2TPS = Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.LimitTableData.VVTICam2TPSMax) * 2.55);
                         limitSettingValues.Add("VVTI - cam 2 TPS maximum");
                         threePartWriteDeviceCallback(230, 129, (byte)App.SharedConnectedDevice.SetupTableData.VVTICam2TPS);
                     }
@@ -2096,13 +2096,13 @@ namespace MyApp.Views
                 {
                     if (Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.VVTIIntakeTPS) / Convert.ToDouble(2.55)) < App.SharedConnectedDevice.LimitTableData.VVTIIntakeTPSMin)
                     {
-                        App.SharedConnectedDevice.SetupTableData.VVTIIntakeTPS = (short)App.SharedConnectedDevice.LimitTableData.VVTIIntakeTPSMin;
+                        App.SharedConnectedDevice.SetupTableData.VVTIIntakeTPS = Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.LimitTableData.VVTIIntakeTPSMin) * 2.55);
                         limitSettingValues.Add("VVTI - intake TPS minimum");
                         threePartWriteDeviceCallback(230, 132, (byte)App.SharedConnectedDevice.SetupTableData.VVTIIntakeTPS);
                     }
                     else if (Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.VVTIIntakeTPS) / Convert.ToDouble(2.55)) > App.SharedConnectedDevice.LimitTableData.VVTIIntakeTPSMax)
                     {
-                        App.SharedConnectedDevice.SetupTableData.VVTIIntakeTPS = (short)App.SharedConnectedDevice.LimitTableData.VVTIIntakeTPSMax;
+                        App.SharedConnectedDevice.SetupTableData.VVTIIntakeTPS = Convert.ToInt32(Convert.ToDouble(App.SharedConnectedDevice.LimitTableData.VVTIIntakeTPSMax) * 2.55);
                         limitSettingValues.Add("VVTI - intake TPS maximum");
                         threePartWriteDeviceCallback(230, 132, (byte)App.SharedConnectedDevice.SetupTableData.VVTIIntakeTPS);
                     }

@@ -162,6 +162,15 @@ namespace MyApp.Views.Features
                 // Cleared first so an unsupported unit never shows as enabled. loadCompleted is
                 // still false here, so this change is not written to the unit.
                 antiLagEnabledCheckbox.IsChecked = false;
+                // Visibility and enabled state are restored as well, so a reload does not keep
+                // controls hidden or locked by the previous device's limits.
+                antiLagEnabledCheckbox.IsVisible = true;
+                antiLagEnabledCheckbox.IsEnabled = true;
+                antilagMinRPMNumericUpDown.IsEnabled = true;
+                antiLagTPSCutNumericUpDown.IsEnabled = true;
+                antiLagMapVacuumFuelCutOffNumericUpDown.IsEnabled = true;
+                antiLagSparkTimingNumericUpDown.IsEnabled = true;
+                antiLagFuelEnrichmentNumericUpDown.IsEnabled = true;
                 if (App.SharedConnectedDevice.LimitTableData.AntiLagMin == 255 && App.SharedConnectedDevice.LimitTableData.AntiLagMax == 255)
                 {
                     //UNSUPPORTED

@@ -147,6 +147,13 @@ namespace MyApp.Views.Features
 		{
 			try
 			{
+                // Visibility and enabled state are restored first, so a reload does not keep
+                // controls hidden or locked by the previous device's limits.
+                speedOutputActiveCheckBox.IsVisible = true;
+                speedOutputActiveCheckBox.IsEnabled = true;
+                speedometerPulsesNumericUpDown.IsEnabled = true;
+                speedoMeterCalibrationNumericUpDown.IsEnabled = true;
+
                 // Speedometer Output active
                 if (App.SharedConnectedDevice.LimitTableData.SpeedOutputOnMin == 255 && App.SharedConnectedDevice.LimitTableData.SpeedOutputOnMax == 255)
                 {
@@ -203,8 +210,6 @@ namespace MyApp.Views.Features
 				}
 				else
 				{
-					speedoMeterCalibrationNumericUpDown.Value = (double)App.SharedConnectedDevice.SetupTableData.SpeedometerCalibration;
-
 					if (App.SharedConnectedDevice.LimitTableData.SpeedometerCalibrationMin == App.SharedConnectedDevice.LimitTableData.SpeedometerCalibrationMax)
 					{
 						// Disable if the value isn't adjustable
@@ -215,6 +220,8 @@ namespace MyApp.Views.Features
 						speedoMeterCalibrationNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.SpeedometerCalibrationMin;
 						speedoMeterCalibrationNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.SpeedometerCalibrationMax;
 					}
+
+					speedoMeterCalibrationNumericUpDown.Value = (double)App.SharedConnectedDevice.SetupTableData.SpeedometerCalibration;
 				}
 
 				// Set last so the handlers write to the device only after every control holds

@@ -158,6 +158,25 @@ namespace MyApp.Views.Features
         {
             try
             {
+                // Visibility and enabled state are restored first, so a reload does not keep
+                // controls hidden or locked by the previous device's limits.
+                numberOfGearsNumericUpDown.IsVisible = true;
+                numberOfGearsNumericUpDown.IsEnabled = true;
+                torqueConverterStallSpeedNumericUpDown.IsVisible = true;
+                torqueConverterStallSpeedNumericUpDown.IsEnabled = true;
+                maximumSpeedNumericUpDown.IsVisible = true;
+                maximumSpeedNumericUpDown.IsEnabled = true;
+                tpsLockupHighNumericUpDown.IsVisible = true;
+                tpsLockupHighNumericUpDown.IsEnabled = true;
+                tpsLockupLowNumericUpDown.IsVisible = true;
+                tpsLockupLowNumericUpDown.IsEnabled = true;
+                shiftSolenoidsNumericUpDown.IsVisible = true;
+                shiftSolenoidsNumericUpDown.IsEnabled = true;
+                dutyControlSolenoidsNumericUpDown.IsVisible = true;
+                dutyControlSolenoidsNumericUpDown.IsEnabled = true;
+                oilTempGraphCountNumericUpDown.IsVisible = true;
+                oilTempGraphCountNumericUpDown.IsEnabled = true;
+
                 // A limit pair where both min and max are 255 means the device has no such
                 // setting, so the stepper is hidden and its Value, Minimum and Maximum are left as
                 // they were.
