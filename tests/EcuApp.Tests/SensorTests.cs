@@ -117,6 +117,13 @@ namespace EcuApp.Tests
                 Assert.Equal(120, Byte(app, 52, 120));
                 Assert.Contains("engineConfigurationMapRangeNumericUpDown Stepper \"7\"", app.Run("set engineConfigurationMapRangeNumericUpDown 9"));
                 Assert.Equal(70, Byte(app, 83, 70));
+                app.Run("check activeSensorsMapFilteredCheckbox on");
+                Assert.Equal(2, Byte(app, 9, 2));
+                app.Run("check activeSensorsMapCheckBox off");
+                Assert.Equal(0, Byte(app, 9, 0));
+                // Ticked again, the sensor is unfiltered, and the Filtered box shows it.
+                Assert.Contains("activeSensorsMapFilteredCheckbox CheckBox \"off\"", app.Run("check activeSensorsMapCheckBox on"));
+                Assert.Equal(1, Byte(app, 9, 1));
                 app.Run("check activeSensorsMapCheckBox off");
                 Assert.Equal(0, Byte(app, 9, 0));
                 Assert.Contains("mapSensorMenuItemIcon Image \"icon_close.png\"", app.Run("back"));

@@ -31,12 +31,14 @@ namespace EcuApp.Tests
         public void ConnectChecksLimitsShowsTheMenuAndExitReturnsToConnectPage()
         {
             using var app = new AppSession(5);
-            // IgnitionCoilType (setup offset 2) is set above its limit (0..3) before the app connects.
+            // IgnitionCoilType (setup offset 2) is set above its limit (0..3), and LaunchControlTiming
+            // (offset 47, stored +30) above its limit of -30..60 degrees, before the app connects.
             using (var client = new TcpClient("127.0.0.1", app.Unit.Port))
-            {
-                client.GetStream().Write(new byte[] { 0xE6, 2, 9 });
-                client.GetStream().ReadByte();
-            }
+                foreach (byte[] write in new[] { new byte[] { 0xE6, 2, 9 }, new byte[] { 0xE6, 47, 100 } })
+                {
+                    client.GetStream().Write(write);
+                    client.GetStream().ReadByte();
+                }
 
             string menu = app.Connect() + app.WaitFor("Limits Alert");
             Assert.Contains("ALERT \"Limits Alert\"", menu);
@@ -44,9 +46,13 @@ namespace EcuApp.Tests
             Assert.Contains("altitudeSensorMenuItemIcon Image \"icon_close.png\"", menu);
             app.Run("answer OK", "wait 1");
             Assert.Equal(3, app.Unit.Ram[2]);
+            Assert.Equal(90, app.Unit.Ram[47]);
 
             Assert.Contains("Exit anyway?", app.Run("back"));
             Assert.Contains("== MyApp.Views.ConnectPage", app.Run("answer Exit") + app.WaitFor("== MyApp.Views.ConnectPage", 5));
+
+            Assert.Contains("Are you sure you want to exit the application?", app.Run("back"));
+            Assert.Contains("(the activity finishes)", app.Run("answer Yes"));
         }
 
         [Fact]

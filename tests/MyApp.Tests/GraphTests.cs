@@ -39,10 +39,32 @@ namespace MyApp.Tests
         [InlineData("TrailingDegreeGraphPage", null, 216, 32, 20, 1, 21)]
         public void TuneUpSendsTheSelectedTable(string pageName, string select, byte code, int length, byte fill, int taps, byte first)
         {
-            Forms.Init(null, null);
             var setup = new SetupTable { RPMRange = 140, MapScale = 10, FuelSensorValue = 50, MaxTrailingDegrees = 60 };
             if (select == "micro")
                 setup.FuelTuningMode = setup.MicroFuelingType = 2;
+            byte[] sent = Tune(pageName, setup, fill, select == "micro" ? null : select, taps);
+
+            byte[] table = Enumerable.Repeat(fill, length).ToArray();
+            table[0] = first;
+            Assert.Equal(new[] { code }.Concat(table).ToArray(), sent);
+        }
+
+        // Boost mode charts the micro table on a 0-500 axis and stores it unscaled, so a point tuned
+        // past 255 (six steps of 0.1 from 255) cannot be stored, and the stored table keeps its
+        // values.
+        [Fact]
+        public void FuelLoadMicroTableTunedPastAByteKeepsTheStoredTable()
+        {
+            var setup = new SetupTable { RPMRange = 140, MapScale = 10, FuelTuningMode = 4, MicroFuelingType = 2 };
+            Tune("FuelLoadGraphPage", setup, 255, "microImage_Tapped", 6);
+            Assert.Equal(Enumerable.Repeat((byte)255, 32), setup.MicroFuelVacuumCorrectionChartData);
+        }
+
+        // Every table filled with one value; after an optional curve selection, tune-up taps on the
+        // first point (mode "Easy Tune Off"); returns the page's table write, or null.
+        static byte[] Tune(string pageName, SetupTable setup, byte fill, string select, int taps)
+        {
+            Forms.Init(null, null);
             foreach (var array in DeviceHelper.SetupArrays)
                 typeof(SetupTable).GetProperty(array.Name).SetValue(setup, Enumerable.Repeat(fill, array.Length).ToArray());
             App.SharedConnectedDevice = new ConnectedDevice { SetupTableData = setup, LimitTableData = new LimitTable() };
@@ -63,15 +85,12 @@ namespace MyApp.Tests
             });
             void Call(string handler) => HeadlessScreen.UiThread.Invoke(() =>
                 type.GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { null, EventArgs.Empty }));
-            if (select != null && select != "micro")
+            if (select != null)
                 Call(select);
             for (int i = 0; i < taps; i++)
                 Call("tuneUp_Tapped");
             HeadlessScreen.UiThread.WaitIdle();
-
-            byte[] table = Enumerable.Repeat(fill, length).ToArray();
-            table[0] = first;
-            Assert.Equal(new[] { code }.Concat(table).ToArray(), sent);
+            return sent;
         }
     }
 }

@@ -33,4 +33,19 @@ public class EncodingTests
         Assert.Equal("", e.GetString(new byte[] { 0x82, 0x40 }));
         Assert.Equal(new byte[] { 0x61, 0x82, 0xA0 }, e.GetBytes("aあ"));
     }
+
+    // A zero byte is a character of the single-byte row, a lead byte at the end of the range has no
+    // trail to read, and GetChars writes from the index it is given.
+    [Fact]
+    public void DoubleByteZeroByteLastLeadByteAndCharIndex()
+    {
+        var single = new char?[256];
+        for (int b = 0; b < 0x80; b++) single[b] = (char)b;
+        var e = new CodePageDoubleByte(942, new Dictionary<int, char?[]> { [0] = single, [0x82] = new char?[256] });
+        Assert.Equal("a\0b", e.GetString(new byte[] { 0x61, 0x00, 0x62 }));
+        Assert.Equal("a", e.GetString(new byte[] { 0x61, 0x82 }));
+        var chars = new char[4];
+        Assert.Equal(1, e.GetChars(new byte[] { 0x61 }, 0, 1, chars, 2));
+        Assert.Equal(new[] { '\0', '\0', 'a', '\0' }, chars);
+    }
 }
