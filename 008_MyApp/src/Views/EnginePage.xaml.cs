@@ -56,21 +56,6 @@ namespace MyApp.Views
                     // Build the screen dynamically
                     buildPage();
                 });
-
-                // Subscribe to a message to reload the tune when the user changes it
-                // This only happens when we clear the tune
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    // Clear the flag before rebuilding so the SelectedItem and Value assignments
-                    // made during the rebuild do not fire writes back to the unit.
-                    loadCompleted = false;
-
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        // Build the screen dynamically
-                        buildPage();
-                    });
-                });
             }
             catch (Exception ex)
 			{
@@ -83,27 +68,20 @@ namespace MyApp.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            // Subscribe to a message to reload the tune when the user changes it
+            // This only happens when we clear the tune
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    // Clear the flag before rebuilding so the SelectedItem and Value assignments
-                    // made during the rebuild do not fire writes back to the unit.
-                    loadCompleted = false;
+                // Clear the flag before rebuilding so the SelectedItem and Value assignments
+                // made during the rebuild do not fire writes back to the unit.
+                loadCompleted = false;
 
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        // Build the screen dynamically
-                        buildPage();
-                    });
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    // Build the screen dynamically
+                    buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()

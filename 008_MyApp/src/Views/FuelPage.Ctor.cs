@@ -25,7 +25,6 @@ namespace MyApp.Views
                 OfflineModeCallback = offlineModeCallback;
                 BindingContext = vm;
                 Device.BeginInvokeOnMainThread(() => buildPage());
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => Device.BeginInvokeOnMainThread(() => buildPage()));
             }
             catch (Exception ex)
             {
@@ -36,16 +35,7 @@ namespace MyApp.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
-            {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => Device.BeginInvokeOnMainThread(() => buildPage()));
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => Device.BeginInvokeOnMainThread(() => buildPage()));
         }
 
         protected override void OnDisappearing()

@@ -33,14 +33,6 @@ namespace MyApp.Views
                 OfflineModeCallback = offlineModeCallback;
                 BindingContext = vm;
                 Device.BeginInvokeOnMainThread(() => buildPage());
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    // buildPage appends to both lists, so a rebuild starts from empty ones.
-                    loadCompleted = false;
-                    tmpGPOutputTypesList = new List<PickerControlItem>();
-                    tmpOutputSettingTypesList = new List<PickerControlItem>();
-                    Device.BeginInvokeOnMainThread(() => buildPage());
-                });
             }
             catch (Exception ex)
             {
@@ -51,23 +43,14 @@ namespace MyApp.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    // buildPage appends to both lists, so a rebuild starts from empty ones.
-                    loadCompleted = false;
-                    tmpGPOutputTypesList = new List<PickerControlItem>();
-                    tmpOutputSettingTypesList = new List<PickerControlItem>();
-                    Device.BeginInvokeOnMainThread(() => buildPage());
-                });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+                // buildPage appends to both lists, so a rebuild starts from empty ones.
+                loadCompleted = false;
+                tmpGPOutputTypesList = new List<PickerControlItem>();
+                tmpOutputSettingTypesList = new List<PickerControlItem>();
+                Device.BeginInvokeOnMainThread(() => buildPage());
+            });
         }
 
         protected override void OnDisappearing()

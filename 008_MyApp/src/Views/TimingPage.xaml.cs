@@ -52,19 +52,6 @@ namespace MyApp.Views
                     // Runs on main thread
                     buildPage();
                 });
-
-                // Subscribe to ReloadPage messaging center event.
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    // Cleared before the rebuild is queued, so the page counts as loading until
-                    // buildPage finishes.
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        // Runs on main thread
-                        buildPage();
-                    });
-                });
             }
             catch (Exception ex)
             {
@@ -75,26 +62,18 @@ namespace MyApp.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            // Subscribe to ReloadPage messaging center event.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                // Cleared before the rebuild is queued, so the page counts as loading until
+                // buildPage finishes.
+                loadCompleted = false;
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    // Cleared before the rebuild is queued, so the page counts as loading until
-                    // buildPage finishes.
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        // Runs on main thread
-                        buildPage();
-                    });
+                    // Runs on main thread
+                    buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()

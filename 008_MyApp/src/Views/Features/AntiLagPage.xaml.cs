@@ -53,17 +53,6 @@ namespace MyApp.Views.Features
                 {
                     buildPage();
                 });
-
-                // Another part of the app can send "ReloadPage" after the device tables change.
-                // The page then rebuilds from App.SharedConnectedDevice.
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
-                });
             }
             catch (Exception ex)
             {
@@ -73,23 +62,16 @@ namespace MyApp.Views.Features
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            // Another part of the app can send "ReloadPage" after the device tables change.
+            // The page then rebuilds from App.SharedConnectedDevice.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                loadCompleted = false;
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
+                    buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()

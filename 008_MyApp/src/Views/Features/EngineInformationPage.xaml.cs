@@ -46,18 +46,6 @@ namespace MyApp.Views.Features
                 {
                     buildPage();
                 });
-
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    // The flag is cleared immediately and not on the UI thread, so no write can
-                    // happen while the rebuild is still queued.
-                    loadCompleted = false;
-
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
-                });
             }
             catch (Exception ex)
             {
@@ -68,26 +56,17 @@ namespace MyApp.Views.Features
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    // The flag is cleared immediately and not on the UI thread, so no write can
-                    // happen while the rebuild is still queued.
-                    loadCompleted = false;
+                // The flag is cleared immediately and not on the UI thread, so no write can
+                // happen while the rebuild is still queued.
+                loadCompleted = false;
 
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()

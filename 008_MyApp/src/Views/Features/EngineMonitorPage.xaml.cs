@@ -42,17 +42,6 @@ namespace MyApp.Views.Features
                 {
                     buildPage();
                 });
-
-                MessagingCenter.Subscribe<Object, Object>(this, "ReloadPage", (sender, args) =>
-                {
-                    // Handlers are muted until the rebuild finishes, so repopulating the controls
-                    // does not write back to the device.
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
-                });
             }
             catch (Exception ex)
             {
@@ -64,25 +53,16 @@ namespace MyApp.Views.Features
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            MessagingCenter.Subscribe<Object, Object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<Object, Object>(this, "ReloadPage", (sender, args) =>
+                // Handlers are muted until the rebuild finishes, so repopulating the controls
+                // does not write back to the device.
+                loadCompleted = false;
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    // Handlers are muted until the rebuild finishes, so repopulating the controls
-                    // does not write back to the device.
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
+                    buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()

@@ -26,11 +26,6 @@ namespace MyApp.Views.Features
                 ThreePartWriteCallback = threePartWriteCallback;
                 BindingContext = vm;
                 Device.BeginInvokeOnMainThread(() => buildPage());
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() => buildPage());
-                });
             }
             catch (Exception ex)
             {
@@ -41,20 +36,11 @@ namespace MyApp.Views.Features
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() => buildPage());
-                });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+                loadCompleted = false;
+                Device.BeginInvokeOnMainThread(() => buildPage());
+            });
         }
 
         protected override void OnDisappearing()

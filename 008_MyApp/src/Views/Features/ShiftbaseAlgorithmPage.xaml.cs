@@ -71,18 +71,6 @@ namespace MyApp.Views.Features
                     buildPage();
                 });
 
-                // The subscription is keyed on sender type object. Any publisher sending
-                // "ReloadPage" with object and object types rebuilds this page.
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    // Clearing the flag stops the rebuild from writing the existing selection back
-                    // to the device.
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
-                });
             }catch(Exception e)
             {
                 Crashes.TrackError(e);
@@ -92,25 +80,18 @@ namespace MyApp.Views.Features
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            // The subscription is keyed on sender type object. Any publisher sending
+            // "ReloadPage" with object and object types rebuilds this page.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                // Clearing the flag stops the rebuild from writing the existing selection back
+                // to the device.
+                loadCompleted = false;
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    // Clearing the flag stops the rebuild from writing the existing selection back
-                    // to the device.
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
+                    buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         /// <summary>

@@ -39,18 +39,6 @@ namespace MyApp.Views.Features
 				{
 					buildPage();
 				});
-
-				// Contain event subscription for page reload
-				MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-				{
-					// Blocks writes while the page is rebuilt from fresh device data.
-					loadCompleted = false;
-
-					Device.BeginInvokeOnMainThread(() =>
-					{
-						buildPage();
-					});
-				});
 			}
 			catch (Exception e)
 			{
@@ -62,25 +50,17 @@ namespace MyApp.Views.Features
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
-			try
+			// Contain event subscription for page reload
+			MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
 			{
-				// Renewed on every appearance because OnDisappearing removes it.
-				MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-				MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-				{
-					// Blocks writes while the page is rebuilt from fresh device data.
-					loadCompleted = false;
+				// Blocks writes while the page is rebuilt from fresh device data.
+				loadCompleted = false;
 
-					Device.BeginInvokeOnMainThread(() =>
-					{
-						buildPage();
-					});
+				Device.BeginInvokeOnMainThread(() =>
+				{
+					buildPage();
 				});
-			}
-			catch (Exception ex)
-			{
-				Crashes.TrackError(ex);
-			}
+			});
 		}
 
 		protected override void OnDisappearing()

@@ -64,11 +64,6 @@ namespace MyApp.Views.Features
                 {
                     buildPage();
                 });
-
-                // Another part of the app can send "ReloadPage" to reread the device tables. The
-                // flag is cleared first so that the reassigned stepper values are not written
-                // back.
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => { loadCompleted = false; Device.BeginInvokeOnMainThread(() => { buildPage(); }); });
             }
             catch (Exception ex)
             {
@@ -79,16 +74,10 @@ namespace MyApp.Views.Features
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
-            {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => { loadCompleted = false; Device.BeginInvokeOnMainThread(() => { buildPage(); }); });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            // Another part of the app can send "ReloadPage" to reread the device tables. The
+            // flag is cleared first so that the reassigned stepper values are not written
+            // back.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => { loadCompleted = false; Device.BeginInvokeOnMainThread(() => { buildPage(); }); });
         }
 
         protected override void OnDisappearing()

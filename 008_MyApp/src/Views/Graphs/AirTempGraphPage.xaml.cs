@@ -62,16 +62,6 @@ namespace MyApp.Views.Graphs
 
                 BindGraph();
 
-                // The rebind touches controls, so it runs on the main thread whichever thread
-                // sends the message.
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        BindGraph();
-                    });
-                });
-
                 // The theme is read once here, so a theme change while the page is open does not
                 // restyle the axis.
                 if (Application.Current.RequestedTheme == OSAppTheme.Dark)
@@ -94,22 +84,15 @@ namespace MyApp.Views.Graphs
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            // The rebind touches controls, so it runs on the main thread whichever thread
+            // sends the message.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        BindGraph();
-                    });
+                    BindGraph();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()

@@ -93,15 +93,6 @@ namespace MyApp.Views.Graphs
                     buildPage();
                 });
 
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    // A reload marks the page as not loaded until the rebuild finishes.
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
-                });
                 if (Application.Current.RequestedTheme == OSAppTheme.Dark)
                 {
                     matrixGraphXAxis.Stroke = new Infragistics.XamarinForms.SolidColorBrush(Color.Yellow);
@@ -124,8 +115,7 @@ namespace MyApp.Views.Graphs
         {
             try
             {
-                // The subscription made in the constructor is released here. It is added again
-                // when the page reappears.
+                // The subscription made in OnAppearing is released here.
                 MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
             }
             catch (Exception ex)
@@ -137,22 +127,15 @@ namespace MyApp.Views.Graphs
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                // A reload marks the page as not loaded until the rebuild finishes.
+                loadCompleted = false;
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
+                    buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         /// <summary>

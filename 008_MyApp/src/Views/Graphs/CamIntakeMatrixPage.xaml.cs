@@ -88,19 +88,6 @@ namespace MyApp.Views.Graphs
                     buildPage();
                 });
 
-                // Any sender can post "ReloadPage" to make the page rebuild from the current
-                // device data.
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    // loadCompleted is cleared first, so it stays false until the queued rebuild
-                    // completes.
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
-                });
-
                 // The axis stroke follows the theme at construction only, so a later theme change
                 // is not applied.
                 if (Application.Current.RequestedTheme == OSAppTheme.Dark)
@@ -122,25 +109,18 @@ namespace MyApp.Views.Graphs
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            // Any sender can post "ReloadPage" to make the page rebuild from the current
+            // device data.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                // loadCompleted is cleared first, so it stays false until the queued rebuild
+                // completes.
+                loadCompleted = false;
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    // loadCompleted is cleared first, so it stays false until the queued rebuild
-                    // completes.
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
+                    buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()

@@ -38,7 +38,6 @@ namespace MyApp.Views.Graphs
                 showHideImage.BackgroundColor = vm.ShowAllGraphLines ? Color.LimeGreen : Color.Transparent;
                 tuningModePicker.SelectedIndex = vm.GraphTuningModeIndex;
                 BindGraph();
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => Device.BeginInvokeOnMainThread(BindGraph));
                 XAxis.Stroke = new Infragistics.XamarinForms.SolidColorBrush(Application.Current.RequestedTheme == OSAppTheme.Dark ? Color.Yellow : Color.Black);
             }
             catch (Exception ex)
@@ -50,16 +49,7 @@ namespace MyApp.Views.Graphs
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
-            {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => Device.BeginInvokeOnMainThread(BindGraph));
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => Device.BeginInvokeOnMainThread(BindGraph));
         }
 
         protected override void OnDisappearing()

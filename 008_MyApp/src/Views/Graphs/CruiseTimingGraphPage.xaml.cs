@@ -68,16 +68,6 @@ namespace MyApp.Views.Graphs
                 tuningModePicker.SelectedIndex = vm.GraphTuningModeIndex;
                 BindGraph();
 
-                // The reload message may arrive from a non-UI thread, so the rebind is marshalled
-                // onto the main thread.
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-               {
-                   Device.BeginInvokeOnMainThread((() =>
-                   {
-                       BindGraph();
-                   }));
-               });
-
                 // The axis line colour follows the system theme so it stays visible on a dark
                 // background.
                 if (Application.Current.RequestedTheme == OSAppTheme.Dark)
@@ -101,22 +91,15 @@ namespace MyApp.Views.Graphs
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
-            {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    Device.BeginInvokeOnMainThread((() =>
-                    {
-                        BindGraph();
-                    }));
-                });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            // The reload message may arrive from a non-UI thread, so the rebind is marshalled
+            // onto the main thread.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+           {
+               Device.BeginInvokeOnMainThread((() =>
+               {
+                   BindGraph();
+               }));
+           });
         }
 
         protected override void OnDisappearing()

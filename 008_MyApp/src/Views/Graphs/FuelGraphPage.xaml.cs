@@ -54,15 +54,6 @@ namespace MyApp.Views.Graphs
 				// case in tuneUp_Tapped.
 				tuningModePicker.SelectedIndex = vm.GraphTuningModeIndex;
 				BindGraph();
-				// ReloadPage may be sent from a non-UI thread, so the rebuild is marshalled onto
-				// the main thread.
-				MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-				{
-					Device.BeginInvokeOnMainThread(() =>
-					{
-						BindGraph();
-					});
-				});
 				// The axis line colour is chosen once, from the theme in effect when the page is
 				// built.
 				if (Xamarin.Forms.Application.Current.RequestedTheme == OSAppTheme.Dark)
@@ -85,22 +76,15 @@ namespace MyApp.Views.Graphs
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
-			try
+			// ReloadPage may be sent from a non-UI thread, so the rebuild is marshalled onto
+			// the main thread.
+			MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
 			{
-				// Renewed on every appearance because OnDisappearing removes it.
-				MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-				MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+				Device.BeginInvokeOnMainThread(() =>
 				{
-					Device.BeginInvokeOnMainThread(() =>
-					{
-						BindGraph();
-					});
+					BindGraph();
 				});
-			}
-			catch (Exception ex)
-			{
-				Crashes.TrackError(ex);
-			}
+			});
 		}
 
 		protected override void OnDisappearing()

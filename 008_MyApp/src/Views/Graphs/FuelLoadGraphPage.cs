@@ -48,15 +48,6 @@ namespace MyApp.Views.Graphs
                 this.tuningModePicker.SelectedIndex = vm.GraphTuningModeIndex;
                 this.splitFuelPicker.SelectedIndex = 0;
                 this.BindGraph();
-                // Another page can post "ReloadPage" to redraw this one after device data changes.
-                // The redraw is marshalled to the UI thread because chart and control properties
-                // must be set there.
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => {
-                    Device.BeginInvokeOnMainThread(() => {
-                        this.loadCompleted = false;
-                        this.BindGraph();
-                    });
-                });
                 // The axis stroke colour is chosen once, from the theme in effect when the page is
                 // built.
                 if (App.Current.RequestedTheme == OSAppTheme.Dark)
@@ -77,20 +68,15 @@ namespace MyApp.Views.Graphs
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
-            {
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => {
-                    Device.BeginInvokeOnMainThread(() => {
-                        this.loadCompleted = false;
-                        this.BindGraph();
-                    });
+            // Another page can post "ReloadPage" to redraw this one after device data changes.
+            // The redraw is marshalled to the UI thread because chart and control properties
+            // must be set there.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => {
+                Device.BeginInvokeOnMainThread(() => {
+                    this.loadCompleted = false;
+                    this.BindGraph();
                 });
-            }
-            catch (Exception ex)
-            {
-                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()

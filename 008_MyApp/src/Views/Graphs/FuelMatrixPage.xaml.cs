@@ -90,18 +90,6 @@ namespace MyApp.Views.Graphs
                     this.buildPage();
                 });
 
-                // A reload clears loadCompleted first and then rebuilds from the device data. The
-                // subscription is removed in OnDisappearing and renewed in OnAppearing.
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    this.loadCompleted = false;
-
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        this.buildPage();
-                    });
-                });
-
                 // The axis colour is chosen once, from the theme at construction, so that it
                 // contrasts with the background.
                 if (Xamarin.Forms.Application.Current.RequestedTheme == OSAppTheme.Dark)
@@ -124,24 +112,17 @@ namespace MyApp.Views.Graphs
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            // A reload clears loadCompleted first and then rebuilds from the device data. The
+            // subscription is removed in OnDisappearing.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    this.loadCompleted = false;
+                this.loadCompleted = false;
 
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        this.buildPage();
-                    });
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    this.buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()

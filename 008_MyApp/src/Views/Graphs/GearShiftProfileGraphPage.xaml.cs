@@ -39,17 +39,6 @@ namespace MyApp.Views.Graphs
 
             BindGraph();
 
-            // The ReloadPage message may arrive off the UI thread, so the rebind is marshalled to
-            // the main thread; the subscription is removed in OnDisappearing and renewed in
-            // OnAppearing.
-            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-            {
-                Device.BeginInvokeOnMainThread(() =>
-                {
-                    BindGraph();
-                });
-            });
-
             // The axis colour is chosen once from the theme at construction and does not follow
             // later theme changes.
             if (Application.Current.RequestedTheme == OSAppTheme.Dark) { 
@@ -65,22 +54,15 @@ namespace MyApp.Views.Graphs
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            // The ReloadPage message may arrive off the UI thread, so the rebind is marshalled to
+            // the main thread; the subscription is removed in OnDisappearing.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        BindGraph();
-                    });
+                    BindGraph();
                 });
-            }
-            catch (Exception ex)
-            {
-                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()

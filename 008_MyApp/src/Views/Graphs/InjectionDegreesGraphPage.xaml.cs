@@ -67,13 +67,6 @@ namespace MyApp.Views.Graphs
                 // Builds both series and the cursor from the connected device's setup table.
                 BindGraph();
 
-                // The rebuild is posted to the main thread because the chart and images must be
-                // touched there, whatever thread publishes ReloadPage.
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    Device.BeginInvokeOnMainThread(() => { BindGraph(); });
-                });
-
                 // Axis stroke contrast follows the theme at construction only. A later theme
                 // change does not update it.
                 if (Xamarin.Forms.Application.Current.RequestedTheme == OSAppTheme.Dark)
@@ -94,19 +87,12 @@ namespace MyApp.Views.Graphs
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            // The rebuild is posted to the main thread because the chart and images must be
+            // touched there, whatever thread publishes ReloadPage.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    Device.BeginInvokeOnMainThread(() => { BindGraph(); });
-                });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+                Device.BeginInvokeOnMainThread(() => { BindGraph(); });
+            });
         }
 
         protected override void OnDisappearing()

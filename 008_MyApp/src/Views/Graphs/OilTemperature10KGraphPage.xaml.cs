@@ -46,16 +46,6 @@ namespace MyApp.Views.Graphs
             tuningModePicker.SelectedIndex = vm.GraphTuningModeIndex;
             BindGraph();
 
-            // A reload message rebuilds the chart on the main thread, because it can be sent from
-            // any thread and chart controls must be touched on the UI thread.
-            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-            {
-                Device.BeginInvokeOnMainThread(() =>
-                {
-                    BindGraph();
-                });
-            });
-
             // The X axis stroke follows the system theme only once, at construction; a later theme
             // change does not update it.
             if (Xamarin.Forms.Application.Current.RequestedTheme == OSAppTheme.Dark)
@@ -71,22 +61,15 @@ namespace MyApp.Views.Graphs
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            // A reload message rebuilds the chart on the main thread, because it can be sent from
+            // any thread and chart controls must be touched on the UI thread.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        BindGraph();
-                    });
+                    BindGraph();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()

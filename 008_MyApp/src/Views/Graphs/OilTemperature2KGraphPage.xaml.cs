@@ -45,17 +45,6 @@ namespace MyApp.Views.Graphs
 
             BindGraph();
 
-            // Other parts of the app send ReloadPage after the shared setup table changes. The
-            // chart is rebuilt on the main thread because the message may arrive from another
-            // thread.
-            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => 
-            {
-
-                Device.BeginInvokeOnMainThread(() => {
-                    BindGraph();
-                });
-            });
-
             // The theme is read only once, when the page is built. A theme change while the page
             // is open does not recolour the axis.
             if (Xamarin.Forms.Application.Current.RequestedTheme == OSAppTheme.Dark)
@@ -72,22 +61,16 @@ namespace MyApp.Views.Graphs
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            // Other parts of the app send ReloadPage after the shared setup table changes. The
+            // chart is rebuilt on the main thread because the message may arrive from another
+            // thread.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => 
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => 
-                {
 
-                    Device.BeginInvokeOnMainThread(() => {
-                        BindGraph();
-                    });
+                Device.BeginInvokeOnMainThread(() => {
+                    BindGraph();
                 });
-            }
-            catch (Exception ex)
-            {
-                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()

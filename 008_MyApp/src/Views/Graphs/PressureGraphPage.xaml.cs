@@ -78,16 +78,6 @@ namespace MyApp.Views.Graphs
             // items is empty and this throws.
             solenoidPicker.SelectedItem = items[0];
 
-            // Reload requests can come from any thread, so the rebuild is marshalled to the main
-            // thread before the chart is touched.
-            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-            {
-               Device.BeginInvokeOnMainThread(() =>
-               {
-                   BindGraph();
-               });
-            });
-
             // The X axis stroke follows the system theme so it stays visible on dark backgrounds.
             if (Application.Current.RequestedTheme == OSAppTheme.Dark)
             {
@@ -102,30 +92,21 @@ namespace MyApp.Views.Graphs
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            // Reload requests can come from any thread, so the rebuild is marshalled to the main
+            // thread before the chart is touched.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                   Device.BeginInvokeOnMainThread(() =>
-                   {
-                       BindGraph();
-                   });
-                });
-            }
-            catch (Exception ex)
-            {
-                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
-            }
+               Device.BeginInvokeOnMainThread(() =>
+               {
+                   BindGraph();
+               });
+            });
         }
 
         protected override void OnDisappearing()
         {
             // This tells the owner that the charts page is the active real-time page again.
             SetActiveRealTimePageCallback("ChartsPage");
-            // The subscription is made only in the constructor, so after this the page stops
-            // reloading even if it appears again.
             MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
         }
 

@@ -73,19 +73,6 @@ namespace MyApp.Views.Graphs
                     buildPage();
                 });
 
-                // Another part of the app can ask for a rebuild, for example after the device
-                // table changes.
-                MessagingCenter.Subscribe<Object, Object>(this, "ReloadPage", (sender, args) =>
-                {
-                    // Cleared before the queued rebuild so the page reads as not loaded until
-                    // buildPage completes.
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
-                });
-
                 // The X axis stroke is picked once, at construction, from the current theme.
                 if (App.Current.RequestedTheme == OSAppTheme.Dark)
                 {
@@ -101,25 +88,18 @@ namespace MyApp.Views.Graphs
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            // Another part of the app can ask for a rebuild, for example after the device
+            // table changes.
+            MessagingCenter.Subscribe<Object, Object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<Object, Object>(this, "ReloadPage", (sender, args) =>
+                // Cleared before the queued rebuild so the page reads as not loaded until
+                // buildPage completes.
+                loadCompleted = false;
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    // Cleared before the queued rebuild so the page reads as not loaded until
-                    // buildPage completes.
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
+                    buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()

@@ -44,18 +44,6 @@ namespace MyApp.Views.Sensors
                 {
                     buildPage();
                 });
-
-                // A reload request clears loadCompleted first so the rebuild does not echo its own
-                // control updates back to the device.
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage",
-                (sender, args) =>
-                {
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
-                });
             }
             catch (Exception exc)
             {
@@ -65,25 +53,18 @@ namespace MyApp.Views.Sensors
 
         protected override void OnAppearing()
         {
-            try
+            base.OnAppearing();
+            // A reload request clears loadCompleted first so the rebuild does not echo its own
+            // control updates back to the device.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage",
+            (sender, args) =>
             {
-                base.OnAppearing();
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage",
-                (sender, args) =>
+                loadCompleted = false;
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
+                    buildPage();
                 });
-            }
-            catch (Exception exc)
-            {
-                Crashes.TrackError(exc);
-            }
+            });
         }
 
         protected override void OnDisappearing()

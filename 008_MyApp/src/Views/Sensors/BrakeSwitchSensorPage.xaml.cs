@@ -48,17 +48,6 @@ namespace MyApp.Views.Sensors
                 {
                     this.buildPage();
                 });
-
-                // A "ReloadPage" message rebuilds the page from the current device data, with
-                // input ignored until the rebuild is done.
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    this.loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        this.buildPage();
-                    });
-                });
             }
             catch (Exception exc)
             {
@@ -69,23 +58,16 @@ namespace MyApp.Views.Sensors
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            // A "ReloadPage" message rebuilds the page from the current device data, with
+            // input ignored until the rebuild is done.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                this.loadCompleted = false;
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    this.loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        this.buildPage();
-                    });
+                    this.buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()

@@ -48,19 +48,6 @@ namespace MyApp.Views.Sensors
                 {
                     buildPage();
                 });
-
-                // A "ReloadPage" message rebuilds the page from the device tables. loadCompleted
-                // is cleared first so the checkbox and picker changes made during the rebuild are
-                // not treated as user edits and sent to the device.
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    loadCompleted = false;
-
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
-                });
             }
             catch (Exception ex)
             {
@@ -71,24 +58,18 @@ namespace MyApp.Views.Sensors
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            // A "ReloadPage" message rebuilds the page from the device tables. loadCompleted
+            // is cleared first so the checkbox and picker changes made during the rebuild are
+            // not treated as user edits and sent to the device.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    loadCompleted = false;
+                loadCompleted = false;
 
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()

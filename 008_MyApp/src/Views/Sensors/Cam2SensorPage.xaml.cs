@@ -48,20 +48,6 @@ namespace MyApp.Views.Sensors
                 {
                     this.buildPage();
                 });
-
-                // Any sender can ask for a rebuild. loadCompleted is cleared first so that control
-                // changes made during the rebuild are not taken as user edits and written to the
-                // device.
-                MessagingCenter.Subscribe<System.Object, System.Object>(this, "ReloadPage", (sender, args) =>
-                {
-                    this.loadCompleted = false;
-
-                    //Post to Main
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        this.buildPage();
-                    });
-                });
             }
             catch(Exception ex)
             {
@@ -73,25 +59,19 @@ namespace MyApp.Views.Sensors
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            // Any sender can ask for a rebuild. loadCompleted is cleared first so that control
+            // changes made during the rebuild are not taken as user edits and written to the
+            // device.
+            MessagingCenter.Subscribe<System.Object, System.Object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<System.Object, System.Object>(this, "ReloadPage", (sender, args) =>
-                {
-                    this.loadCompleted = false;
+                this.loadCompleted = false;
 
-                    //Post to Main
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        this.buildPage();
-                    });
+                //Post to Main
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    this.buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()

@@ -47,19 +47,6 @@ namespace MyApp.Views.Sensors
                 {
                     buildPage();
                 });
-
-                // Subscribe for reloads
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage",
-                                                            (sender, args) =>
-                                                            {
-                                                                // Cleared before the rebuild so control changes made
-                                                                // by buildPage are not written back to the device.
-                                                                loadCompleted = false;
-                                                                Device.BeginInvokeOnMainThread(() =>
-                                                                {
-                                                                    buildPage();
-                                                                });
-                                                            });
             }
             catch (System.Exception ex)
             {
@@ -68,26 +55,19 @@ namespace MyApp.Views.Sensors
         }
         protected override void OnAppearing()
         {
-            try
-            {
-                base.OnAppearing();
-
-                // Subscribe for reloads again after a previous disappearance
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage",
-                                                            (sender, args) =>
+            base.OnAppearing();
+            // Subscribe for reloads
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage",
+                                                        (sender, args) =>
+                                                        {
+                                                            // Cleared before the rebuild so control changes made
+                                                            // by buildPage are not written back to the device.
+                                                            loadCompleted = false;
+                                                            Device.BeginInvokeOnMainThread(() =>
                                                             {
-                                                                loadCompleted = false;
-                                                                Device.BeginInvokeOnMainThread(() =>
-                                                                {
-                                                                    buildPage();
-                                                                });
+                                                                buildPage();
                                                             });
-            }
-            catch (System.Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+                                                        });
         }
         protected override void OnDisappearing()
         {

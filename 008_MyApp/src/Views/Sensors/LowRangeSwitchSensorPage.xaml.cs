@@ -54,19 +54,6 @@ namespace MyApp.Views.Sensors
                 {
                     buildPage();
                 });
-
-                // A "ReloadPage" message rebuilds the page from the shared device tables.
-                // loadCompleted is cleared first so the control values set during the rebuild are
-                // not written back to the device.
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    loadCompleted = false;
-
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
-                });
             }
             catch (Exception exc)
             {
@@ -77,32 +64,25 @@ namespace MyApp.Views.Sensors
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            // A "ReloadPage" message rebuilds the page from the shared device tables.
+            // loadCompleted is cleared first so the control values set during the rebuild are
+            // not written back to the device.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    loadCompleted = false;
+                loadCompleted = false;
 
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()
         {
             try
             {
-                // This pairs with the subscription made in the constructor and renewed in
-                // OnAppearing.
+                // This pairs with the subscription made in OnAppearing.
                 MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
             }
             catch (Exception exc)

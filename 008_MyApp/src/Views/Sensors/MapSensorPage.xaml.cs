@@ -41,18 +41,6 @@ namespace MyApp.Views.Sensors
                     buildPage();
                 });
 
-                // Another part of the app can send "ReloadPage" to rebuild the page from fresh
-                // device data. loadCompleted is cleared first so that the checkbox and stepper
-                // values set during the rebuild are not written back to the device.
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
-                });
-
             }
             catch (Exception ex)
             {
@@ -63,23 +51,17 @@ namespace MyApp.Views.Sensors
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            // Another part of the app can send "ReloadPage" to rebuild the page from fresh
+            // device data. loadCompleted is cleared first so that the checkbox and stepper
+            // values set during the rebuild are not written back to the device.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                loadCompleted = false;
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
+                    buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()

@@ -43,21 +43,6 @@ namespace MyApp.Views.Sensors
                     buildPage();
                 });
                 
-                // Any sender can post "ReloadPage" to rebuild the controls from the device's
-                // current setup and limit tables.
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    // This is cleared before the rebuild so that buildPage's programmatic
-                    // IsChecked changes fire CheckedChanged while loadCompleted is false, and so
-                    // write nothing to the device.
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
-                    
-                });
-                
             }
             catch (Exception e)
             {
@@ -68,27 +53,20 @@ namespace MyApp.Views.Sensors
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            // Any sender can post "ReloadPage" to rebuild the controls from the device's
+            // current setup and limit tables.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                // This is cleared before the rebuild so that buildPage's programmatic
+                // IsChecked changes fire CheckedChanged while loadCompleted is false, and so
+                // write nothing to the device.
+                loadCompleted = false;
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    // This is cleared before the rebuild so that buildPage's programmatic
-                    // IsChecked changes fire CheckedChanged while loadCompleted is false, and so
-                    // write nothing to the device.
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
-                    
+                    buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
-            }
+
+            });
         }
 
         protected override void OnDisappearing()

@@ -43,16 +43,6 @@ namespace MyApp.Views.Sensors {
                     buildPage();
                 });
 
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => {
-                    // Clearing loadCompleted suppresses writes and warnings while the rebuild
-                    // repopulates the controls. buildPage sets it again when it finishes.
-                    loadCompleted = false;
-
-                    Device.BeginInvokeOnMainThread(() => {
-                        buildPage();
-                    });
-                });
-
             } catch(Exception exception) {
                 Crashes.TrackError(exception);
             }
@@ -61,24 +51,15 @@ namespace MyApp.Views.Sensors {
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
-            {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => {
-                    // Clearing loadCompleted suppresses writes and warnings while the rebuild
-                    // repopulates the controls. buildPage sets it again when it finishes.
-                    loadCompleted = false;
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => {
+                // Clearing loadCompleted suppresses writes and warnings while the rebuild
+                // repopulates the controls. buildPage sets it again when it finishes.
+                loadCompleted = false;
 
-                    Device.BeginInvokeOnMainThread(() => {
-                        buildPage();
-                    });
+                Device.BeginInvokeOnMainThread(() => {
+                    buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing() {

@@ -44,18 +44,6 @@ namespace MyApp.Views.Sensors
                 {
                     buildPage();
                 });
-
-                // A reload request rebuilds the page from the shared device data.
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    // Cleared first so the control updates made during the rebuild do not trigger
-                    // device writes.
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
-                });
             }
             catch (Exception ex)
             {
@@ -66,25 +54,17 @@ namespace MyApp.Views.Sensors
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            // A reload request rebuilds the page from the shared device data.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                // Cleared first so the control updates made during the rebuild do not trigger
+                // device writes.
+                loadCompleted = false;
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    // Cleared first so the control updates made during the rebuild do not trigger
-                    // device writes.
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
+                    buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()

@@ -43,16 +43,6 @@ namespace MyApp.Views.Sensors
                 {
                     buildPage();
                 });
-                // On each ReloadPage message, loadCompleted is cleared first so the control
-                // changes made during the rebuild do not write back to the device.
-                MessagingCenter.Subscribe<Object, Object>(this, "ReloadPage", (sender, args) =>
-                {
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
-                });
             }
             catch (Exception e)
             {
@@ -63,23 +53,17 @@ namespace MyApp.Views.Sensors
 
         protected override void OnAppearing()
         {
-            try
+            base.OnAppearing();
+            // On each ReloadPage message, loadCompleted is cleared first so the control
+            // changes made during the rebuild do not write back to the device.
+            MessagingCenter.Subscribe<Object, Object>(this, "ReloadPage", (sender, args) =>
             {
-                base.OnAppearing();
-                MessagingCenter.Unsubscribe<Object, Object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<Object, Object>(this, "ReloadPage", (sender, args) =>
+                loadCompleted = false;
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
+                    buildPage();
                 });
-            }
-            catch (Exception e)
-            {
-                Crashes.TrackError(e);
-            }
+            });
         }
 
         protected override void OnDisappearing()

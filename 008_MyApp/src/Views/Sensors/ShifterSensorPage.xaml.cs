@@ -53,18 +53,6 @@ namespace MyApp.Views.Sensors
                 {
                     buildPage();
                 });
-
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    // Clearing the flag before the rebuild stops selection events raised while the
-                    // page reloads from being treated as user changes.
-                    loadCompleted = false;
-
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
-                });
             }
             catch (Exception ex)
             {
@@ -75,26 +63,17 @@ namespace MyApp.Views.Sensors
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    // Clearing the flag before the rebuild stops selection events raised while the
-                    // page reloads from being treated as user changes.
-                    loadCompleted = false;
+                // Clearing the flag before the rebuild stops selection events raised while the
+                // page reloads from being treated as user changes.
+                loadCompleted = false;
 
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         /// <summary>

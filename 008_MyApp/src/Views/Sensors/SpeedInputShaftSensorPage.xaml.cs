@@ -50,14 +50,6 @@ namespace MyApp.Views.Sensors
                 // The build is posted to the main thread so it runs after the constructor returns
                 // and the controls are ready. The same path is used when the page is reloaded.
                 Device.BeginInvokeOnMainThread(() => { buildPage(); });
-
-                //Magic code to update the page when it needs it
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => {
-                    // The flag is cleared first so that control events raised while the page
-                    // rebuilds are not sent to the device.
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() => { buildPage(); });
-                });
             }
             catch (Exception ex)
             {
@@ -67,21 +59,13 @@ namespace MyApp.Views.Sensors
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
-            {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => {
-                    // The flag is cleared first so that control events raised while the page
-                    // rebuilds are not sent to the device.
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() => { buildPage(); });
-                });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            //Magic code to update the page when it needs it
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) => {
+                // The flag is cleared first so that control events raised while the page
+                // rebuilds are not sent to the device.
+                loadCompleted = false;
+                Device.BeginInvokeOnMainThread(() => { buildPage(); });
+            });
         }
 
         protected override void OnDisappearing()

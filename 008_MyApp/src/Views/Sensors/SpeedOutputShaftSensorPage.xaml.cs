@@ -45,17 +45,6 @@ namespace MyApp.Views.Sensors
                     this.buildPage();
                 });
 
-                // A "ReloadPage" message resets loadCompleted before the rebuild, so that
-                // refreshing the controls from device data does not send writes.
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        this.buildPage();
-                    });
-                });
-
             }
             catch (Exception e)
             {
@@ -66,23 +55,16 @@ namespace MyApp.Views.Sensors
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            // A "ReloadPage" message resets loadCompleted before the rebuild, so that
+            // refreshing the controls from device data does not send writes.
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                loadCompleted = false;
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        this.buildPage();
-                    });
+                    this.buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()

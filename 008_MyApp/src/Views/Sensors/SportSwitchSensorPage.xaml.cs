@@ -46,16 +46,6 @@ namespace MyApp.Views.Sensors
                 {
                     buildPage();
                 });
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    // The flag is cleared so control changes made while the page rebuilds are not
-                    // treated as user edits and written to the device.
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
-                });
             }
             catch (Exception ex)
             {
@@ -66,25 +56,16 @@ namespace MyApp.Views.Sensors
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                // The flag is cleared so control changes made while the page rebuilds are not
+                // treated as user edits and written to the device.
+                loadCompleted = false;
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    // The flag is cleared so control changes made while the page rebuilds are not
-                    // treated as user edits and written to the device.
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
+                    buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()

@@ -48,18 +48,6 @@ namespace MyApp.Views.Sensors
                 {
                     buildPage();
                 });
-
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    // The flag is cleared before the rebuild is queued. Selection events raised
-                    // while the picker is repopulated are then ignored, and buildPage sets the
-                    // flag again at its end.
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
-                });
             }
             catch (Exception e)
             {
@@ -82,23 +70,17 @@ namespace MyApp.Views.Sensors
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Resubscribe when the page is shown again; unsubscribing first avoids a second handler.
-                MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                // The flag is cleared before the rebuild is queued. Selection events raised
+                // while the picker is repopulated are then ignored, and buildPage sets the
+                // flag again at its end.
+                loadCompleted = false;
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    loadCompleted = false;
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
+                    buildPage();
                 });
-            }
-            catch (Exception e)
-            {
-                Microsoft.AppCenter.Crashes.Crashes.TrackError(e);
-            }
+            });
         }
 
         protected override void OnSizeAllocated(double width, double height)

@@ -38,17 +38,6 @@ namespace MyApp.Views.Sensors
                 {
                     buildPage();
                 });
-
-                Xamarin.Forms.MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
-                {
-                    // Clearing loadCompleted before rebuilding stops the checkbox reset inside
-                    // buildPage from being treated as a user change.
-                    loadCompleted = false;
-                    Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
-                });
             }
             catch (Exception ex)
             {
@@ -59,25 +48,16 @@ namespace MyApp.Views.Sensors
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            try
+            Xamarin.Forms.MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
             {
-                // Renewed on every appearance because OnDisappearing removes it.
-                Xamarin.Forms.MessagingCenter.Unsubscribe<object, object>(this, "ReloadPage");
-                Xamarin.Forms.MessagingCenter.Subscribe<object, object>(this, "ReloadPage", (sender, args) =>
+                // Clearing loadCompleted before rebuilding stops the checkbox reset inside
+                // buildPage from being treated as a user change.
+                loadCompleted = false;
+                Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
                 {
-                    // Clearing loadCompleted before rebuilding stops the checkbox reset inside
-                    // buildPage from being treated as a user change.
-                    loadCompleted = false;
-                    Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
-                    {
-                        buildPage();
-                    });
+                    buildPage();
                 });
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            });
         }
 
         protected override void OnDisappearing()
