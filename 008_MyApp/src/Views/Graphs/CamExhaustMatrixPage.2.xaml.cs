@@ -229,7 +229,7 @@ namespace MyApp.Views.Graphs
                     // The control value is stored in hundreds, e.g. 500 is stored as 5.
                     // Convert.ToInt32 rounds to even, so 250 becomes 2. Convert.ToByte throws for
                     // results above 255, and the catch then reports the error and skips the write.
-                    // Mended: offset 30 is CamExhaustRPMResolution; the copy stored it in TimingMatrixRPMResolution.
+                    // Offset 30 is CamExhaustRPMResolution.
                     App.SharedConnectedDevice.SetupTableData.CamExhaustRPMResolution = Convert.ToInt32(rpmIncrementNumericUpDown.Value / 100);
                     ThreePartWriteCallback((byte)230, (byte)30, Convert.ToByte(App.SharedConnectedDevice.SetupTableData.CamExhaustRPMResolution));
                 }

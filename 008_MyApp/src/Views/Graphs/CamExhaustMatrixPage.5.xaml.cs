@@ -204,7 +204,7 @@ namespace MyApp.Views.Graphs
                             var tmpX = Convert.ToDouble(data[MatrixSize - (MatrixSize - Y)].X);
 
                             // Adjust the pointer position to the selected cell RPM                            
-                            if (((List<ChartDataPoint>)this.chart.Series[9].ItemsSource)[0].X != tmpX) // mended: 16/10 were the 16-line timing indices; 9 is this chart's cursor
+                            if (((List<ChartDataPoint>)this.chart.Series[9].ItemsSource)[0].X != tmpX)
                             {
                                 List<ChartDataPoint> adjustmentOverlayData = new List<ChartDataPoint>();
 

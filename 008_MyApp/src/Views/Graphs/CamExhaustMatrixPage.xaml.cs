@@ -222,7 +222,7 @@ namespace MyApp.Views.Graphs
                 {
                     // The stored resolution is in hundreds, so a stored value of 5 appears as a
                     // 500 step.
-                    rpmIncrementNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.CamExhaustRPMResolution * 100; // mended: was TimingMatrixRPMResolution
+                    rpmIncrementNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.CamExhaustRPMResolution * 100;
                     // When the minimum equals the maximum there is only one allowed step, so the
                     // control shows the value but is locked.
                     if (App.SharedConnectedDevice.LimitTableData.CamExhaustRPMResolutionMin == App.SharedConnectedDevice.LimitTableData.CamExhaustRPMResolutionMax)

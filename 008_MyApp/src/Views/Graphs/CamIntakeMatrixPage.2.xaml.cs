@@ -209,7 +209,7 @@ namespace MyApp.Views.Graphs
                     // value of 500 is sent as 5. Convert.ToInt32 rounds to the nearest even
                     // number, and Convert.ToByte throws for results outside 0 to 255, which ends
                     // up in the catch.
-                    // Mended: offset 29 is CamIntakeRPMResolution; the copy stored it in TimingMatrixRPMResolution.
+                    // Offset 29 is CamIntakeRPMResolution.
                     App.SharedConnectedDevice.SetupTableData.CamIntakeRPMResolution = Convert.ToInt32(rpmIncrementNumericUpDown.Value / 100);
                     // The stored resolution is set before the write, so the model shows the new
                     // value even if the write then fails.

@@ -215,7 +215,7 @@ public partial class CamIntakeMatrixPage : ContentPage
 
                             // Series 16 is compared first, so series 10 is only rebuilt when the X
                             // position has moved.
-                            if (((List<MyApp.Models.ChartDataPoint>)chart.Series[9].ItemsSource)[0].X != nextX) // mended: 16/10 were the 16-line timing indices; 9 is this chart's cursor
+                            if (((List<MyApp.Models.ChartDataPoint>)chart.Series[9].ItemsSource)[0].X != nextX)
                             {
                                 List<MyApp.Models.ChartDataPoint> data2 = new List<MyApp.Models.ChartDataPoint>();
                                 // Takes the last point at or before nextX.

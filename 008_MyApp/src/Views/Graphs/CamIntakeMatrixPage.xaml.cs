@@ -207,7 +207,7 @@ namespace MyApp.Views.Graphs
                 {
                     // The device stores the resolution in hundreds of RPM. For example, a stored
                     // value of 5 shows as 500.
-                    rpmIncrementNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.CamIntakeRPMResolution * 100; // mended: was TimingMatrixRPMResolution
+                    rpmIncrementNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.CamIntakeRPMResolution * 100;
                     // When the minimum equals the maximum, the value is shown but cannot be
                     // changed, and its range is left as it is.
                     if (App.SharedConnectedDevice.LimitTableData.CamIntakeRPMResolutionMin == App.SharedConnectedDevice.LimitTableData.CamIntakeRPMResolutionMax)

@@ -296,8 +296,7 @@ namespace MyApp.Views.Graphs
                 }
                 else
                 {
-                    // Mended: read "Temperature ... °C" (copied from the temperature pages) for a
-                    // manifold pressure in bar; Y still rounds to two decimals here.
+                    // The point is a manifold pressure in bar; Y rounds to two decimals here.
                     infoLabel.Text = "Map: " + Math.Round(vaildPoint.X, 2).ToString() + " Bar; Timing Compensation: " + Math.Round(vaildPoint.Y, 2).ToString() + "°";
                 }
             }

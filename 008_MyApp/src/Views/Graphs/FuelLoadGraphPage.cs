@@ -219,9 +219,8 @@ namespace MyApp.Views.Graphs
                     if(App.SharedConnectedDevice.SetupTableData.FuelTuningMode == 2 || App.SharedConnectedDevice.SetupTableData.FuelTuningMode == 3)
                     {
                         this.fuelingImage.IsVisible = false;
-                        // Mended: fuelingImage stayed LimeGreen (set by the constructor), so the
-                        // tune handlers and the write took the empty fuel series and sent a zeroed
-                        // 228 table instead of the micro table.
+                        // fuelingImage is set LimeGreen by the constructor; cleared here, the tune
+                        // handlers and the write take the micro series.
                         this.fuelingImage.BackgroundColor = Color.Transparent;
                         this.microImage.BackgroundColor = Color.LimeGreen;
                         micro = true;
