@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace MyApp.Views
 {
-    // The controls EnginePage.3's code-built InitializeComponent creates and its other files use.
+    // The controls EnginePage.Layout's code-built InitializeComponent creates and its other files use.
     public partial class EnginePage
     {
         Label title, engineConfigurationLabel;

@@ -5,8 +5,8 @@ using Xamarin.Forms;
 namespace MyApp.Views
 {
     /// <summary>
-    /// The Graphs menu rows: each sets the real-time page MainPage.5 fills the overlay for, then
-    /// opens its graph, as GraphsPage.2's handlers do.
+    /// The Graphs menu rows: each sets the real-time page MainPage.RealTime fills the overlay for, then
+    /// opens its graph, as GraphsPage.Navigation's handlers do.
     /// </summary>
     public partial class MainPage : ContentPage
     {

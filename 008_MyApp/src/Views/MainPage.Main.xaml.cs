@@ -356,7 +356,7 @@ namespace MyApp.Views
 
         /// <summary>
         /// Opens a menu row's page. A real-time page is first named to ProcessRealTimeData, as
-        /// GraphsPage.2's handlers do; the others pass null.
+        /// GraphsPage.Navigation's handlers do; the others pass null.
         /// </summary>
         async void OpenPage(string realTimePage, Func<Page> createPage)
         {

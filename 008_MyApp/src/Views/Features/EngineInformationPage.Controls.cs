@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace MyApp.Views.Features
 {
-    // The controls EngineInformationPage.2's code-built InitializeComponent creates and its other file uses.
+    // The controls EngineInformationPage.Layout's code-built InitializeComponent creates and its other file uses.
     public partial class EngineInformationPage
     {
         Label title, enableAndroidCommunicationCreditLabel;

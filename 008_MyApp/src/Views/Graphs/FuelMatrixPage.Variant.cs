@@ -1,4 +1,4 @@
-// Members of another version of FuelMatrixPage, moved out of FuelMatrixPage.4.xaml.cs: they use members that exist
+// Members of another version of FuelMatrixPage, moved out of FuelMatrixPage.Tuning.xaml.cs: they use members that exist
 // nowhere here (per-cell writes 160/161/162 paced by App.ECUOperationDelay). The built class replaces them; this file stays out of the build (see the README).
 namespace MyApp.Views.Graphs
 {

@@ -1,4 +1,4 @@
-// Members of another version of SpeedOutputShaftSensorPage, moved out of SpeedOutputShaftSensorPage.2.xaml.cs: they use members that exist
+// Members of another version of SpeedOutputShaftSensorPage, moved out of SpeedOutputShaftSensorPage.Layout.xaml.cs: they use members that exist
 // nowhere here (SpeedOutputShaftSensorViewModel and handlers that repeat the built copy). The built class replaces them; this file stays out of the build (see the README).
 namespace MyApp.Views.Sensors
 {
