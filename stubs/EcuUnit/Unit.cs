@@ -1,5 +1,5 @@
 // Stands in for the paired ECU unit: ID table, RAM and flash setup tables, limit table and a live engine,
-// answering the requests of 008_MyApp/src/Helpers/DeviceHelper.cs one client at a time. Credits come only from LoadCredits.
+// answering the requests of MyApp/Helpers/DeviceHelper.cs one client at a time. Credits come only from LoadCredits.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
