@@ -60,6 +60,36 @@ namespace MyApp.Tests
             Assert.Equal(Enumerable.Repeat((byte)255, 32), setup.MicroFuelVacuumCorrectionChartData);
         }
 
+        // Gear 2's low downshift point moved right (or left) takes the downshift curve's start with
+        // it, and the new RPM is written to the gear's block.
+        [Theory]
+        [InlineData("tuneRight_Tapped", 16)]
+        [InlineData("tuneLeft_Tapped", 14)]
+        public void GearShiftLowDownshiftMovesTheCurvesStart(string handler, int rpm)
+        {
+            Forms.Init(null, null);
+            var writes = new System.Collections.Generic.List<int[]>();
+            GearData Gear() => new GearData { DLR = 15, DLT = 10, DLMR = 17, DLMT = 20, DMR = 19, DMT = 30, DMHR = 21, DMHT = 40, DHR = 23, DHT = 50,
+                ULR = 25, ULT = 10, ULMR = 27, ULMT = 20, UMR = 29, UMT = 30, UMHR = 31, UMHT = 40, UHR = 33, UHT = 50 };
+            var setup = new SetupTable { EngineMaxRPM = 70, Gear1Data = Gear(), Gear2Data = Gear() };
+            App.SharedConnectedDevice = new ConnectedDevice { SetupTableData = setup, LimitTableData = new LimitTable() };
+            HeadlessScreen.UiThread.Invoke(() =>
+            {
+                Application.Current = new Application();
+                foreach (string key in new[] { "Primary", "LightHeaderLabelColor", "DarkHeaderLabelColor", "LightBackgroundColor", "DarkBackgroundColor" })
+                    Application.Current.Resources[key] = Color.Gray;
+                var page = new MyApp.Views.Graphs.GearShiftProfileGraphPage(() => { }, (a, b, c, d) => writes.Add(new int[] { a, b, c }), new BaseViewModel(), s => { }, () => { }, () => { });
+                page.FindByName<Stepper>("transmissionGraphGearNumericUpDown").Value = 2;
+                page.FindByName<Picker>("tunePointPicker").SelectedItem = "Downshift - Low";
+                typeof(MyApp.Views.Graphs.GearShiftProfileGraphPage).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { null, EventArgs.Empty });
+                var down = (System.Collections.Generic.List<ChartDataPoint>)page.FindByName<Infragistics.XamarinForms.Controls.Charts.XamDataChart>("chart").Series[0].ItemsSource;
+                Assert.Equal((double)rpm, down[1].X);
+                Assert.Equal(down[1].X, down[0].X);
+            });
+            Assert.Equal(new[] { 233, 64, rpm }, writes.Last());
+            Assert.Equal(rpm, setup.Gear2Data.DLR);
+        }
+
         // Every table filled with one value; after an optional curve selection, tune-up taps on the
         // first point (mode "Easy Tune Off"); returns the page's table write, or null.
         static byte[] Tune(string pageName, SetupTable setup, byte fill, string select, int taps)

@@ -43,7 +43,7 @@ public partial class GearShiftProfileGraphPage : ContentPage
                     if (downshiftData[1].X - 1.0 >= 0)
                     {
                         downshiftData[1].X -= 1.0;
-                        downshiftData[0].X = upshiftData[1].X;
+                        downshiftData[0].X = downshiftData[1].X;
                         ((Infragistics.XamarinForms.Controls.Charts.SeriesViewer)chart).Series[0].ItemsSource = downshiftData;
                         // The chart point is moved before this switch, so a gear number outside
                         // 1–10 changes the chart only. Nothing is stored and nothing is sent. In

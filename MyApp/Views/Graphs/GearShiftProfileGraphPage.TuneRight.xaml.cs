@@ -51,7 +51,7 @@ namespace MyApp.Views.Graphs
                             // then used for both the table field and the device write, so the
                             // chart, the table and the write stay in step.
                             downData[1].X = downData[1].X + 1;
-                            downData[0].X = upData[1].X;
+                            downData[0].X = downData[1].X;
                             // List<T> raises no change events of its own. Reassigning the edited
                             // list is the step here that hands the new X values back to the
                             // series.
