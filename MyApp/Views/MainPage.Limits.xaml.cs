@@ -1837,13 +1837,13 @@ namespace MyApp.Views
                         {
                             App.SharedConnectedDevice.SetupTableData.LambdaHighLoadLimit = (short)App.SharedConnectedDevice.LimitTableData.LambdaHighLoadLimitMin;
                             limitSettingValues.Add("High load limit minimum");
-                            threePartWriteDeviceCallback(230, 18, (byte)App.SharedConnectedDevice.SetupTableData.LambdaHighLoadLimit);
+                            threePartWriteDeviceCallback(230, 19, (byte)App.SharedConnectedDevice.SetupTableData.LambdaHighLoadLimit);
                         }
                         else if (App.SharedConnectedDevice.SetupTableData.LambdaHighLoadLimit > App.SharedConnectedDevice.LimitTableData.LambdaHighLoadLimitMax)
                         {
                             App.SharedConnectedDevice.SetupTableData.LambdaHighLoadLimit = (short)App.SharedConnectedDevice.LimitTableData.LambdaHighLoadLimitMax;
                             limitSettingValues.Add("High load limit maximum");
-                            threePartWriteDeviceCallback(230, 18, (byte)App.SharedConnectedDevice.SetupTableData.LambdaHighLoadLimit);
+                            threePartWriteDeviceCallback(230, 19, (byte)App.SharedConnectedDevice.SetupTableData.LambdaHighLoadLimit);
                         }
                     }
                 }

@@ -33,8 +33,10 @@ namespace EcuApp.Tests
             using var app = new AppSession(5);
             // IgnitionCoilType (setup offset 2) is set above its limit (0..3), and LaunchControlTiming
             // (offset 47, stored +30) above its limit of -30..60 degrees, before the app connects.
+            // Fuel pressure mode 3 (offset 88) has the unit's LambdaHighLoadLimit (offset 19, 200)
+            // checked against its limit of 0..100.
             using (var client = new TcpClient("127.0.0.1", app.Unit.Port))
-                foreach (byte[] write in new[] { new byte[] { 0xE6, 2, 9 }, new byte[] { 0xE6, 47, 100 } })
+                foreach (byte[] write in new[] { new byte[] { 0xE6, 2, 9 }, new byte[] { 0xE6, 47, 100 }, new byte[] { 0xE6, 88, 3 } })
                 {
                     client.GetStream().Write(write);
                     client.GetStream().ReadByte();
@@ -47,6 +49,7 @@ namespace EcuApp.Tests
             app.Run("answer OK", "wait 1");
             Assert.Equal(3, app.Unit.Ram[2]);
             Assert.Equal(90, app.Unit.Ram[47]);
+            Assert.Equal((100, 15), (app.Unit.Ram[19], app.Unit.Ram[18]));
 
             Assert.Contains("Exit anyway?", app.Run("back"));
             Assert.Contains("== MyApp.Views.ConnectPage", app.Run("answer Exit") + app.WaitFor("== MyApp.Views.ConnectPage", 5));
