@@ -165,8 +165,7 @@ namespace MyApp.Views
 
                     byte[] setupData = za.btService.ReadSetupDataTable(App.SharedConnectedDevice);
                     // The password flag is set here only when the setup table is at least 2048
-                    // bytes. The branches below call UpdatePasswordEnabled again without that
-                    // length check.
+                    // bytes; outside offline-map mode a shorter table ends the flow below.
                     if (setupData != null && setupData.Length >= 2048)
                     {
                         UpdatePasswordEnabled(setupData);
@@ -177,6 +176,20 @@ namespace MyApp.Views
                     if (za.vm.OfflineMap)
                     {
                         MainThread.BeginInvokeOnMainThread(realTime.HandleUploadDownloadResponse);
+                        return;
+                    }
+
+                    if (setupData == null || setupData.Length < 2048)
+                    {
+                        MainThread.BeginInvokeOnMainThread(() =>
+                        {
+                            za.vm.ShowLoadingIndicator = false;
+                            za.DisplayAlert("Error", "Setup Table was not read Please reconnect and try again.", "Close");
+                        });
+                        if (allowReconnectPromt)
+                        {
+                            za.ReconnectDevice(true, false);
+                        }
                         return;
                     }
 
