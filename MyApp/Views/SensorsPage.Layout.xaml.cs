@@ -83,7 +83,8 @@ namespace MyApp.Views
                 if (activeSensorsLambdaCheckBox.IsChecked)
                 {
                     lambdaConfigurationGroup.IsVisible = true;
-                    activeSensorsLambdaShowGraphCheckBox.IsVisible = true;
+                    // The graph option stays hidden while the limits keep the mode within 0..1.
+                    activeSensorsLambdaShowGraphCheckBox.IsVisible = !(App.SharedConnectedDevice.LimitTableData.LambdaSensorModeMin == 0 && App.SharedConnectedDevice.LimitTableData.LambdaSensorModeMax == 1);
                 }
                 else
                 {
@@ -164,11 +165,12 @@ namespace MyApp.Views
                         fuelSensorGroupBox.IsVisible = true;
                         // When both fuel calibration limits are 255, the group and graph option
                         // still show but the calibrate button does not.
-                        if (App.SharedConnectedDevice.LimitTableData.AirTemperatureSensorCalibratePercentageMax == 255 && App.SharedConnectedDevice.LimitTableData.AirTemperatureSensorCalibratePercentageMin == 255)
+                        if (App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateRangeGainMax == 255 && App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateRangeGainMin == 255)
                         { activeSensorsFuelPressureButton.IsVisible = false; }
                         else { activeSensorsFuelPressureButton.IsVisible = true; }
 
-                        activeSensorsFuelPressureShowGraphCheckBox.IsVisible = true;
+                        // The graph option stays hidden while the limits keep the mode within 0..1.
+                        activeSensorsFuelPressureShowGraphCheckBox.IsVisible = !(App.SharedConnectedDevice.LimitTableData.FuelPressureModeMin == 0 && App.SharedConnectedDevice.LimitTableData.FuelPressureModeMax == 1);
                     }
                     else
                     {
@@ -285,7 +287,8 @@ namespace MyApp.Views
             {
                 if (activeSensorsBatteryCheckBox.IsChecked)
                 {
-                    activeSensorsBatteryShowGraphCheckBox.IsVisible = true;
+                    // The graph option stays hidden while the limits keep the mode within 0..1.
+                    activeSensorsBatteryShowGraphCheckBox.IsVisible = !(App.SharedConnectedDevice.LimitTableData.BatterySensorModeMin == 0 && App.SharedConnectedDevice.LimitTableData.BatterySensorModeMax == 1);
                 }
                 else
                 {
@@ -622,33 +625,33 @@ namespace MyApp.Views
                 loadCompleted = false;
                 // Fuel calibration is clamped and written back in the same way as the other
                 // sensors.
-                if (App.SharedConnectedDevice.SetupTableData.AirTemperatureSensorCalibratePercentage < App.SharedConnectedDevice.LimitTableData.AirTemperatureSensorCalibratePercentageMin)
+                if (App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrateRangeGain < App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateRangeGainMin)
                 {
-                    fuelCalibrationValveNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.AirTemperatureSensorCalibratePercentageMin;
-                    App.SharedConnectedDevice.SetupTableData.AirTemperatureSensorCalibratePercentage = Convert.ToInt32(fuelCalibrationValveNumericUpDown.Value);
-                    ThreePartWriteCallback(0xE6, 0x32, (byte)App.SharedConnectedDevice.SetupTableData.AirTemperatureSensorCalibratePercentage);
+                    fuelCalibrationValveNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateRangeGainMin;
+                    App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrateRangeGain = Convert.ToInt32(fuelCalibrationValveNumericUpDown.Value);
+                    ThreePartWriteCallback(0xE6, 0x5A, (byte)App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrateRangeGain);
                 }
-                else if (App.SharedConnectedDevice.SetupTableData.AirTemperatureSensorCalibratePercentage > App.SharedConnectedDevice.LimitTableData.AirTemperatureSensorCalibratePercentageMax)
+                else if (App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrateRangeGain > App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateRangeGainMax)
                 {
-                    fuelCalibrationValveNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.AirTemperatureSensorCalibratePercentageMax;
-                    App.SharedConnectedDevice.SetupTableData.AirTemperatureSensorCalibratePercentage = Convert.ToInt32(fuelCalibrationValveNumericUpDown.Value);
-                    ThreePartWriteCallback(0xE6, 0x32, (byte)App.SharedConnectedDevice.SetupTableData.AirTemperatureSensorCalibratePercentage);
+                    fuelCalibrationValveNumericUpDown.Value = App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateRangeGainMax;
+                    App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrateRangeGain = Convert.ToInt32(fuelCalibrationValveNumericUpDown.Value);
+                    ThreePartWriteCallback(0xE6, 0x5A, (byte)App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrateRangeGain);
                 }
                 else
                 {
-                    fuelCalibrationValveNumericUpDown.Value = (double)App.SharedConnectedDevice.SetupTableData.AirTemperatureSensorCalibratePercentage;
+                    fuelCalibrationValveNumericUpDown.Value = (double)App.SharedConnectedDevice.SetupTableData.FuelSensorCalibrateRangeGain;
                 }
 
                 // When the fuel limits are equal, the control is disabled and keeps its previous
                 // bounds.
-                if (App.SharedConnectedDevice.LimitTableData.AirTemperatureSensorCalibratePercentageMin == App.SharedConnectedDevice.LimitTableData.AirTemperatureSensorCalibratePercentageMax)
+                if (App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateRangeGainMin == App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateRangeGainMax)
                 {
                     fuelCalibrationValveNumericUpDown.IsEnabled = false;
                 }
                 else
                 {
-                    fuelCalibrationValveNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.AirTemperatureSensorCalibratePercentageMin;
-                    fuelCalibrationValveNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.AirTemperatureSensorCalibratePercentageMax;
+                    fuelCalibrationValveNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateRangeGainMin;
+                    fuelCalibrationValveNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.FuelSensorCalibrateRangeGainMax;
                 }
 
                 fuelPressureCalibrationDialog.IsVisible = true;

@@ -61,5 +61,20 @@ namespace MyApp.Tests
             Assert.Equal(new[] { new byte[] { 230, 216, 100 }, new byte[] { 230, 216, 7 } }, writes);
             Assert.DoesNotContain(writes, w => w[1] == 165);
         }
+
+        [Fact]
+        public void FuelCalibrationClampsAndWritesTheFuelGainNotTheAirCalibration()
+        {
+            var writes = new List<byte[]>();
+            var setup = new SetupTable { FuelPressureMode = 1, FuelSensorCalibrateRangeGain = 120, AirTemperatureSensorCalibratePercentage = 30 };
+            var page = Open(setup, new LimitTable { FuelSensorCalibrateRangeGainMax = 100 }, writes);
+            HeadlessScreen.UiThread.Invoke(() =>
+            {
+                var open = page.FindByName<Image>("activeSensorsFuelPressureButton");
+                ((TapGestureRecognizer)open.GestureRecognizers[0]).SendTapped(open);
+            });
+            Assert.Equal(new[] { new byte[] { 230, 90, 100 } }, writes);
+            Assert.Equal((100, 30), (setup.FuelSensorCalibrateRangeGain, setup.AirTemperatureSensorCalibratePercentage));
+        }
     }
 }

@@ -284,7 +284,8 @@ namespace MyApp.Views.Sensors
                         {
                             activeSensorsFuelPressureButton.IsVisible = true;
                         }
-                        activeSensorsFuelPressureShowGraphCheckBox.IsVisible = true;
+                        // The graph box stays hidden while the limits keep the mode within 0..1.
+                        activeSensorsFuelPressureShowGraphCheckBox.IsVisible = !(App.SharedConnectedDevice.LimitTableData.FuelPressureModeMin == 0 && App.SharedConnectedDevice.LimitTableData.FuelPressureModeMax == 1);
                         creditLabel.IsVisible = false;
                     }
                     else
