@@ -236,11 +236,6 @@ namespace MyApp.Views.Sensors
                     // Determine which layout will be displayed then Load GUI using correct layout
                     SetDualMapSensorLayout();
                 }
-                // The value is assigned before the bounds are narrowed. The Stepper clamps Value
-                // to whatever Minimum and Maximum are in force, which start at 0..255 from the
-                // XAML. loadCompleted is false during a build, so this assignment and any clamping
-                // do not write to the device.
-                mapNoNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.MapNumber;
                 // Location 0 is "Software". Only then does the user pick the map, limited to 1..4.
                 // Any hardware input disables the stepper and widens it to 0..255, so it can show
                 // whatever number the device reports.
@@ -256,6 +251,10 @@ namespace MyApp.Views.Sensors
                     mapNoNumericUpDown.Minimum = 0;
                     mapNoNumericUpDown.Maximum = 255;
                 }
+                // The value is assigned after the bounds are set, because the Stepper clamps Value
+                // to the Minimum and Maximum in force. loadCompleted is false during a build, so
+                // this assignment and any clamping do not write to the device.
+                mapNoNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.MapNumber;
                 loadCompleted = true;
             }
             catch (Exception ex) { Crashes.TrackError(ex); }

@@ -181,141 +181,141 @@ namespace MyApp.Views.Sensors
                     {
                         oilTemperatureSensorComboBox.IsEnabled = true;
                     }
+                }
 
-                    // The same rule applies to every limit below. Min and Max both at 255 hide the
-                    // control. Equal Min and Max disable it without applying the range. Otherwise
-                    // the range comes from the device's limit table.
-                    if (App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMin == 255 && App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMax == 255)
+                // The same rule applies to every limit below. Min and Max both at 255 hide the
+                // control. Equal Min and Max disable it without applying the range. Otherwise
+                // the range comes from the device's limit table.
+                if (App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMin == 255 && App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMax == 255)
+                {
+                    overheatTemperatureNumericUpDown.IsVisible = false;
+                }
+                else
+                {
+                    overheatTemperatureNumericUpDown.IsVisible = true;
+                    // The range is applied before Value, so the initial value is set against
+                    // the device's limits and not the control's defaults.
+                    if (App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMin != App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMax)
                     {
-                        overheatTemperatureNumericUpDown.IsVisible = false;
+                        overheatTemperatureNumericUpDown.IsEnabled = true;
+                        overheatTemperatureNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMin;
+                        overheatTemperatureNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMax;
                     }
                     else
                     {
-                        overheatTemperatureNumericUpDown.IsVisible = true;
-                        // The range is applied before Value, so the initial value is set against
-                        // the device's limits and not the control's defaults.
-                        if (App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMin != App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMax)
-                        {
-                            overheatTemperatureNumericUpDown.IsEnabled = true;
-                            overheatTemperatureNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMin;
-                            overheatTemperatureNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMax;
-                        }
-                        else
-                        {
-                            overheatTemperatureNumericUpDown.IsEnabled = false;
-                        }
-
-                        // The device stores temperatures with a +40 offset and the control shows
-                        // them without it. Example: a stored 130 shows as 90, and a stored 30
-                        // shows as -10.
-                        overheatTemperatureNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.OverheatTemperature - 40;
+                        overheatTemperatureNumericUpDown.IsEnabled = false;
                     }
 
-                    if (App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMaxGearMin == 255 && App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMaxGearMax == 255)
+                    // The device stores temperatures with a +40 offset and the control shows
+                    // them without it. Example: a stored 130 shows as 90, and a stored 30
+                    // shows as -10.
+                    overheatTemperatureNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.OverheatTemperature - 40;
+                }
+
+                if (App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMaxGearMin == 255 && App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMaxGearMax == 255)
+                {
+                    overheatTemperatureMaxGearNumericUpDown.IsVisible = false;
+                }
+                else
+                {
+                    overheatTemperatureMaxGearNumericUpDown.IsVisible = true;
+                    if (App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMaxGearMin != App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMaxGearMax)
                     {
-                        overheatTemperatureMaxGearNumericUpDown.IsVisible = false;
+                        overheatTemperatureMaxGearNumericUpDown.IsEnabled = true;
+                        overheatTemperatureMaxGearNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMaxGearMin;
+                        overheatTemperatureMaxGearNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMaxGearMax;
                     }
                     else
                     {
-                        overheatTemperatureMaxGearNumericUpDown.IsVisible = true;
-                        if (App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMaxGearMin != App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMaxGearMax)
-                        {
-                            overheatTemperatureMaxGearNumericUpDown.IsEnabled = true;
-                            overheatTemperatureMaxGearNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMaxGearMin;
-                            overheatTemperatureMaxGearNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.OverheatTemperatureMaxGearMax;
-                        }
-                        else
-                        {
-                            overheatTemperatureMaxGearNumericUpDown.IsEnabled = false;
-                        }
-
-                        overheatTemperatureMaxGearNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.OverheatTemperatureMaxGear;
+                        overheatTemperatureMaxGearNumericUpDown.IsEnabled = false;
                     }
 
-                    if (App.SharedConnectedDevice.LimitTableData.HighTemperatureMin == 255 && App.SharedConnectedDevice.LimitTableData.HighTemperatureMax == 255)
+                    overheatTemperatureMaxGearNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.OverheatTemperatureMaxGear;
+                }
+
+                if (App.SharedConnectedDevice.LimitTableData.HighTemperatureMin == 255 && App.SharedConnectedDevice.LimitTableData.HighTemperatureMax == 255)
+                {
+                    highTemperatureNumericUpDown.IsVisible = false;
+                }
+                else
+                {
+                    highTemperatureNumericUpDown.IsVisible = true;
+                    if (App.SharedConnectedDevice.LimitTableData.HighTemperatureMin != App.SharedConnectedDevice.LimitTableData.HighTemperatureMax)
                     {
-                        highTemperatureNumericUpDown.IsVisible = false;
+                        highTemperatureNumericUpDown.IsEnabled = true;
+                        highTemperatureNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.HighTemperatureMin;
+                        highTemperatureNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.HighTemperatureMax;
                     }
                     else
                     {
-                        highTemperatureNumericUpDown.IsVisible = true;
-                        if (App.SharedConnectedDevice.LimitTableData.HighTemperatureMin != App.SharedConnectedDevice.LimitTableData.HighTemperatureMax)
-                        {
-                            highTemperatureNumericUpDown.IsEnabled = true;
-                            highTemperatureNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.HighTemperatureMin;
-                            highTemperatureNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.HighTemperatureMax;
-                        }
-                        else
-                        {
-                            highTemperatureNumericUpDown.IsEnabled = false;
-                        }
-
-                        // Same +40 offset as the overheat temperature.
-                        highTemperatureNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.HighTemperature - 40;
+                        highTemperatureNumericUpDown.IsEnabled = false;
                     }
 
-                    if (App.SharedConnectedDevice.LimitTableData.HighTemperatureMaxGearMin == 255 && App.SharedConnectedDevice.LimitTableData.HighTemperatureMaxGearMax == 255)
+                    // Same +40 offset as the overheat temperature.
+                    highTemperatureNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.HighTemperature - 40;
+                }
+
+                if (App.SharedConnectedDevice.LimitTableData.HighTemperatureMaxGearMin == 255 && App.SharedConnectedDevice.LimitTableData.HighTemperatureMaxGearMax == 255)
+                {
+                    highTemperatureMaxGearNumericUpDown.IsVisible = false;
+                }
+                else
+                {
+                    highTemperatureMaxGearNumericUpDown.IsVisible = true;
+                    if (App.SharedConnectedDevice.LimitTableData.HighTemperatureMaxGearMin != App.SharedConnectedDevice.LimitTableData.HighTemperatureMaxGearMax)
                     {
-                        highTemperatureMaxGearNumericUpDown.IsVisible = false;
+                        highTemperatureMaxGearNumericUpDown.IsEnabled = true;
+                        highTemperatureMaxGearNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.HighTemperatureMaxGearMin;
+                        highTemperatureMaxGearNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.HighTemperatureMaxGearMax;
                     }
                     else
                     {
-                        highTemperatureMaxGearNumericUpDown.IsVisible = true;
-                        if (App.SharedConnectedDevice.LimitTableData.HighTemperatureMaxGearMin != App.SharedConnectedDevice.LimitTableData.HighTemperatureMaxGearMax)
-                        {
-                            highTemperatureMaxGearNumericUpDown.IsEnabled = true;
-                            highTemperatureMaxGearNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.HighTemperatureMaxGearMin;
-                            highTemperatureMaxGearNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.HighTemperatureMaxGearMax;
-                        }
-                        else
-                        {
-                            highTemperatureMaxGearNumericUpDown.IsEnabled = false;
-                        }
-
-                        highTemperatureMaxGearNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.HighTemperatureMaxGear;
+                        highTemperatureMaxGearNumericUpDown.IsEnabled = false;
                     }
 
-                    if (App.SharedConnectedDevice.LimitTableData.ColdTemperatureMin == 255 && App.SharedConnectedDevice.LimitTableData.ColdTemperatureMax == 255)
+                    highTemperatureMaxGearNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.HighTemperatureMaxGear;
+                }
+
+                if (App.SharedConnectedDevice.LimitTableData.ColdTemperatureMin == 255 && App.SharedConnectedDevice.LimitTableData.ColdTemperatureMax == 255)
+                {
+                    coldTemperatureNumericUpDown.IsVisible = false;
+                }
+                else
+                {
+                    if (App.SharedConnectedDevice.LimitTableData.ColdTemperatureMin != App.SharedConnectedDevice.LimitTableData.ColdTemperatureMax)
                     {
-                        coldTemperatureNumericUpDown.IsVisible = false;
+                        coldTemperatureNumericUpDown.IsEnabled = true;
+                        coldTemperatureNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.ColdTemperatureMin;
+                        coldTemperatureNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.ColdTemperatureMax;
                     }
                     else
                     {
-                        if (App.SharedConnectedDevice.LimitTableData.ColdTemperatureMin != App.SharedConnectedDevice.LimitTableData.ColdTemperatureMax)
-                        {
-                            coldTemperatureNumericUpDown.IsEnabled = true;
-                            coldTemperatureNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.ColdTemperatureMin;
-                            coldTemperatureNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.ColdTemperatureMax;
-                        }
-                        else
-                        {
-                            coldTemperatureNumericUpDown.IsEnabled = false;
-                        }
-
-                        // Same +40 offset. Cold values below zero show as negative, for example a
-                        // stored 20 shows as -20.
-                        coldTemperatureNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.ColdTemperature - 40;
+                        coldTemperatureNumericUpDown.IsEnabled = false;
                     }
 
-                    if (App.SharedConnectedDevice.LimitTableData.ColdTemperatureMaxGearMin == 255 && App.SharedConnectedDevice.LimitTableData.ColdTemperatureMaxGearMax == 255)
+                    // Same +40 offset. Cold values below zero show as negative, for example a
+                    // stored 20 shows as -20.
+                    coldTemperatureNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.ColdTemperature - 40;
+                }
+
+                if (App.SharedConnectedDevice.LimitTableData.ColdTemperatureMaxGearMin == 255 && App.SharedConnectedDevice.LimitTableData.ColdTemperatureMaxGearMax == 255)
+                {
+                    coldTemperatureMaxGearNumericUpDown.IsVisible = false;
+                }
+                else
+                {
+                    if (App.SharedConnectedDevice.LimitTableData.ColdTemperatureMaxGearMin != App.SharedConnectedDevice.LimitTableData.ColdTemperatureMaxGearMax)
                     {
-                        coldTemperatureMaxGearNumericUpDown.IsVisible = false;
+                        coldTemperatureMaxGearNumericUpDown.IsEnabled = true;
+                        coldTemperatureMaxGearNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.ColdTemperatureMaxGearMin;
+                        coldTemperatureMaxGearNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.ColdTemperatureMaxGearMax;
                     }
                     else
                     {
-                        if (App.SharedConnectedDevice.LimitTableData.ColdTemperatureMaxGearMin != App.SharedConnectedDevice.LimitTableData.ColdTemperatureMaxGearMax)
-                        {
-                            coldTemperatureMaxGearNumericUpDown.IsEnabled = true;
-                            coldTemperatureMaxGearNumericUpDown.Minimum = App.SharedConnectedDevice.LimitTableData.ColdTemperatureMaxGearMin;
-                            coldTemperatureMaxGearNumericUpDown.Maximum = App.SharedConnectedDevice.LimitTableData.ColdTemperatureMaxGearMax;
-                        }
-                        else
-                        {
-                            coldTemperatureMaxGearNumericUpDown.IsEnabled = false;
-                        }
-
-                        coldTemperatureMaxGearNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.ColdTemperatureMaxGear;
+                        coldTemperatureMaxGearNumericUpDown.IsEnabled = false;
                     }
+
+                    coldTemperatureMaxGearNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.ColdTemperatureMaxGear;
                 }
 
                 // This runs after the values are loaded so it can hide the cold fields that the
