@@ -727,7 +727,7 @@ namespace MyApp.Views
 
 
                 // Trim values are stored in half-steps, so they are divided by 2; a stored 7 shows
-                // as 3.5. The bounds above are not halved.
+                // as 3.5. The limit table already holds the bounds above halved.
                 injectorTrimInj1CountNumericUpDown.Value = Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.INJ1TrimValue) / 2;
                 injectorTrimInj2CountNumericUpDown.Value = Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.INJ2TrimValue) / 2;
                 injectorTrimInj3CountNumericUpDown.Value = Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.INJ3TrimValue) / 2;

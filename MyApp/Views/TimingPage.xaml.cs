@@ -200,8 +200,8 @@ namespace MyApp.Views
                 else
                 {
                     // The stored charge time is kept in tenths, so it is divided by 10 for
-                    // display; a stored 35 shows as 3.5. The Minimum and Maximum below are set
-                    // from the raw limits without this scaling.
+                    // display; a stored 35 shows as 3.5. The limit table already holds the
+                    // Minimum and Maximum below in tenths (DeviceHelper scales them).
                     coilMinimumChargeTimeNumericUpDown.Value = Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.CoilChargeTimeLow) / 10;
 
                     if (App.SharedConnectedDevice.LimitTableData.CoilChargeTimeLowMin == App.SharedConnectedDevice.LimitTableData.CoilChargeTimeLowMax)
@@ -239,8 +239,8 @@ namespace MyApp.Views
                 }
                 else
                 {
-                    // The stored split is multiplied by 100 for display, so 0.25 shows as 25. The
-                    // limits below are applied unscaled.
+                    // The stored split is in hundreds of RPM, so a stored 25 shows as 2500 RPM.
+                    // The limit table already holds the limits below in RPM.
                     vacuumTimingSplitNumericUpDown.Value = App.SharedConnectedDevice.SetupTableData.TimingGraphSplit * 100;
 
                     if (App.SharedConnectedDevice.LimitTableData.TimingGraphSplitMin == App.SharedConnectedDevice.LimitTableData.TimingGraphSplitMax)

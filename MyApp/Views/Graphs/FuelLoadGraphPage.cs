@@ -171,8 +171,8 @@ namespace MyApp.Views.Graphs
                 }
                 else
                 {
-                    // FuelOffset is held in tenths, so a stored 15 is shown as 1.5. The bounds set
-                    // below are the raw limit values and are not divided by 10.
+                    // FuelOffset is held in tenths, so a stored 15 is shown as 1.5. The limit table
+                    // already holds its bounds in tenths (DeviceHelper scales them).
                     this.fuelOffsetNumericUpDown.Value = Convert.ToDouble(App.SharedConnectedDevice.SetupTableData.FuelOffset) / 10;
                     if (App.SharedConnectedDevice.LimitTableData.FuelOffsetMin == App.SharedConnectedDevice.LimitTableData.FuelOffsetMax)
                     {
