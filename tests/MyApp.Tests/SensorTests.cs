@@ -17,18 +17,10 @@ namespace MyApp.Tests
         [Fact]
         public void FuelCalibrationClampsTheFuelValuesToTheFuelLimits()
         {
-            Forms.Init(null, null);
             var writes = new List<byte[]>();
             var setup = new SetupTable { FuelPressureMode = 1, FuelSensorCalibrateRangeGain = 95, FuelSensorCalibrateZeroOffset = 0, AltitudeSensorCalibrateRangeGain = 50, AltitudeSensorCalibrateZeroOffset = 30 };
             var limits = new LimitTable { FuelSensorCalibrateRangeGainMax = 90, FuelSensorCalibrateZeroOffsetMin = 10, FuelSensorCalibrateZeroOffsetMax = 20 };
-            FuelPressureSensorPage page = null;
-            HeadlessScreen.UiThread.Invoke(() =>
-            {
-                Application.Current = new Application();
-                Application.Current.Resources = new ResourceDictionary { { "Primary", Color.Red }, { "LightHeaderLabelColor", Color.Red }, { "DarkHeaderLabelColor", Color.White } };
-                App.SharedConnectedDevice = new ConnectedDevice { SetupTableData = setup, LimitTableData = limits };
-                page = new FuelPressureSensorPage(() => { }, (a, b, c) => writes.Add(new[] { a, b, c }), new BaseViewModel(), () => { });
-            });
+            var page = Build(setup, limits, () => new FuelPressureSensorPage(() => { }, (a, b, c) => writes.Add(new[] { a, b, c }), new BaseViewModel(), () => { }));
             HeadlessScreen.UiThread.Invoke(() =>
             {
                 // The page builds its screen in code, so the button is a private field, not a XAML name.
